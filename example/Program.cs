@@ -24,6 +24,7 @@ namespace Example
             }
             Start(server);
             Console.WriteLine("server stand-in at " + server + "; commands: click PATH, type PATH TEXT, key NAME, wait SECONDS, show, quit");
+            Console.Write(Player.Show());
             Player.Run(Console.In, Console.Out);
         }
 
