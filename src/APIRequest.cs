@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Threading;
+using Cysharp.Threading.Tasks;
 using Lean.Localization;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -16,23 +18,34 @@ public class APIRequest
 
     public const string API_URL = "https://api.learnapp.example/api/";
 
+    public static string source_banner;
+
     public UserInfo userInfo;
+    public ProfileUser profileUser;
+    public DataConfig dataConfig;
+    public DataHome dataHome;
+    public DataUnit dataUnit;
+    public DataPart dataPart;
+    public DataListGame dataListGame;
+    public Dictionary<string, Data> dicData = new Dictionary<string, Data>();
+    public List<StickerTopic> dataListStickerTopic;
+    public LessonReport lessonReport;
+    public DataCategories dataCategories;
+    public UpPoint upPoint;
+    public bool isShowPanelThanhToan;
 
     /// <summary>
     /// Signs in with email and password. On success the token, user id and profile id are kept in
-    /// PlayerPrefs and userInfo is filled; the callback gets 1, the server's message and the user's
-    /// name. Otherwise it gets 0 and the message to show.
+    /// PlayerPrefs, and userInfo, profileUser and dataConfig are filled (Home reads them as it
+    /// starts); the callback gets 1, the server's message and the user's name. Otherwise it gets 0
+    /// and the message to show.
     /// </summary>
     public IEnumerator ApiLoginByEmailAndPassword(string email, string password, Action<int, string, string> callback)
     {
-        WWWForm form = new WWWForm();
-        form.AddField("email", email);
-        form.AddField("password", password);
-        form.AddField("device_id", SystemInfo.deviceUniqueIdentifier);
-        form.AddField("device_model", SystemInfo.deviceModel);
-        form.AddField("platform", Application.platform.ToString());
         JObject res = null;
-        yield return Request("login/email", form, r => res = r);
+        yield return Request("login/email", Form("email", email, "password", password,
+            "device_id", SystemInfo.deviceUniqueIdentifier, "device_model", SystemInfo.deviceModel,
+            "platform", Application.platform.ToString()), r => res = r);
         if (res == null)
         {
             callback(0, LeanLocalization.GetTranslationText("message/unknownNetworkError"), "");
@@ -48,7 +61,149 @@ public class APIRequest
         PlayerPrefs.SetInt(DataInfo.KEY_USER_ID, (int)data["userId"]);
         PlayerPrefs.SetInt(DataInfo.KEY_PROFILE_ID, (int)data["profileId"]);
         userInfo = data["userInfo"].ToObject<UserInfo>();
+        profileUser = data["profile"].ToObject<ProfileUser>();
+        dataConfig = data["config"].ToObject<DataConfig>();
         callback(1, (string)res["message"], (string)data["name"]);
+    }
+
+    public IEnumerator ApiGetListLevel(string gender, string subUnSub, string platform, Action<bool> callback)
+    {
+        JObject res = null;
+        yield return Request("levels", Form("gender", gender, "sub", subUnSub, "platform", platform), r => res = r);
+        if (IsOk(res))
+        {
+            dataHome = res.ToObject<DataHome>();
+        }
+        callback(IsOk(res));
+    }
+
+    /// <summary>
+    /// The units and lessons of a level; the answer also brings the user's progress (profileUser),
+    /// which the map reads as it unlocks lessons.
+    /// </summary>
+    public IEnumerator ApiGetListUnitAndLesson(int idLevel, string gender, string subUnSub, string platform,
+        string deviceId, string userId, Action<bool, int> callback)
+    {
+        JObject res = null;
+        yield return Request("units", Form("levelId", idLevel.ToString(), "gender", gender, "sub", subUnSub,
+            "platform", platform, "deviceId", deviceId, "userId", userId,
+            "profileId", PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1).ToString()), r => res = r);
+        if (IsOk(res))
+        {
+            dataUnit = res.ToObject<DataUnit>();
+            profileUser = res["profile"].ToObject<ProfileUser>();
+        }
+        callback(IsOk(res), idLevel);
+    }
+
+    public IEnumerator ApiGetListPart(int idLesson, string gender, string subUnSub, string platform,
+        string deviceId, string userId, Action<bool> callback)
+    {
+        JObject res = null;
+        yield return Request("parts", Form("lessonId", idLesson.ToString(), "gender", gender, "sub", subUnSub,
+            "platform", platform, "deviceId", deviceId, "userId", userId), r => res = r);
+        if (IsOk(res))
+        {
+            dataPart = res["data"].ToObject<DataPart>();
+        }
+        callback(IsOk(res));
+    }
+
+    /// <summary>
+    /// The steps of a part: dataListGame, and each step's data in dicData by step id.
+    /// </summary>
+    public async UniTask<bool> TaskGetListGame(int idPart, string gender, string subUnSub, string platform,
+        string deviceId, string userId)
+    {
+        WWWForm form = Form("partId", idPart.ToString(), "gender", gender, "sub", subUnSub, "platform", platform,
+            "deviceId", deviceId, "userId", userId);
+        using (UnityWebRequest www = UnityWebRequest.Post(API_URL + "games", form))
+        {
+            www.timeout = 30;
+            await www.SendWebRequest().WithCancellation(CancellationToken.None);
+            JObject res = Parse("games", www);
+            if (!IsOk(res))
+            {
+                return false;
+            }
+            dataListGame = res["data"].ToObject<DataListGame>();
+            foreach (Data game in dataListGame.games)
+            {
+                dicData[game.id.ToString()] = game;
+            }
+            return true;
+        }
+    }
+
+    public IEnumerator ApiUpPoint(string profileId, string token, string levelId, string unitId, string lessonId,
+        string partId, string point, string listStep, string userId, int unlockStickerTopicId,
+        Action<bool, string> callback)
+    {
+        JObject res = null;
+        yield return Request("points", Form("profileId", profileId, "token", token, "levelId", levelId,
+            "unitId", unitId, "lessonId", lessonId, "partId", partId, "point", point, "listStep", listStep,
+            "userId", userId, "unlockStickerTopicId", unlockStickerTopicId.ToString()), r => res = r);
+        callback(IsOk(res), res == null ? "" : (string)res["message"]);
+    }
+
+    public IEnumerator ApiLessonReport(string profileId, string token, string lessonId, Action<bool> callback)
+    {
+        JObject res = null;
+        yield return Request("report/lesson", Form("profileId", profileId, "token", token, "lessonId", lessonId),
+            r => res = r);
+        if (IsOk(res))
+        {
+            lessonReport = res.ToObject<LessonReport>();
+        }
+        callback(IsOk(res));
+    }
+
+    public IEnumerator ApiGetStickerTopic(Action<bool> callback)
+    {
+        JObject res = null;
+        yield return Request("stickers", Form(), r => res = r);
+        if (IsOk(res))
+        {
+            dataListStickerTopic = res["data"].ToObject<List<StickerTopic>>();
+        }
+        callback(IsOk(res));
+    }
+
+    public IEnumerator ApiGetListMainCategory(string levelId, string userId, Action<bool> callback)
+    {
+        JObject res = null;
+        yield return Request("categories", Form("levelId", levelId, "userId", userId), r => res = r);
+        if (IsOk(res))
+        {
+            dataCategories = res.ToObject<DataCategories>();
+        }
+        callback(IsOk(res));
+    }
+
+    /// <summary>
+    /// Logs a report of a lesson (and part, step and code when given) on the server; nothing waits
+    /// for the answer.
+    /// </summary>
+    public IEnumerator ApiSaveLogReport(string id1, string id2, string idLesson, string idPart = null,
+        string idStep = null, string code = null)
+    {
+        yield return Request("log/report", Form("id1", id1, "id2", id2, "lessonId", idLesson, "partId", idPart,
+            "stepId", idStep, "code", code), r => { });
+    }
+
+    private static WWWForm Form(params string[] fields)
+    {
+        WWWForm form = new WWWForm();
+        for (int i = 0; i + 1 < fields.Length; i += 2)
+        {
+            form.AddField(fields[i], fields[i + 1] ?? "");
+        }
+        return form;
+    }
+
+    private static bool IsOk(JObject res)
+    {
+        return res != null && (int)res["resultCode"] == 1;
     }
 
     /// <summary>
@@ -63,16 +218,18 @@ public class APIRequest
         {
             www.timeout = 30;
             yield return www.SendWebRequest();
-            if (www.isNetworkError || www.isHttpError)
-            {
-                Debug.LogError(path + ": " + www.error);
-                done(null);
-            }
-            else
-            {
-                done(JObject.Parse(www.downloadHandler.text));
-            }
+            done(Parse(path, www));
         }
+    }
+
+    private static JObject Parse(string path, UnityWebRequest www)
+    {
+        if (www.isNetworkError || www.isHttpError)
+        {
+            Debug.LogError(path + ": " + www.error);
+            return null;
+        }
+        return JObject.Parse(www.downloadHandler.text);
     }
 }
 

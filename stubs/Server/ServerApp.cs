@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace LearnServer
 {
@@ -38,11 +39,46 @@ namespace LearnServer
                 {
                     resultCode = 1,
                     message = "Đăng nhập thành công",
-                    data = new { token = user.token, userId = user.userId, profileId = user.profileId, name = user.name, userInfo = user.userInfo }
+                    data = new
+                    {
+                        token = user.token, userId = user.userId, profileId = user.profileId, name = user.name,
+                        userInfo = user.userInfo, profile = user.Profile(), config = Config(state)
+                    }
                 });
+            });
+
+            app.MapPost("/api/levels", () => Json(new { resultCode = 1, data = state.Levels }));
+
+            app.MapPost("/api/units", (HttpRequest req) =>
+            {
+                var units = state.Units[(string)req.Form["levelId"]];
+                if (units == null) return Json(new { resultCode = 0, message = "Không có cấp độ này" });
+                var user = state.UserByProfile(req.Form["profileId"]) ?? state.UserById(req.Form["userId"]);
+                return Json(new { resultCode = 1, data = units, profile = user?.Profile() });
+            });
+
+            // files of the static domains (thumbnails, theme images, packs); missing art is a blank image
+            var files = Path.Combine(dataDir, "files");
+            app.MapGet("/{**path}", (string path) =>
+            {
+                var full = Path.GetFullPath(Path.Combine(files, path ?? ""));
+                if (full.StartsWith(Path.GetFullPath(files)) && File.Exists(full)) return Results.File(full);
+                var ext = Path.GetExtension(full).ToLowerInvariant();
+                return ext == ".png" || ext == ".jpg" ? Results.File(BlankPng, "image/png") : Results.NotFound();
             });
             return app;
         }
+
+        /// <summary>The config with the server's current time, as the app reads it.</summary>
+        static JObject Config(State state)
+        {
+            var c = (JObject)state.Config.DeepClone();
+            c["current_time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            return c;
+        }
+
+        static readonly byte[] BlankPng = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
 
         static IResult Json(object o) => Results.Content(JsonConvert.SerializeObject(o), "application/json");
     }

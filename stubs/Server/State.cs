@@ -9,13 +9,25 @@ namespace LearnServer
     public class State
     {
         public List<User> Users = new List<User>();
+        public JArray Levels;
+        /// <summary>Units (with their lessons and activities) by server level id.</summary>
+        public JObject Units;
+        public JObject Config;
 
         public static State Load(string dataDir)
         {
-            var s = new State();
-            s.Users = JsonConvert.DeserializeObject<List<User>>(File.ReadAllText(Path.Combine(dataDir, "users.json")));
-            return s;
+            JToken Read(string f) => JToken.Parse(File.ReadAllText(Path.Combine(dataDir, f)));
+            return new State
+            {
+                Users = Read("users.json").ToObject<List<User>>(),
+                Levels = (JArray)Read("levels.json"),
+                Units = (JObject)Read("units.json"),
+                Config = (JObject)Read("config.json")
+            };
         }
+
+        public User UserById(string userId) => Users.Find(u => u.userId.ToString() == userId);
+        public User UserByProfile(string profileId) => Users.Find(u => u.profileId.ToString() == profileId);
     }
 
     public class User
@@ -25,6 +37,10 @@ namespace LearnServer
         /// <summary>What the app keeps as userInfo: info (days_vip, phone) and users (the profiles).</summary>
         public JObject userInfo;
         public List<Device> devices = new List<Device>();
+        /// <summary>Progress by server level id, in the shape of the app's profile.</summary>
+        public JObject levelInfos = new JObject();
+
+        public object Profile() => new { data = new { levelInfos } };
     }
 
     public class Device
