@@ -11,7 +11,7 @@ namespace Example
         public static void Register()
         {
             Player.RegisterScene("Login", BuildLogin);
-            Player.RegisterScene("Home", () => { });
+            Player.RegisterScene("Home", HomeScene.Build);
         }
 
         /// <summary>Email sign-in: the email step, then the password step (GlobalSignUpPass).</summary>

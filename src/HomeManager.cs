@@ -234,7 +234,7 @@ public class HomeManager : MonoBehaviour
 
     #endregion
 
-    private List<int> unitIndex;
+    public List<int> unitIndex;
 
     public static int firstCheckPermission = 0;
     
@@ -384,6 +384,7 @@ public class HomeManager : MonoBehaviour
         unitIndex = new List<int>();
         VideoCallDownloadCtrl.Instance.Init();
         mCategoryBtn.SetActive(true);
+        ActionNotify();
     }
 
     private void GetValueABTestOptimizeIAP()
@@ -793,6 +794,7 @@ public class HomeManager : MonoBehaviour
     {
         if (callack)
         {
+            HomeManager.idLevel = idLevel;
             for (int x = 0; x < listLevelDetail.Length; x++)
             {
                 listLevelDetail[x].SetActive(false);

@@ -244,7 +244,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
     });
    }
    else {
-    PanelLiveClass.GetComponent<LiveClassControler>().OnClickBackLiveClass();
+    PanelLiveClass.GetComponent<LiveClassController>().OnClickBackLiveClass();
    }
   }
  }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Firebase.Analytics;
 
 /// <summary>
@@ -10,5 +12,79 @@ public class UsingFirebaseAnalytic
     public void ResetPassword()
     {
         FirebaseAnalytics.LogEvent("reset_password");
+    }
+
+    public void HomeScreenView()
+    {
+        FirebaseAnalytics.LogEvent("home_screen_view");
+    }
+
+    public void ParentScreenView()
+    {
+        FirebaseAnalytics.LogEvent("parent_screen_view");
+    }
+
+    public void EnterStickerList()
+    {
+        FirebaseAnalytics.LogEvent("enter_sticker_list");
+    }
+
+    public void PartStart(string partCode)
+    {
+        FirebaseAnalytics.LogEvent("part_start", new Parameter("part_code", partCode));
+    }
+
+    public void CompletedPart(string partCode, float point)
+    {
+        FirebaseAnalytics.LogEvent("completed_part", new Parameter("part_code", partCode),
+            new Parameter("point", point));
+    }
+
+    public void CompletedLesson(string lessonCode, double point)
+    {
+        FirebaseAnalytics.LogEvent("completed_lesson", new Parameter("lesson_code", lessonCode),
+            new Parameter("point", point));
+    }
+
+    public void CompletedUnit(string unit, string lessonCode)
+    {
+        FirebaseAnalytics.LogEvent("completed_unit", new Parameter("unit", unit),
+            new Parameter("lesson_code", lessonCode));
+    }
+
+    public void LevelUp(string from, string to)
+    {
+        FirebaseAnalytics.LogEvent("level_up", new Parameter("from", from), new Parameter("to", to));
+    }
+
+    public void ShowPopUpRate()
+    {
+        FirebaseAnalytics.LogEvent("show_popup_rate");
+    }
+
+    public void TeachersConnect()
+    {
+        FirebaseAnalytics.LogEvent("teachers_connect");
+    }
+
+    public void BabilalaCallClick(int value)
+    {
+        FirebaseAnalytics.LogEvent("babilala_call_click", new Parameter("value", value));
+    }
+
+    public void BabilalaCategoryListDefault()
+    {
+        FirebaseAnalytics.LogEvent("babilala_category_list_default");
+    }
+
+    /// <summary>
+    /// Logs an event by name with the given parameters (none when content is null).
+    /// </summary>
+    public void TriggerEvents(string eventName, Dictionary<string, string> content)
+    {
+        Parameter[] parameters = content == null
+            ? new Parameter[0]
+            : content.Select(p => new Parameter(p.Key, p.Value)).ToArray();
+        FirebaseAnalytics.LogEvent(eventName, parameters);
     }
 }

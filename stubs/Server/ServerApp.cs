@@ -42,7 +42,7 @@ namespace LearnServer
                     data = new
                     {
                         token = user.token, userId = user.userId, profileId = user.profileId, name = user.name,
-                        userInfo = user.userInfo, profile = user.Profile(), config = Config(state)
+                        userInfo = user.userInfo, profile = user.Profile(), config = new { data = Config(state) }
                     }
                 });
             });

@@ -138,9 +138,20 @@ namespace UnityEngine
 
         internal static Delegate RemapDelegate(Delegate d, Dictionary<object, object> map)
         {
-            if (d.Target != null && map.TryGetValue(d.Target, out var nt))
-                return Delegate.CreateDelegate(d.GetType(), nt, d.Method);
-            return d;
+            if (d.Target == null) return d;
+            if (map.TryGetValue(d.Target, out var nt)) return Delegate.CreateDelegate(d.GetType(), nt, d.Method);
+            // a lambda: a copy of its closure whose captured objects inside the tree point at the clones
+            var closure = d.Target.GetType();
+            if (!closure.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)) return d;
+            var fields = closure.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (!fields.Any(f => f.GetValue(d.Target) is object v && map.ContainsKey(v))) return d;
+            var copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(closure);
+            foreach (var f in fields)
+            {
+                var v = f.GetValue(d.Target);
+                f.SetValue(copy, v != null && map.TryGetValue(v, out var c) ? c : v);
+            }
+            return Delegate.CreateDelegate(d.GetType(), copy, d.Method);
         }
 
         static Object CloneAsset(Object original)

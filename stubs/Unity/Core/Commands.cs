@@ -37,6 +37,7 @@ namespace UnityEngine
                         case Text t: parts.Add("Text"); text = t.text; break;
                         case TMP_Text t: parts.Add("Text"); text = t.text; break;
                         case Image i: parts.Add("Image:" + (i.sprite != null ? i.sprite.name : "none")); break;
+                        case ScrollRect r when r.content != null: parts.Add("ScrollRect content x=" + r.content.anchoredPosition.x.ToString("0", CultureInfo.InvariantCulture)); break;
                     }
                 }
                 if (parts.Count == 0) continue;
@@ -47,20 +48,29 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        /// <summary>The active object a typed PATH names, preferring one that has the component wanted.</summary>
+        /// <summary>The active object a typed PATH names, preferring one that has the component wanted;
+        /// "PATH[n]" takes the n-th (from 1, in screen order) where the path names several.</summary>
         public static GameObject FindPath(string path, Type wanted = null)
         {
+            var nth = System.Text.RegularExpressions.Regex.Match(path, @"^(.*)\[(\d+)\]$");
+            if (nth.Success) path = nth.Groups[1].Value;
             var all = UnityEngine.SceneManagement.SceneManager.AllLiveObjects().Where(g => g.activeInHierarchy).ToList();
             var exact = all.Where(g => g.transform.GetPath() == path).ToList();
             var found = exact.Count > 0 ? exact
                 : all.Where(g => g.name == path || g.transform.GetPath().EndsWith("/" + path)).ToList();
+            if (nth.Success)
+            {
+                int n = int.Parse(nth.Groups[2].Value);
+                if (n < 1 || n > found.Count) throw new ArgumentException("'" + path + "' names " + found.Count + " objects");
+                return found[n - 1];
+            }
             if (found.Count > 1 && wanted != null)
             {
                 var withComp = found.Where(g => g.GetComponent(wanted) != null).ToList();
                 if (withComp.Count > 0) found = withComp;
             }
             if (found.Count == 0) throw new ArgumentException("no active object named '" + path + "'");
-            if (found.Count > 1) throw new ArgumentException("'" + path + "' names several objects: " + string.Join(", ", found.Select(g => g.transform.GetPath())));
+            if (found.Count > 1) throw new ArgumentException("'" + path + "' names several objects: " + string.Join(", ", found.Select(g => g.transform.GetPath())) + " (PATH[n] takes the n-th)");
             return found[0];
         }
 

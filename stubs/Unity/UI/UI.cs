@@ -264,9 +264,27 @@ namespace UnityEngine.UI
     }
 
     public class LayoutGroup : UIBehaviour { public int padding; public TextAnchor childAlignment; }
-    public class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing; public bool childControlWidth, childControlHeight, childForceExpandWidth, childForceExpandHeight; }
+    /// <summary>Lays its active children out in a row (or a column), each after the one before, once a frame.</summary>
+    public class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing;
+        public bool childControlWidth, childControlHeight, childForceExpandWidth, childForceExpandHeight;
+        internal bool vertical;
+        void LateUpdate()
+        {
+            float at = padding;
+            foreach (Transform t in transform)
+            {
+                if (!t.gameObject.activeSelf || !(t is RectTransform rt)) continue;
+                float size = vertical ? rt.sizeDelta.y : rt.sizeDelta.x;
+                rt.anchoredPosition = vertical ? new Vector2(rt.anchoredPosition.x, -(at + size * (1 - rt.pivot.y)))
+                                               : new Vector2(at + size * rt.pivot.x, rt.anchoredPosition.y);
+                at += size + spacing;
+            }
+        }
+    }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { public VerticalLayoutGroup() { vertical = true; } }
     public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize; public Vector2 spacing; }
     public class ContentSizeFitter : UIBehaviour
     {

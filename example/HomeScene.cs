@@ -1,0 +1,259 @@
+// The host's part: the "Home" scene (the bus map of units and lessons, the level panel, the part list)
+// and the prefabs HomeManager instantiates, with children at the indices the code reads.
+using System;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public static class HomeScene
+    {
+        static Transform prefabs;
+
+        /// <summary>A prefab: an object kept out of the running scene until the code clones it.</summary>
+        static GameObject Prefab(string name, params Type[] components)
+        {
+            if (prefabs == null || !prefabs)
+            {
+                prefabs = Ui.Node(null, "Prefabs").transform;
+                prefabs.gameObject.SetActive(false);
+            }
+            return Ui.Node(prefabs, name, components);
+        }
+
+        public static void Build()
+        {
+            prefabs = null;
+            var hmGo = Ui.Node(null, "HomeManager");
+            hmGo.SetActive(false);
+            var hm = hmGo.AddComponent<HomeManager>();
+            hm.fullScreen = hmGo.AddComponent<FullScreen>();
+            hm.BGRepeat = Ui.Node(null, "BGRepeat", typeof(MeshRenderer));
+            hm.Bird = Ui.Node(null, "Bird");
+            hm.BirdBg = Ui.Node(null, "BirdBg");
+            hm.PointCheckBot = Ui.Node(null, "PointCheckBot").transform;
+            hm.PointCheckLeft = Ui.Node(null, "PointCheckLeft").transform;
+            hm.PointCheckRight = Ui.Node(null, "PointCheckRight").transform;
+
+            var canvas = Ui.Canvas("Canvas");
+            hm.canvas = canvas.GetComponent<CanvasScaler>();
+            hm.HomeParent = canvas.gameObject;
+            var home = Ui.Node(canvas, "PanelHome");
+            hm.PanelHome = home;
+            Ui.Node(canvas, "GamePlayHolder");
+            var canvas2 = Ui.Canvas("Canvas2");
+            hm.canvas2 = canvas2.GetComponent<CanvasScaler>();
+
+            BuildUnitPanel(hm, home.transform);
+            BuildLevelPanel(hm, home.transform);
+            BuildPartPanel(hm, home.transform);
+            BuildOtherPanels(hm, home.transform);
+            BuildPrefabs(hm);
+            hmGo.SetActive(true);
+        }
+
+        static void BuildUnitPanel(HomeManager hm, Transform home)
+        {
+            var unit = Ui.Node(home, "PanelUnit");
+            hm.PanelUnit = unit;
+            var scroll = Ui.Node(unit.transform, "ScrollUnit", typeof(ScrollRect)).GetComponent<ScrollRect>();
+            hm.scrollRectUnit = scroll;
+            var list = Ui.Node(scroll.transform, "ListUnitParent", typeof(HorizontalLayoutGroup));
+            scroll.content = list.GetComponent<RectTransform>();
+            hm.ListUnitParent = list;
+            scroll.gameObject.AddComponent<ControlScrollByArrow>();
+
+            var top = Ui.Node(unit.transform, "TopBar");
+            hm.iconsController = top.AddComponent<PanelUnitIconsController>();
+            hm.TextLevel = Ui.Label(top.transform, "TextLevel", "");
+            var btnSticker = Ui.Button(top.transform, "BtnSticker", "Sách sticker", null);
+            var btnLevel = Ui.Button(top.transform, "BtnLevel", "Cấp độ", hm.OnClickButtonLevel);
+            hm.btnInfoParent = Ui.Button(top.transform, "BtnInfoParent", "Bố mẹ", null).gameObject;
+            hm.BtnCategory = Ui.Button(top.transform, "BtnCategory", "Thư viện", hm.OnClickBtnCategory).gameObject;
+            hm.mCategoryBtn = hm.BtnCategory;
+            hm.BtnLiveClass = Ui.Button(top.transform, "BtnLiveClass", "Lớp học trực tuyến", null).gameObject;
+            hm.Loadding2 = Ui.Image(unit.transform, "Loadding2", "loading").gameObject;
+            hm.listImageTheme = new[] { btnSticker.gameObject, btnLevel.gameObject };
+        }
+
+        static void BuildLevelPanel(HomeManager hm, Transform home)
+        {
+            var panelGo = Ui.Node(home, "PanelLevel");
+            panelGo.SetActive(false);
+            var panel = panelGo.AddComponent<PanelLevel>();
+            hm.PanelLevel = panelGo;
+
+            var detail = Ui.Node(panelGo.transform, "PanelLevelDetail");
+            panel.PanelLevelDetail = detail;
+            hm.listLevelDetail = Enumerable.Range(1, 5).Select(i =>
+            {
+                var d = Ui.Node(detail.transform, "LevelDetail" + i);
+                Ui.Label(d.transform, "Text", "Cấp độ " + i);
+                d.SetActive(false);
+                return d;
+            }).ToArray();
+            panel.lvTuvung = new TMP_Text[5];
+            panel.lvBaihat = new TMP_Text[5];
+            for (int i = 0; i < 5; i++)
+            {
+                panel.lvTuvung[i] = Ui.TmpLabel(hm.listLevelDetail[i].transform, "TuVung");
+                panel.lvBaihat[i] = Ui.TmpLabel(hm.listLevelDetail[i].transform, "MauCau");
+            }
+            panel.lvPercent = new TMP_Text[0];
+            var scroll = Ui.Node(detail.transform, "ScrollUnitInLevel", typeof(ScrollRect)).GetComponent<ScrollRect>();
+            hm.scrollRectUnitInLevel = scroll;
+            hm.ListUnitInLevelParent = Ui.Node(scroll.transform, "ListUnitInLevelParent", typeof(VerticalLayoutGroup));
+            scroll.content = hm.ListUnitInLevelParent.GetComponent<RectTransform>();
+            Ui.Button(detail.transform, "BtnDoiTuongHoc", "Đổi cấp độ", panel.OnclickDoiTuongHoc);
+            Ui.Button(detail.transform, "BtnBackLevel", "Quay lại", panel.OnclickBack);
+
+            var listGo = Ui.Node(panelGo.transform, "PanelListLevel");
+            panel.PanelListLevel = listGo;
+            panel.listbuttonLevel = new GameObject[5];
+            for (int i = 0; i < 5; i++)
+            {
+                var b = Ui.Node(listGo.transform, "Level" + (i + 1), typeof(Image), typeof(Button));
+                var hl = b.AddComponent<Home_Level>();
+                b.GetComponent<Button>().onClick.AddListener(hl.OnClickButtonLevel);
+                Ui.Image(b.transform, "Icon", "level_" + (i + 1));
+                hl.txtNameLevel = Ui.Label(b.transform, "Name", "Cấp độ " + (i + 1));
+                hl.numberVoca = Ui.TmpLabel(Ui.Node(b.transform, "TuVung").transform, "Number");
+                hl.numberSten = Ui.TmpLabel(Ui.Node(b.transform, "MauCau").transform, "Number");
+                hl.numberVocaInDetail = panel.lvTuvung[i];
+                hl.numberStenInDetail = panel.lvBaihat[i];
+                b.SetActive(false);
+                panel.listbuttonLevel[i] = b;
+                hm.listLevel.Add(b);
+            }
+            Ui.Button(listGo.transform, "BtnBackListLevel", "Quay lại", panel.OnclickBack);
+        }
+
+        static void BuildPartPanel(HomeManager hm, Transform home)
+        {
+            var partGo = Ui.Node(home, "PanelPart");
+            partGo.SetActive(false);
+            var ctrl = partGo.AddComponent<PanelPartCtrl>();
+            hm.PanelPart = partGo;
+            ctrl.mBgImage = Ui.Image(partGo.transform, "Bg", "part_page_bg");
+            hm.NameLesson = Ui.Label(partGo.transform, "NameLesson", "");
+            hm.DesLesson = Ui.Label(partGo.transform, "DesLesson", "");
+            var scroll = Ui.Node(partGo.transform, "ScrollPart", typeof(ScrollRect)).GetComponent<ScrollRect>();
+            hm.scrollRectPart = scroll;
+            hm.ListLessonParent = Ui.Node(scroll.transform, "ListLessonParent", typeof(HorizontalLayoutGroup));
+            scroll.content = hm.ListLessonParent.GetComponent<RectTransform>();
+            hm.btnBackPart = Ui.Button(partGo.transform, "BtnBackPart", null, null);
+            ctrl.btnBack = hm.btnBackPart.GetComponent<Image>();
+            var btnReport = Ui.Button(partGo.transform, "BtnReport", null, null);
+            hm.listImageTheme = hm.listImageTheme.Concat(new[] { ctrl.mBgImage.gameObject, hm.btnBackPart.gameObject, btnReport.gameObject }).ToArray();
+        }
+
+        static void BuildOtherPanels(HomeManager hm, Transform home)
+        {
+            GameObject Off(string name, Transform parent = null)
+            {
+                var g = Ui.Node(parent ?? home, name);
+                g.SetActive(false);
+                return g;
+            }
+            hm.PanelSticker = Off("PanelSticker");
+            hm.TopicStickerParent = Ui.Node(hm.PanelSticker.transform, "TopicStickerParent");
+            hm.BannerSticker = Off("BannerSticker", hm.PanelSticker.transform);
+            var snap = Ui.Node(hm.PanelSticker.transform, "StickerScroll", typeof(UnityEngine.UI.Extensions.HorizontalScrollSnap));
+            hm.StickerUnitParent = Ui.Node(snap.transform, "StickerUnitParent");
+            Ui.Node(hm.StickerUnitParent.transform, "StickerHeader");
+            hm.PanelInfoParent = Off("PanelInfoParent");
+            hm.PanelInfoParent.AddComponent<PanelAccountDetail>();
+            hm.PanelUpdatePopup = Off("PanelUpdatePopup");
+            hm.PanelListLiveClass = Off("PanelListLiveClass");
+            hm.PanelListLiveClass.AddComponent<LiveClassController>();
+            hm.PanelPopUpUserFree = Off("PanelPopUpUserFree");
+            hm.PanelPopUpUserFree.AddComponent<PanelPopUpUserFree>();
+            hm.popupJoinLiveClassNow = Off("PopupJoinLiveClassNow");
+            hm.Loadding1 = Ui.Image(home, "Loadding1", "loading").gameObject;
+            hm.Loadding1.SetActive(false);
+        }
+
+        static void BuildPrefabs(HomeManager hm)
+        {
+            // a lesson on a bus: [0] connector (its [0] the "done" fill), [1] highlight, [2] the lesson
+            var lesson = Prefab("Lesson");
+            var connector = Ui.Image(lesson.transform, "Connector", "road");
+            Ui.Image(connector.transform, "Done", "road_done").gameObject.SetActive(false);
+            Ui.Image(lesson.transform, "Highlight", "lesson_current").gameObject.SetActive(false);
+            var lessonButton = Ui.Node(lesson.transform, "LessonButton", typeof(Image), typeof(Button));
+            LessonFields(lessonButton, hm);
+            hm.LessonPrefab = lesson;
+
+            var activity = Prefab("Activity", typeof(Image), typeof(Button));
+            LessonFields(activity, hm);
+            hm.LessonActivityPrefab = activity;
+
+            // buses: [0] body: [0] car image, [1] unit name, [2] the lessons, [3] description
+            hm.listCarUnitPrefab = new[] { "Bus3", "Bus4", "BusLong" }.Select(n =>
+            {
+                var bus = Prefab(n);
+                var body = Ui.Node(bus.transform, "Body");
+                var unit = bus.AddComponent<Home_Unit>();
+                unit.mCarImage = Ui.Image(body.transform, "CarImage", "bus_body");
+                unit.Name = Ui.Label(body.transform, "UnitName", "");
+                Ui.Set(unit, "tranListLessions", Ui.Node(body.transform, "Lessons", typeof(HorizontalLayoutGroup)).transform);
+                unit.Des = Ui.Label(body.transform, "UnitDes", "");
+                bus.GetComponent<RectTransform>().sizeDelta = new Vector2(1200, 750);
+                return bus;
+            }).ToArray();
+
+            // the activity kiosk: [0] body: [0] image, [1] title, [2] the activities, [3] roof
+            var kiosk = Prefab("Kiosk");
+            var kbody = Ui.Node(kiosk.transform, "Body");
+            var kunit = kiosk.AddComponent<Home_Unit>();
+            kunit.mCarImage = Ui.Image(kbody.transform, "KioskImage", "kiosk_body");
+            Ui.Label(kbody.transform, "Title", "Hoạt động");
+            Ui.Node(kbody.transform, "Activities", typeof(HorizontalLayoutGroup));
+            Ui.Image(kbody.transform, "Roof", "kiosk_roof");
+            kiosk.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 750);
+            hm.listCarUniActivityPrefab = new[] { kiosk };
+
+            var item = Prefab("UnitItem", typeof(Image), typeof(Button));
+            var itemLevel = item.AddComponent<ItemLevel>();
+            item.GetComponent<Button>().onClick.AddListener(itemLevel.OnClickItemLevel);
+            itemLevel.textTitle = Ui.TmpLabel(item.transform, "Title");
+            itemLevel.textContent = Ui.TmpLabel(item.transform, "Content");
+            hm.ItemListLevelPrefab = item;
+
+            hm.bantayHuongDan = Ui.Image(Prefab("Hand").transform, "Icon", "hand").transform.parent.gameObject;
+            hm.TargetLessonPrefab = Prefab("Target", typeof(Image));
+
+            var intro = Prefab("Intro", typeof(Image));
+            Ui.Label(intro.transform, "Text", "Chào mừng con! Chạm vào bài học đầu tiên để bắt đầu nhé.");
+            Ui.Button(intro.transform, "BtnCloseIntro", "OK", () => intro.SetActive(false));
+            hm.Intro = intro;
+
+            var thongBao = Prefab("PopUpThongBao");
+            var tb = thongBao.AddComponent<PanelPopUpThongBaoUnLock>();
+            tb.popUp1 = Ui.Node(thongBao.transform, "PopUp1");
+            tb.popUp1.SetActive(false);
+            tb.textPopUp1 = Ui.Label(tb.popUp1.transform, "Text", "");
+            tb.popUp2 = Ui.Node(thongBao.transform, "PopUp2");
+            tb.popUp2.SetActive(false);
+            hm.PanelPopUpPanelThongBao = thongBao;
+        }
+
+        static void LessonFields(GameObject button, HomeManager hm)
+        {
+            var hl = button.AddComponent<Home_Lesson>();
+            button.GetComponent<Button>().onClick.AddListener(hl.OnClickLesson);
+            hl.imgLesson = button.GetComponent<Image>();
+            hl.nameLesson = Ui.Label(button.transform, "NameLesson", "");
+            hl.DesLesson = Ui.Label(button.transform, "DesLesson", "");
+            hl.LockAndStar = Ui.Node(button.transform, "LockAndStar");
+            hl.StarEnable = Ui.Node(hl.LockAndStar.transform, "StarEnable");
+            for (int i = 1; i <= 3; i++) Ui.Image(hl.StarEnable.transform, "Star" + i, "star").gameObject.SetActive(false);
+            hl.StarEnable.SetActive(false);
+            Ui.Image(hl.LockAndStar.transform, "Lock", "icon_lock");
+            hl.lockOrPhone = Ui.Image(button.transform, "LockOrPhone", "icon_phone").gameObject;
+            hl.lockOrPhone.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The parts of the open lesson whose games are being or have been downloaded, in part order.
+/// </summary>
+public class LessonAndPartIdentity
+{
+    public static List<PartResourcesStatus> partIdentity = new List<PartResourcesStatus>();
+}
