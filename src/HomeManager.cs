@@ -2660,10 +2660,11 @@ public class HomeManager : MonoBehaviour
 
     public void OnClickLessonInLevelDetail(int indexMove)
     {
-        // A session chosen elsewhere overrides the requested unit index.
+        // A session chosen elsewhere overrides the requested unit index, once.
         if (AppConfig.GetInstance().indexSessionSelected != -1)
         {
             indexMove = AppConfig.GetInstance().indexSessionSelected;
+            AppConfig.GetInstance().indexSessionSelected = -1;
         }
 
         unitIndex.Sort();

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -20,15 +21,31 @@ namespace Tests
         readonly System.Threading.SynchronizationContext testContext = System.Threading.SynchronizationContext.Current;
         public readonly StringWriter Log = new StringWriter();
 
-        public AppRun()
+        /// <param name="seed">edits a copy of the server's seed data (a JSON file name, its content) before it starts</param>
+        public AppRun(Func<string, JToken, JToken> seed = null)
         {
-            server = LearnServer.ServerApp.Build("http://127.0.0.1:0", LearnServer.ServerApp.DefaultDataDir);
+            var serverData = LearnServer.ServerApp.DefaultDataDir;
+            if (seed != null)
+            {
+                serverData = Path.Combine(dataDir, "server");
+                Directory.CreateDirectory(serverData);
+                foreach (var f in Directory.GetFiles(LearnServer.ServerApp.DefaultDataDir, "*.json"))
+                    File.WriteAllText(Path.Combine(serverData, Path.GetFileName(f)),
+                        seed(Path.GetFileName(f), JToken.Parse(File.ReadAllText(f))).ToString());
+            }
+            server = LearnServer.ServerApp.Build("http://127.0.0.1:0", serverData);
             server.StartAsync().GetAwaiter().GetResult();
             Application.persistentDataPath = dataDir;
             Application.consoleOut = Log;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Example.Program.Start(new Uri(server.Urls.First()).Authority);
         }
+
+        /// <summary>Signs the seeded user in and lets Home load.</summary>
+        public AppRun SignIn() => Do("type InputEmail be.an@example.com", "click BtnNext", "type InputPassword hoctienganh", "click BtnLogin", "wait 3");
+
+        /// <summary>The screen's lines whose path contains the text.</summary>
+        public string[] Lines(string pathPart) => Screen.Split('\n').Where(l => l.Split("  [")[0].Contains(pathPart)).ToArray();
 
         /// <summary>Runs the typed commands in order.</summary>
         public AppRun Do(params string[] commands)
