@@ -230,6 +230,42 @@ namespace Example
             Ui.Button(intro.transform, "BtnCloseIntro", "OK", () => intro.SetActive(false));
             hm.Intro = intro;
 
+            // a part: [0] background, [1] the pulsed card, [2] its button; the lock and stars over it
+            var part = Prefab("Part");
+            var hp = part.AddComponent<Home_Part>();
+            hp.BgPart = Ui.Image(part.transform, "BgPart", "part_bg");
+            hp.imgPart = Ui.Image(part.transform, "Card", "study-1");
+            hp.btnPart = Ui.Button(part.transform, "BtnPart", null, hp.OnclickPart);
+            hp.Name = Ui.Label(part.transform, "Name", "");
+            hp.textNumber = Ui.Label(part.transform, "Number", "");
+            hp.imgLevel = Ui.Image(part.transform, "ImgLevel", "part_level");
+            hp.GachNgang = Ui.Image(part.transform, "GachNgang", "line").gameObject;
+            hp.MuiTen = Ui.Image(part.transform, "MuiTen", "arrow").gameObject;
+            hp.PartVisible = Ui.Button(part.transform, "PartLock", null, hp.OnClickBtnPartVisible).gameObject;
+            hp.BgStar = Ui.Image(part.transform, "BgStar", "star_bg").gameObject;
+            hp.ImgComplete = Ui.Image(part.transform, "ImgComplete", "complete").gameObject;
+            hp.ImgComplete.SetActive(false);
+            hp.Star = Stars(part.transform);
+            hm.PartPrefab = part;
+
+            var report = Prefab("PartReport");
+            var pr = report.AddComponent<PartReport>();
+            Ui.Image(report.transform, "Bg", "part_bg");
+            Ui.Button(report.transform, "BtnReport", "Kết quả", pr.OnclickPartReport);
+            pr.textNumber = Ui.Label(report.transform, "Number", "");
+            pr.btnVisible = Ui.Image(report.transform, "ReportLock", "icon_lock").gameObject;
+            pr.imgComplete = Ui.Image(report.transform, "ImgComplete", "complete").gameObject;
+            pr.imgComplete.SetActive(false);
+            pr.Star = Stars(report.transform);
+            hm.PartReportPrefab = report;
+
+            var warning = Prefab("PopupWarningKQHT");
+            var canhBao = warning.AddComponent<PanelPopUpCanhBaoHocTap>();
+            Ui.Label(warning.transform, "Text", "Con chưa học xong bài này. Con có muốn rời đi không?");
+            Ui.Button(warning.transform, "BtnRoiDi", "Rời đi", canhBao.OnClickRoiDi);
+            Ui.Button(warning.transform, "BtnHocTiep", "Học tiếp", canhBao.DestroyObject);
+            hm.PanelPopupWarrningKQHTPrefab = warning;
+
             var thongBao = Prefab("PopUpThongBao");
             var tb = thongBao.AddComponent<PanelPopUpThongBaoUnLock>();
             tb.popUp1 = Ui.Node(thongBao.transform, "PopUp1");
@@ -238,6 +274,29 @@ namespace Example
             tb.popUp2 = Ui.Node(thongBao.transform, "PopUp2");
             tb.popUp2.SetActive(false);
             hm.PanelPopUpPanelThongBao = thongBao;
+            hp.PanelPopUpPanelThongBao = thongBao;
+
+            var toCategory = Prefab("PopUpToCategory");
+            var notify = toCategory.AddComponent<CategoryPopUpNotifyLocked>();
+            Ui.Label(toCategory.transform, "Text", "Bài học này đang khoá. Con hãy vào Thư viện để học thêm nhé!");
+            Ui.Button(toCategory.transform, "BtnClose", "Đóng", notify.OnClickClosePanel);
+            Ui.Button(toCategory.transform, "BtnToCategory", "Vào Thư viện", notify.OnClickToCategory);
+            foreach (var l in new[] { lessonButton, activity })
+            {
+                l.GetComponent<Home_Lesson>().PanelPopUpPanelThongBao = thongBao;
+                l.GetComponent<Home_Lesson>().panelToCategory = toCategory;
+            }
+        }
+
+        /// <summary>Stars: [0] background, [1] the three stars (hidden until earned).</summary>
+        static GameObject Stars(Transform parent)
+        {
+            var star = Ui.Node(parent, "Star");
+            Ui.Image(star.transform, "StarBg", "star_bg");
+            var three = Ui.Node(star.transform, "Stars");
+            for (int i = 1; i <= 3; i++) Ui.Image(three.transform, "Star" + i, "star").gameObject.SetActive(false);
+            three.SetActive(false);
+            return star;
         }
 
         static void LessonFields(GameObject button, HomeManager hm)

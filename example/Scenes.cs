@@ -12,6 +12,8 @@ namespace Example
         {
             Player.RegisterScene("Login", BuildLogin);
             Player.RegisterScene("Home", HomeScene.Build);
+            Player.RegisterScene("Game", GameScene.Build);
+            Player.RegisterScene("PartRating", GameScene.BuildPartRating);
         }
 
         /// <summary>Email sign-in: the email step, then the password step (GlobalSignUpPass).</summary>
@@ -36,6 +38,29 @@ namespace Example
             Ui.Button(passGo.transform, "BtnBack", "Quay lại", pass.OnClickBack);
             pass.panelSigUp = email.gameObject;
             email.panelPassword = pass;
+
+            // the reminder scheduler, kept across scenes; its series as a scene file would hold them
+            var reminders = Ui.Node(null, "Reminders");
+            reminders.SetActive(false);
+            var push = reminders.AddComponent<CasePushNotificationCtrls>();
+            Ui.Set(push, "manager", reminders.AddComponent<NotificationSamples.GameNotificationsManager>());
+            string[][] series =
+            {
+                new[] { "Chào mừng con!", "Đăng nhập để bắt đầu học nhé." },
+                new[] { "Bài học đầu tiên đang chờ con", "Cùng học phần 1 của bài 1 nào!" },
+                new[] { "Con sắp xong phần 1 rồi", "Hoàn thành phần 1 để nhận sao nhé." },
+                new[] { "Phần 2 đang chờ con", "Cùng học tiếp phần 2 nào!" },
+                new[] { "Chỉ còn phần 3 thôi", "Học nốt phần 3 để xong bài 1 nhé." },
+                new[] { "Học không giới hạn", "Đăng ký VIP để mở khoá tất cả bài học." },
+                new[] { "Chúc mừng con đã là VIP", "Tất cả bài học đã mở, cùng học nhé!" },
+            };
+            for (int i = 0; i < series.Length; i++)
+                push.userNotificationAll.userNotifications.Add(new UserNotification
+                {
+                    id = (i + 1) * 100,
+                    notificationDetails = new[] { new NotificationDetails { title = series[i][0], subTitle = "", content = series[i][1] } }
+                });
+            reminders.SetActive(true);
 
             var reset = Ui.Node(canvas, "PanelResetPass");
             reset.SetActive(false);

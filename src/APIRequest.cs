@@ -105,14 +105,66 @@ public class APIRequest
         if (IsOk(res))
         {
             dataPart = res["data"].ToObject<DataPart>();
+            RecordParts(LessonAndPartIdentity.partIdentity, dataPart.parts);
         }
         callback(IsOk(res));
     }
 
     /// <summary>
-    /// The steps of a part: dataListGame, and each step's data in dicData by step id.
+    /// The parts of another lesson (the next one), kept in LessonAndPartIdentity.partIdentityNgam
+    /// so their steps can download in the background; dataPart stays as it is.
+    /// </summary>
+    public IEnumerator ApiGetListPartNgam(int idLesson, string gender, string subUnSub, string platform,
+        string deviceId, string userId, Action<int, bool> callback)
+    {
+        JObject res = null;
+        yield return Request("parts", Form("lessonId", idLesson.ToString(), "gender", gender, "sub", subUnSub,
+            "platform", platform, "deviceId", deviceId, "userId", userId), r => res = r);
+        if (IsOk(res))
+        {
+            LessonAndPartIdentity.partIdentityNgam.Clear();
+            RecordParts(LessonAndPartIdentity.partIdentityNgam, res["data"].ToObject<DataPart>().parts);
+        }
+        callback(idLesson, IsOk(res));
+    }
+
+    private static void RecordParts(List<PartResourcesStatus> list, List<PartItem> parts)
+    {
+        foreach (PartItem part in parts)
+        {
+            if (!list.Exists(p => p.partIdentity == part.id))
+            {
+                list.Add(new PartResourcesStatus { partIdentity = part.id });
+            }
+        }
+    }
+
+    /// <summary>
+    /// The steps of a part: dataListGame, each step's data in dicData by step id, and the step ids
+    /// in the part's LessonAndPartIdentity entry.
     /// </summary>
     public async UniTask<bool> TaskGetListGame(int idPart, string gender, string subUnSub, string platform,
+        string deviceId, string userId)
+    {
+        DataListGame games = await FetchGames(idPart, gender, subUnSub, platform, deviceId, userId);
+        if (games != null)
+        {
+            dataListGame = games;
+        }
+        return games != null;
+    }
+
+    /// <summary>
+    /// The steps of a part fetched in the background: dicData and the part's step ids, as
+    /// TaskGetListGame, leaving dataListGame as it is.
+    /// </summary>
+    public async UniTask<bool> TaskGetListGameNgam(int idPart, string gender, string subUnSub, string platform,
+        string deviceId, string userId)
+    {
+        return await FetchGames(idPart, gender, subUnSub, platform, deviceId, userId) != null;
+    }
+
+    private async UniTask<DataListGame> FetchGames(int idPart, string gender, string subUnSub, string platform,
         string deviceId, string userId)
     {
         WWWForm form = Form("partId", idPart.ToString(), "gender", gender, "sub", subUnSub, "platform", platform,
@@ -124,14 +176,21 @@ public class APIRequest
             JObject res = Parse("games", www);
             if (!IsOk(res))
             {
-                return false;
+                return null;
             }
-            dataListGame = res["data"].ToObject<DataListGame>();
-            foreach (Data game in dataListGame.games)
+            DataListGame games = res["data"].ToObject<DataListGame>();
+            foreach (Data game in games.games)
             {
                 dicData[game.id.ToString()] = game;
             }
-            return true;
+            PartResourcesStatus part = LessonAndPartIdentity.partIdentity.Find(p => p.partIdentity == idPart)
+                                       ?? LessonAndPartIdentity.partIdentityNgam.Find(p => p.partIdentity == idPart);
+            if (part != null)
+            {
+                part.listStepsId = games.games.ConvertAll(g => g.id);
+                part.statusDoneDataPart = true;
+            }
+            return games;
         }
     }
 
@@ -189,6 +248,12 @@ public class APIRequest
     {
         yield return Request("log/report", Form("id1", id1, "id2", id2, "lessonId", idLesson, "partId", idPart,
             "stepId", idStep, "code", code), r => { });
+    }
+
+    public IEnumerator ApiSaveLogDownloadError(string userId, string deviceId, string content, string error)
+    {
+        yield return Request("log/download-error", Form("userId", userId, "deviceId", deviceId, "content", content,
+            "error", error), r => { });
     }
 
     private static WWWForm Form(params string[] fields)

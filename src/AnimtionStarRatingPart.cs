@@ -9,4 +9,17 @@ public class AnimtionStarRatingPart : MonoBehaviour
     /// Stars earned, 1 to 3; set before the scene loads.
     /// </summary>
     public static int NumberStar;
+
+    /// <summary>
+    /// The three stars; the first NumberStar of them show.
+    /// </summary>
+    public GameObject[] stars;
+
+    void Start()
+    {
+        for (int i = 0; i < stars.Length; i++)
+        {
+            stars[i].SetActive(i < NumberStar);
+        }
+    }
 }

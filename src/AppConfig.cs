@@ -15,6 +15,11 @@ public class AppConfig
     /// </summary>
     public int indexSessionSelected = -1;
 
+    /// <summary>
+    /// True in test builds: the Game scene shows its cheat button that skips to the next step.
+    /// </summary>
+    public bool mAllowNextGame = false;
+
     public static AppConfig GetInstance()
     {
         if (instance == null)

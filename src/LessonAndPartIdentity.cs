@@ -6,4 +6,10 @@ using System.Collections.Generic;
 public class LessonAndPartIdentity
 {
     public static List<PartResourcesStatus> partIdentity = new List<PartResourcesStatus>();
+
+    /// <summary>
+    /// The parts of the next lesson, fetched in the background while the last part of this one is
+    /// played.
+    /// </summary>
+    public static List<PartResourcesStatus> partIdentityNgam = new List<PartResourcesStatus>();
 }

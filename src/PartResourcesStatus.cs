@@ -16,4 +16,7 @@ public class PartResourcesStatus
 
     /// <summary>True once the steps' audio, video and packs are downloaded.</summary>
     public bool statusDoneResources;
+
+    /// <summary>True when the part is played in a live class (its scores are not uploaded).</summary>
+    public bool isLiveClass;
 }

@@ -691,8 +691,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
    gameRoot.GetChild(0).gameObject.SetActive(false);
    SoundManager.instance.StopfxSource();
 
-   CategoryDetailController categoryDetailController = this as CategoryDetailController;
-   StartCoroutine(categoryDetailController.OnGameEnded());
+   StartCoroutine("OnGameEnded"); // CategoryDetailController.OnGameEnded, by name while that class is out of the build
    return;
   }
   if (HomeManager.instance.part_Code == "L1U01B01P01") {
@@ -749,8 +748,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
    mExtraPlaceholder.transform.GetChild(0).gameObject.SetActive(false);
    SoundManager.instance.StopfxSource();
 
-   CategoryDetailController categoryDetailController = this as CategoryDetailController;
-   StartCoroutine(categoryDetailController.OnGameEnded());
+   StartCoroutine("OnGameEnded"); // CategoryDetailController.OnGameEnded, by name while that class is out of the build
    return;
   }
   OnPartEnded();

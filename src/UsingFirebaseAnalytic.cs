@@ -78,6 +78,15 @@ public class UsingFirebaseAnalytic
     }
 
     /// <summary>
+    /// A game file failed to download: its URL, the HTTP code and the error text.
+    /// </summary>
+    public void DowloadFileError(string content, int code, string error)
+    {
+        FirebaseAnalytics.LogEvent("download_file_error", new Parameter("content", content),
+            new Parameter("code", code), new Parameter("error", error));
+    }
+
+    /// <summary>
     /// Logs an event by name with the given parameters (none when content is null).
     /// </summary>
     public void TriggerEvents(string eventName, Dictionary<string, string> content)

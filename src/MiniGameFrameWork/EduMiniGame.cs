@@ -319,8 +319,7 @@ namespace MiniGameFrameWork
 
             // Answers arriving within 0.35 s of the play timer's reset are dropped. This swallows
             // a double tap that lands just after a turn change, since NotifyGameTurn sets
-            // mTimePlayCounter to 0 for choose and pairing rules. The counter only advances when
-            // mLimitTime > 0, so with no limit it stays at 0 and every answer returns here.
+            // mTimePlayCounter to 0 for choose and pairing rules.
             if (mTimePlayCounter <= 0.35f)
             {
                 return;
@@ -780,6 +779,11 @@ namespace MiniGameFrameWork
 
                         UpdateCountdownSlider();
                     }
+                }
+                else if (mGameState == GameState.State_GamePlay)
+                {
+                    // Untimed games count play time too, so answers pass the 0.35 s input guard.
+                    mTimePlayCounter += Time.deltaTime;
                 }
 
                 if (mIsTutShowed == false)

@@ -57,6 +57,37 @@ namespace LearnServer
                 return Json(new { resultCode = 1, data = units, profile = user?.Profile() });
             });
 
+            app.MapPost("/api/parts", (HttpRequest req) =>
+            {
+                var lesson = state.Parts[(string)req.Form["lessonId"]];
+                return lesson == null ? Json(new { resultCode = 0, message = "Không có bài học này" }) : Json(new { resultCode = 1, data = lesson });
+            });
+
+            app.MapPost("/api/games", (HttpRequest req) =>
+            {
+                var steps = state.Steps[(string)req.Form["partId"]];
+                return steps == null ? Json(new { resultCode = 0, message = "Không có phần học này" }) : Json(new { resultCode = 1, data = new { games = steps } });
+            });
+
+            app.MapPost("/api/points", (HttpRequest req) =>
+            {
+                var f = req.Form;
+                var user = state.UserByProfile(f["profileId"]);
+                if (user == null || user.token != f["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
+                string lessonId = f["lessonId"];
+                var lessonParts = ((JArray)state.Parts[lessonId]?["parts"] ?? new JArray()).Select(p => (string)p["id"]);
+                user.KeepPoint(f["levelId"], f["unitId"], lessonId, f["partId"], float.Parse(f["point"], System.Globalization.CultureInfo.InvariantCulture), lessonParts);
+                return Json(new { resultCode = 1, message = "Đã lưu điểm" });
+            });
+
+            app.MapPost("/api/log/{kind}", (string kind, HttpRequest req) =>
+            {
+                var entry = new JObject { ["kind"] = kind };
+                foreach (var field in req.Form) entry[field.Key] = field.Value.ToString();
+                state.Logs.Add(entry);
+                return Json(new { resultCode = 1, message = "OK" });
+            });
+
             // files of the static domains (thumbnails, theme images, packs); missing art is a blank image
             var files = Path.Combine(dataDir, "files");
             app.MapGet("/{**path}", (string path) =>
@@ -64,7 +95,8 @@ namespace LearnServer
                 var full = Path.GetFullPath(Path.Combine(files, path ?? ""));
                 if (full.StartsWith(Path.GetFullPath(files)) && File.Exists(full)) return Results.File(full);
                 var ext = Path.GetExtension(full).ToLowerInvariant();
-                return ext == ".png" || ext == ".jpg" ? Results.File(BlankPng, "image/png") : Results.NotFound();
+                if (ext == ".png" || ext == ".jpg") return Results.File(BlankPng, "image/png");
+                return ext == ".mp4" ? Results.File(new byte[16], "video/mp4") : Results.NotFound();
             });
             return app;
         }

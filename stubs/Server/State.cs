@@ -1,5 +1,6 @@
 // Stand-in of the app's web server: its state, in memory, seeded from the JSON files of data/.
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -13,6 +14,12 @@ namespace LearnServer
         /// <summary>Units (with their lessons and activities) by server level id.</summary>
         public JObject Units;
         public JObject Config;
+        /// <summary>Each lesson's info and parts, by lesson id.</summary>
+        public JObject Parts;
+        /// <summary>Each part's steps (the app's game data), by part id.</summary>
+        public JObject Steps;
+        /// <summary>Logs the app sends (reports, download errors), newest last.</summary>
+        public List<JObject> Logs = new List<JObject>();
 
         public static State Load(string dataDir)
         {
@@ -22,7 +29,9 @@ namespace LearnServer
                 Users = Read("users.json").ToObject<List<User>>(),
                 Levels = (JArray)Read("levels.json"),
                 Units = (JObject)Read("units.json"),
-                Config = (JObject)Read("config.json")
+                Config = (JObject)Read("config.json"),
+                Parts = (JObject)Read("parts.json"),
+                Steps = (JObject)Read("steps.json")
             };
         }
 
@@ -41,6 +50,25 @@ namespace LearnServer
         public JObject levelInfos = new JObject();
 
         public object Profile() => new { data = new { levelInfos } };
+
+        /// <summary>
+        /// Keeps a part's point; when every part of the lesson has one, the lesson is finished with
+        /// the mean of its parts' points.
+        /// </summary>
+        public void KeepPoint(string levelId, string unitId, string lessonId, string partId, float point, IEnumerable<string> lessonParts)
+        {
+            var level = (JObject)(levelInfos[levelId] ??= JObject.FromObject(new
+            {
+                isFinishedLevel = false, lessonFinished = new string[0], lessonPoints = new { }, partPoints = new { }, unitPoints = new { }
+            }));
+            level["partPoints"][partId] = point;
+            var points = lessonParts.Select(p => level["partPoints"][p]).ToList();
+            if (points.Any(p => p == null)) return;
+            level["lessonPoints"][lessonId] = points.Average(p => (float)p);
+            var finished = (JArray)level["lessonFinished"];
+            if (!finished.Any(f => (string)f == lessonId)) finished.Add(lessonId);
+            level["unitPoints"][unitId] = level["lessonPoints"].Count();
+        }
     }
 
     public class Device

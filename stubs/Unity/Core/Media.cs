@@ -229,6 +229,7 @@ namespace UnityEngine
 
     public static class Caching { public static bool ClearCache() => true; }
 
+    /// <summary>A downloaded pack: its file lists the asset names it holds; each asset is a prefab the host registered.</summary>
     public class AssetBundle : Object
     {
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
@@ -236,12 +237,13 @@ namespace UnityEngine
         public static void RegisterAsset(string assetName, Object asset) => assets[assetName] = asset;
         static readonly List<AssetBundle> loaded = new List<AssetBundle>();
         public string path;
+        List<string> names = new List<string>();
 
         public static AssetBundle LoadFromFile(string path)
         {
             if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
             if (loaded.Any(b => b.path == path)) { Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded."); return null; }
-            var b = new AssetBundle { path = path, _name = Path.GetFileName(path) };
+            var b = new AssetBundle { path = path, _name = Path.GetFileName(path), names = File.ReadAllLines(path).Select(l => l.Trim()).ToList() };
             loaded.Add(b);
             return b;
         }
@@ -253,7 +255,8 @@ namespace UnityEngine
         }
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-        public Object LoadAsset(string name, Type type) => assets.TryGetValue(name, out var a) && type.IsInstanceOfType(a) ? a : null;
+        /// <summary>The asset the host registered under the name, when this pack (a list of asset names) holds it.</summary>
+        public Object LoadAsset(string name, Type type) => names.Contains(name) && assets.TryGetValue(name, out var a) && type.IsInstanceOfType(a) ? a : null;
         public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {

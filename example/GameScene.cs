@@ -1,0 +1,121 @@
+// The host's part: the "Game" scene where a part's steps play (StatusManagerWhilePlayingGame), its
+// prefabs (the quit panel, the video step), the "MiniGame" pack asset (a multiple-choice mini game),
+// and the "PartRating" scene with the part's stars.
+using System.Collections.Generic;
+using System.Linq;
+using MiniGameFrameWork;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+
+namespace Example
+{
+    public static class GameScene
+    {
+        public static void Build()
+        {
+            var prefabs = Ui.Node(null, "Prefabs");
+            prefabs.SetActive(false);
+
+            var managerGo = Ui.Node(null, "GameManager");
+            managerGo.SetActive(false);
+            var game = managerGo.AddComponent<StatusManagerWhilePlayingGame>();
+            var loading = managerGo.AddComponent<LoadingPanelController>();
+            game.loadingPanelController = loading;
+            game.customSpeechRecognizer = managerGo.AddComponent<CustomSpeechRecognizer>();
+            loading.gameplayController = game;
+
+            var canvas = Ui.Canvas("GameCanvas");
+            canvas.gameObject.tag = "PanelGamePlay";
+            game.gameRoot = Ui.Node(canvas, "GameRoot").transform;
+            game.canvas_2 = Ui.Node(canvas, "Canvas2").transform;
+            game.buttonPause = Ui.Button(canvas, "BtnPause", "Tạm dừng", null).gameObject;
+            game.mCheatNextBtn = Ui.Button(canvas, "BtnCheatNext", "Bỏ qua", null).gameObject;
+            var panel = Ui.Node(canvas, "PanelLoading").AddComponent<PanelLoading>();
+            panel._slider = Ui.Add<Slider>(panel.transform, "Slider");
+            panel.textLoading = Ui.Label(panel.transform, "TextLoading", "");
+            loading.panelLoading = panel;
+            game.mDefaultCamera = Ui.Node(null, "DefaultCamera", typeof(Camera));
+            game.mDefaultCanvas = canvas.gameObject;
+            game.PanelLiveClass = Ui.Node(null, "PanelLiveClass", typeof(LiveClassController));
+            game.PanelLiveClass.SetActive(false);
+            game.videoTexture = new RenderTexture(1280, 720, 0);
+
+            var quit = Ui.Node(prefabs.transform, "PanelQuit", typeof(Canvas));
+            quit.tag = "PanelQuit";
+            Ui.Label(quit.transform, "Text", "Con có muốn dừng học không?");
+            Ui.Button(quit.transform, "BtnContinue", "Học tiếp", () => { HomeManager.instance.OnClickPauseGame(); game.OnStepResume(); });
+            Ui.Button(quit.transform, "BtnQuit", "Thoát", () => { HomeManager.instance.OnClickPauseGame(); game.OnClickQuitGame(); });
+            game.panelQuitPrefab = quit;
+
+            // a video step: kept inactive until the part reaches it
+            var video = Ui.Node(prefabs.transform, "VideoGame");
+            video.SetActive(false);
+            video.tag = "Video";
+            var videoGame = video.AddComponent<VideoGame>();
+            Ui.Node(video.transform, "Video", typeof(VideoPlayer), typeof(ChildVideo));
+            videoGame.buttonSkip = Ui.Button(video.transform, "BtnSkip", "Bỏ qua", null);
+            game.GameType = new List<GameObject>(new GameObject[8]);
+            game.GameType[(int)eGamePlatform.G_PLATFORM_VIDEO] = video;
+
+            AssetBundle.RegisterAsset("MiniGame", MiniGame(prefabs.transform));
+            managerGo.SetActive(true);
+        }
+
+        /// <summary>Two turns: a question and two answers each; an answer is a button.</summary>
+        static GameObject MiniGame(Transform prefabs)
+        {
+            var root = Ui.Node(prefabs, "MiniGame");
+            var edu = root.AddComponent<EduMiniGame>();
+            edu.mGameRuleType = eGameRuleType.GAME_RULE_CHOOSE_CORRECT_OBJ;
+            edu.mScoreType = eGameScoreType.GAME_RULE_CHOOSE_CORRECT_OBJ;
+            edu.mTotalTurn = edu.mTotalBaseScore = 2;
+            edu.mListTurnContents = new List<string> { "Hello", "Red" };
+            edu.mEndingPhaseDuration = 1;
+            edu.mTimeToShowQuestion = edu.mTimeToShowGuilding = edu.mTimeToShowTut = 60;
+            edu.mLeftCountdown = Ui.Add<Slider>(root.transform, "LeftCountdown");
+            edu.mRightCountdown = Ui.Add<Slider>(root.transform, "RightCountdown");
+
+            var intro = Ui.Node(root.transform, "Intro").AddComponent<ActionSequence>();
+            intro.tag = "MGame_GP_Object";
+            intro.mRunOnState = GameState.State_Intro;
+            intro.mDelay = new DelayActionAttribute { mDelayTime = 1 };
+            intro.mStartPlayWhenDone = true;
+
+            Turn(root.transform, 1, "Câu 1: Which one means \"Xin chào\"?", ("Hello", true), ("Goodbye", false));
+            Turn(root.transform, 2, "Câu 2: Which colour is \"màu đỏ\"?", ("Blue", false), ("Red", true));
+            return root;
+        }
+
+        static void Turn(Transform root, int turn, string question, params (string text, bool correct)[] answers)
+        {
+            var q = Ui.Node(root, "Question" + turn).AddComponent<ActionSequence>();
+            q.mTurn = turn;
+            Ui.Label(q.transform, "Text", question);
+            q.gameObject.SetActive(turn == 1);
+            int n = 0;
+            foreach (var (text, correct) in answers)
+            {
+                var a = Ui.Node(root, "Answer" + turn + (char)('A' + n++), typeof(Image), typeof(Button)).AddComponent<ActionSequence>();
+                a.mTurn = turn;
+                a.mIsCorrect = correct;
+                Ui.Label(a.transform, "Text", text);
+                a.GetComponent<Button>().onClick.AddListener(a.OnClick);
+                a.gameObject.SetActive(turn == 1);
+            }
+        }
+
+        /// <summary>The stars of the part just played.</summary>
+        public static void BuildPartRating()
+        {
+            var canvas = Ui.Canvas("PartRatingCanvas");
+            var rating = Ui.Node(canvas, "PanelRatingPart");
+            rating.tag = "PanelRatingPart";
+            rating.SetActive(false);
+            var stars = rating.AddComponent<AnimtionStarRatingPart>();
+            Ui.Label(rating.transform, "Text", "Giỏi lắm!");
+            stars.stars = new[] { 1, 2, 3 }.Select(i => Ui.Image(rating.transform, "Star" + i, "star").gameObject).ToArray();
+            rating.SetActive(true);
+        }
+    }
+}
