@@ -270,8 +270,11 @@ namespace Example
             var tb = thongBao.AddComponent<PanelPopUpThongBaoUnLock>();
             tb.popUp1 = Ui.Node(thongBao.transform, "PopUp1");
             tb.popUp1.SetActive(false);
-            tb.textPopUp1 = Ui.Label(tb.popUp1.transform, "Text", "");
+            tb.textPopUp1 = Ui.Label(tb.popUp1.transform, "Text", "Con hãy học xong bài trước để mở khoá bài này nhé!");
+            Ui.Button(tb.popUp1.transform, "BtnClose", "Đóng", tb.OnClickClose);
             tb.popUp2 = Ui.Node(thongBao.transform, "PopUp2");
+            Ui.Label(tb.popUp2.transform, "Text", "Bài học này dành cho tài khoản VIP. Bố mẹ hãy đăng ký để mở khoá cho con nhé!");
+            Ui.Button(tb.popUp2.transform, "BtnClose", "Đóng", tb.OnClickClose);
             tb.popUp2.SetActive(false);
             hm.PanelPopUpPanelThongBao = thongBao;
             hp.PanelPopUpPanelThongBao = thongBao;
@@ -310,7 +313,7 @@ namespace Example
             hl.StarEnable = Ui.Node(hl.LockAndStar.transform, "StarEnable");
             for (int i = 1; i <= 3; i++) Ui.Image(hl.StarEnable.transform, "Star" + i, "star").gameObject.SetActive(false);
             hl.StarEnable.SetActive(false);
-            Ui.Image(hl.LockAndStar.transform, "Lock", "icon_lock");
+            Ui.Button(hl.LockAndStar.transform, "Lock", null, hl.OnClickLessonUnLock).GetComponent<Image>().sprite = Resources.Load<Sprite>("icon_lock");
             hl.lockOrPhone = Ui.Image(button.transform, "LockOrPhone", "icon_phone").gameObject;
             hl.lockOrPhone.SetActive(false);
         }

@@ -2675,7 +2675,8 @@ public class HomeManager : MonoBehaviour
         indexMove = Mathf.Clamp(indexMove, 0, countChild - 1);
 
         PanelLevel.SetActive(false);
-        PanelUnit.SetActive(true);
+        // The map stays hidden behind an open part list, so Escape there goes back, not quits.
+        PanelUnit.SetActive(!PanelPart.activeSelf);
 
         if (indexMove >= 0)
         {

@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,6 +34,7 @@ namespace Tests
                     File.WriteAllText(Path.Combine(serverData, Path.GetFileName(f)),
                         seed(Path.GetFileName(f), JToken.Parse(File.ReadAllText(f))).ToString());
             }
+            FreshStatics();
             server = LearnServer.ServerApp.Build("http://127.0.0.1:0", serverData);
             server.StartAsync().GetAwaiter().GetResult();
             Application.persistentDataPath = dataDir;
@@ -41,11 +43,45 @@ namespace Tests
             Example.Program.Start(new Uri(server.Urls.First()).Authority);
         }
 
+        static System.Collections.Generic.List<(System.Reflection.FieldInfo field, object value)> initialStatics;
+
+        /// <summary>
+        /// Puts the app's static fields back as a new process starts them (a fresh instance where
+        /// the field starts with one), so each run is a program started anew.
+        /// </summary>
+        static void FreshStatics()
+        {
+            initialStatics ??= typeof(HomeManager).Assembly.GetTypes()
+                .Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                .Select(f => (f, f.GetValue(null))).ToList();
+            foreach (var (field, value) in initialStatics)
+                field.SetValue(null, value == null || value is string || value.GetType().IsValueType
+                    ? value : Activator.CreateInstance(value.GetType(), nonPublic: true));
+        }
+
         /// <summary>Signs the seeded user in and lets Home load.</summary>
         public AppRun SignIn() => Do("type InputEmail be.an@example.com", "click BtnNext", "type InputPassword hoctienganh", "click BtnLogin", "wait 3");
 
+        /// <summary>Posts a form to the server stand-in's API, as the app does, and parses the answer.</summary>
+        public JObject Api(string path, params (string, string)[] form)
+        {
+            using var http = new System.Net.Http.HttpClient();
+            var content = new System.Net.Http.FormUrlEncodedContent(form.Select(f => new System.Collections.Generic.KeyValuePair<string, string>(f.Item1, f.Item2)));
+            return JObject.Parse(http.PostAsync(server.Urls.First() + "/api/" + path, content).Result.Content.ReadAsStringAsync().Result);
+        }
+
         /// <summary>The screen's lines whose path contains the text.</summary>
         public string[] Lines(string pathPart) => Screen.Split('\n').Where(l => l.Split("  [")[0].Contains(pathPart)).ToArray();
+
+        /// <summary>Lets the app run until the screen shows the path (a minute at most).</summary>
+        public AppRun WaitFor(string path)
+        {
+            for (int i = 0; i < 600 && !Screen.Contains(path); i++) Player.Wait(0.1f);
+            Assert.True(Screen.Contains(path), "the screen never showed " + path + "\n" + Log);
+            return this;
+        }
 
         /// <summary>Runs the typed commands in order.</summary>
         public AppRun Do(params string[] commands)

@@ -1,0 +1,102 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class LessonTests
+    {
+        static AppRun OpenFirstLesson() => new AppRun().SignIn().Do("click BtnCloseIntro", "click LessonButton[1]", "wait 3");
+
+        /// <summary>Answers the part's mini game (after its video, if any) until the rating shows.</summary>
+        static AppRun PlayPart(AppRun app) =>
+            app.WaitFor("Answer1A").Do("wait 2", "click Answer1A").WaitFor("Answer2B").Do("wait 1", "click Answer2B").WaitFor("PanelRatingPart");
+
+        /// <summary>Lets the rating pass and the part list come back.</summary>
+        static AppRun BackToParts(AppRun app)
+        {
+            for (int i = 0; i < 300 && SceneManager.GetSceneByName("PartRating").isLoaded; i++) app.Do("wait 0.1");
+            return app;
+        }
+
+        static JToken Progress(AppRun app) =>
+            app.Api("units", ("levelId", "24"), ("profileId", "2001"))["profile"]["data"]["levelInfos"]["24"];
+
+        [Fact]
+        public void AnOpenLessonListsItsPartsWithTheFirstOpenAndALockedOneSaysSo()
+        {
+            using var app = new AppRun().SignIn().Do("click BtnCloseIntro", "click Lock[1]");
+            Assert.Contains("PopUp2/Text", app.Screen);
+            app.Do("click BtnClose", "click LessonButton[1]", "wait 3");
+
+            Assert.Contains(app.Lines("PanelPart/NameLesson"), l => l.EndsWith("\"Hello!\""));
+            Assert.Contains(app.Lines("PanelPart/DesLesson"), l => l.EndsWith("\"Bài học: Xin chào!\""));
+            Assert.Equal(new[] { "Nghe và xem", "Luyện tập", "Thử thách" }, app.Lines("Part(Clone)/Name").Select(l => l.Split('"')[1]).ToArray());
+            Assert.Equal(new[] { "1", "2", "3" }, app.Lines("Part(Clone)/Number").Select(l => l.Split('"')[1]).ToArray());
+            Assert.Equal(2, app.Lines("PartLock").Length);
+        }
+
+        [Fact]
+        public void APlayedPartIsRatedItsScoreKeptAndTheNextPartOpens()
+        {
+            using var app = OpenFirstLesson();
+            app.Do("click BtnPart[1]", "wait 2");
+            Assert.True(SceneManager.GetSceneByName("Game").isLoaded);
+            PlayPart(app).Do("wait 1");
+            Assert.Equal(3, app.Lines("PanelRatingPart/Star").Length);
+            Assert.Equal(100f, (float)Progress(app)["partPoints"]["10011"]);
+
+            BackToParts(app).Do("wait 1");
+            Assert.Equal(3, app.Lines("Part(Clone)/Star/Stars/Star").Length);
+            Assert.Single(app.Lines("PartLock"));
+        }
+
+        [Fact]
+        public void PauseFreezesThePartContinueResumesAndQuitReturnsToTheParts()
+        {
+            using var app = OpenFirstLesson();
+            app.Do("click BtnPart[1]", "wait 2", "click BtnPause");
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Contains("PanelQuit(Clone)/BtnQuit", app.Screen);
+
+            app.Do("click BtnContinue");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.DoesNotContain("PanelQuit", app.Screen);
+
+            app.Do("click BtnPause", "click BtnQuit", "wait 1");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(SceneManager.GetSceneByName("Game").isLoaded);
+            Assert.Equal(3, app.Lines("Part(Clone)/Name").Length);
+        }
+
+        [Fact]
+        public void LeavingAnUnfinishedFirstLessonWarnsThenGoesBackToTheMap()
+        {
+            using var app = OpenFirstLesson();
+            app.Do("key Escape", "wait 1");
+            Assert.Contains("PopupWarningKQHT(Clone)/BtnRoiDi", app.Screen);
+
+            app.Do("click BtnRoiDi", "wait 3");
+            Assert.True(HomeManager.instance.PanelUnit.activeSelf);
+            Assert.False(HomeManager.instance.PanelPart.activeSelf);
+        }
+
+        [Fact]
+        public void AfterTheLessonsLastPartTheLessonIsFinishedAndTheNextOpensOnTheMap()
+        {
+            using var app = OpenFirstLesson();
+            app.Do("click BtnPart[1]");
+            for (int part = 1; part <= 3; part++) BackToParts(PlayPart(app));
+            app.Do("wait 1");
+
+            Assert.Contains("1001", Progress(app)["lessonFinished"].Select(x => (string)x));
+            var lessons = HomeManager.instance.listLesson.Select(l => l.GetComponent<Home_Lesson>()).ToArray();
+            Assert.Equal(3, lessons[0].StarEnable.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+            Assert.False(lessons[1].LockAndStar.activeSelf);
+            Assert.True(HomeManager.instance.PanelPart.activeSelf);
+            Assert.False(HomeManager.instance.PanelUnit.activeSelf);
+        }
+    }
+}
