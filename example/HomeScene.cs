@@ -168,8 +168,6 @@ namespace Example
             hm.PanelUpdatePopup = Off("PanelUpdatePopup");
             hm.PanelListLiveClass = Off("PanelListLiveClass");
             hm.PanelListLiveClass.AddComponent<LiveClassController>();
-            hm.PanelPopUpUserFree = Off("PanelPopUpUserFree");
-            hm.PanelPopUpUserFree.AddComponent<PanelPopUpUserFree>();
             hm.popupJoinLiveClassNow = Off("PopupJoinLiveClassNow");
             hm.Loadding1 = Ui.Image(home, "Loadding1", "loading").gameObject;
             hm.Loadding1.SetActive(false);
@@ -247,6 +245,11 @@ namespace Example
             hp.ImgComplete.SetActive(false);
             hp.Star = Stars(part.transform);
             hm.PartPrefab = part;
+
+            var userFree = Prefab("PopUpUserFree", typeof(Image), typeof(PanelPopUpUserFree));
+            Ui.Label(userFree.transform, "Text", "Hôm nay con đã học đủ phần học mới. Hẹn con ngày mai, hoặc bố mẹ đăng ký VIP để học tiếp nhé!");
+            Ui.Button(userFree.transform, "BtnClose", "Đóng", () => UnityEngine.Object.Destroy(userFree));
+            hm.PanelPopUpUserFree = userFree;
 
             var report = Prefab("PartReport");
             var pr = report.AddComponent<PartReport>();

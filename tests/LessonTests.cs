@@ -98,5 +98,18 @@ namespace Tests
             Assert.True(HomeManager.instance.PanelPart.activeSelf);
             Assert.False(HomeManager.instance.PanelUnit.activeSelf);
         }
+    
+        [Fact]
+        public void AFreeUserPastTheDaysNewPartsGetsTheFreeUserNoticeInsteadOfThePart()
+        {
+            using var app = new AppRun().SignIn();
+            PlayerPrefs.SetInt("IndexPartMax25", 2);
+            PlayerPrefs.SetString("TimeUnlockPart25", System.DateTime.Now.Date.ToString());
+            app.Do("click BtnCloseIntro", "click BtnLevel", "wait 1", "click BtnDoiTuongHoc", "click Level2", "wait 3",
+                "click LessonButton[1]", "wait 3", "click BtnPart[1]", "wait 2");
+
+            Assert.Contains("PopUpUserFree(Clone)/Text", app.Screen);
+            Assert.False(SceneManager.GetSceneByName("Game").isLoaded);
+        }
     }
 }
