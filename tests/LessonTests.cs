@@ -111,5 +111,14 @@ namespace Tests
             Assert.Contains("PopUpUserFree(Clone)/Text", app.Screen);
             Assert.False(SceneManager.GetSceneByName("Game").isLoaded);
         }
+    
+        [Fact]
+        public void ALessonPastTheConfiguredLimitSendsTheUserToTheCategories()
+        {
+            // API_LESSON_LIMIT is 6 for level 1, which LEVEL_LOCK_LESSON (1) locks
+            using var app = new AppRun().SignIn().Do("click BtnCloseIntro", "click LessonButton[6]", "wait 1");
+            Assert.Contains("PopUpToCategory(Clone)/BtnToCategory", app.Screen);
+            Assert.False(HomeManager.instance.PanelPart.activeSelf);
+        }
     }
 }
