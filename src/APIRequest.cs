@@ -30,6 +30,7 @@ public class APIRequest
     public Dictionary<string, Data> dicData = new Dictionary<string, Data>();
     public List<StickerTopic> dataListStickerTopic;
     public LessonReport lessonReport;
+    public DeviceListData dataListDevice;
     public DataCategories dataCategories;
     public UpPoint upPoint;
     public bool isShowPanelThanhToan;
@@ -226,6 +227,29 @@ public class APIRequest
             dataListStickerTopic = res["data"].ToObject<List<StickerTopic>>();
         }
         callback(IsOk(res));
+    }
+
+    public IEnumerator ApiGetListDevice(string userId, string token, Action<bool> callback)
+    {
+        JObject res = null;
+        yield return Request("devices", Form("userId", userId, "token", token), r => res = r);
+        if (IsOk(res))
+        {
+            dataListDevice = res["data"].ToObject<DeviceListData>();
+        }
+        callback(IsOk(res));
+    }
+
+    /// <summary>
+    /// Signs a device out of the account; the callback gets whether the server removed it and its
+    /// message.
+    /// </summary>
+    public IEnumerator ApiDeleteDevice(string userId, string token, string deviceId, Action<bool, string> callback)
+    {
+        JObject res = null;
+        yield return Request("devices/delete", Form("userId", userId, "token", token, "deviceId", deviceId),
+            r => res = r);
+        callback(IsOk(res), res == null ? "" : (string)res["message"]);
     }
 
     public IEnumerator ApiGetListMainCategory(string levelId, string userId, Action<bool> callback)

@@ -193,3 +193,14 @@ public class InfoPerRound
     public string content { get; set; }
     public int point { get; set; }
 }
+
+public class DeviceListData
+{
+    public List<DeviceItem> devices { get; set; }
+}
+
+public class DeviceItem
+{
+    public string device_id { get; set; }
+    public string device_model { get; set; }
+}

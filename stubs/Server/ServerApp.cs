@@ -76,8 +76,33 @@ namespace LearnServer
                 if (user == null || user.token != f["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
                 string lessonId = f["lessonId"];
                 var lessonParts = ((JArray)state.Parts[lessonId]?["parts"] ?? new JArray()).Select(p => (string)p["id"]);
-                user.KeepPoint(f["levelId"], f["unitId"], lessonId, f["partId"], float.Parse(f["point"], System.Globalization.CultureInfo.InvariantCulture), lessonParts);
+                user.KeepPoint(f["levelId"], f["unitId"], lessonId, f["partId"], float.Parse(f["point"], System.Globalization.CultureInfo.InvariantCulture), lessonParts,
+                    string.IsNullOrEmpty(f["listStep"]) ? new JObject() : JObject.Parse(f["listStep"]));
                 return Json(new { resultCode = 1, message = "Đã lưu điểm" });
+            });
+
+            app.MapPost("/api/report/lesson", (HttpRequest req) =>
+            {
+                var user = state.UserByProfile(req.Form["profileId"]);
+                if (user == null || user.token != req.Form["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
+                return Json(new { resultCode = 1, data = Report.Of(state, user, req.Form["lessonId"]) });
+            });
+
+            app.MapPost("/api/stickers", () => Json(new { resultCode = 1, data = state.Stickers }));
+
+            app.MapPost("/api/devices", (HttpRequest req) =>
+            {
+                var user = state.UserById(req.Form["userId"]);
+                if (user == null || user.token != req.Form["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
+                return Json(new { resultCode = 1, data = new { devices = user.devices } });
+            });
+
+            app.MapPost("/api/devices/delete", (HttpRequest req) =>
+            {
+                var user = state.UserById(req.Form["userId"]);
+                if (user == null || user.token != req.Form["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
+                int removed = user.devices.RemoveAll(d => d.device_id == req.Form["deviceId"]);
+                return Json(removed > 0 ? new { resultCode = 1, message = "Đã xoá thiết bị" } : new { resultCode = 0, message = "Không tìm thấy thiết bị" });
             });
 
             app.MapPost("/api/log/{kind}", (string kind, HttpRequest req) =>

@@ -18,6 +18,7 @@ namespace LearnServer
         public JObject Parts;
         /// <summary>Each part's steps (the app's game data), by part id.</summary>
         public JObject Steps;
+        public JArray Stickers;
         /// <summary>Logs the app sends (reports, download errors), newest last.</summary>
         public List<JObject> Logs = new List<JObject>();
 
@@ -31,7 +32,8 @@ namespace LearnServer
                 Units = (JObject)Read("units.json"),
                 Config = (JObject)Read("config.json"),
                 Parts = (JObject)Read("parts.json"),
-                Steps = (JObject)Read("steps.json")
+                Steps = (JObject)Read("steps.json"),
+                Stickers = (JArray)Read("stickers.json")
             };
         }
 
@@ -48,6 +50,8 @@ namespace LearnServer
         public List<Device> devices = new List<Device>();
         /// <summary>Progress by server level id, in the shape of the app's profile.</summary>
         public JObject levelInfos = new JObject();
+        /// <summary>The steps sent with each part's point (point, result by turn), by lesson id then step id.</summary>
+        public JObject lessonSteps = new JObject();
 
         public object Profile() => new { data = new { levelInfos } };
 
@@ -55,8 +59,10 @@ namespace LearnServer
         /// Keeps a part's point; when every part of the lesson has one, the lesson is finished with
         /// the mean of its parts' points.
         /// </summary>
-        public void KeepPoint(string levelId, string unitId, string lessonId, string partId, float point, IEnumerable<string> lessonParts)
+        public void KeepPoint(string levelId, string unitId, string lessonId, string partId, float point, IEnumerable<string> lessonParts, JObject steps)
         {
+            var kept = (JObject)(lessonSteps[lessonId] ??= new JObject());
+            foreach (var step in steps) kept[step.Key] = step.Value;
             var level = (JObject)(levelInfos[levelId] ??= JObject.FromObject(new
             {
                 isFinishedLevel = false, lessonFinished = new string[0], lessonPoints = new { }, partPoints = new { }, unitPoints = new { }
