@@ -70,7 +70,7 @@ namespace Example
             hm.TextLevel = Ui.Label(top.transform, "TextLevel", "");
             var btnSticker = Ui.Button(top.transform, "BtnSticker", "Sách sticker", null);
             var btnLevel = Ui.Button(top.transform, "BtnLevel", "Cấp độ", hm.OnClickButtonLevel);
-            hm.btnInfoParent = Ui.Button(top.transform, "BtnInfoParent", "Bố mẹ", null).gameObject;
+            hm.btnInfoParent = Ui.Button(top.transform, "BtnInfoParent", "Bố mẹ", () => hm.OnClickInfoParent(0)).gameObject;
             hm.BtnCategory = Ui.Button(top.transform, "BtnCategory", "Thư viện", hm.OnClickBtnCategory).gameObject;
             hm.mCategoryBtn = hm.BtnCategory;
             hm.BtnLiveClass = Ui.Button(top.transform, "BtnLiveClass", "Lớp học trực tuyến", null).gameObject;
@@ -164,7 +164,16 @@ namespace Example
             hm.StickerUnitParent = Ui.Node(snap.transform, "StickerUnitParent");
             Ui.Node(hm.StickerUnitParent.transform, "StickerHeader");
             hm.PanelInfoParent = Off("PanelInfoParent");
-            hm.PanelInfoParent.AddComponent<PanelAccountDetail>();
+            var account = hm.PanelInfoParent.AddComponent<PanelAccountDetail>();
+            Ui.Label(hm.PanelInfoParent.transform, "Title", "Góc bố mẹ");
+            Ui.Button(hm.PanelInfoParent.transform, "BtnKetQuaHocTap", "Kết quả học tập", account.OnClickKetQuaHocTap);
+            Ui.Button(hm.PanelInfoParent.transform, "BtnQuanLyThietBi", "Quản lý thiết bị", account.OnClickQuanLyThietBi);
+            Ui.Button(hm.PanelInfoParent.transform, "BtnDangKyMua", "Đăng ký VIP", () => account.OnClickDangKyMua(false, "ParentArea"));
+            Ui.Button(hm.PanelInfoParent.transform, "BtnBackParent", "Quay lại", account.OnClickBack);
+            account.panelKetQuaHocTap = Off("PanelKetQuaHocTap", hm.PanelInfoParent.transform);
+            account.textSoBaiHoc = Ui.Label(account.panelKetQuaHocTap.transform, "SoBaiHoc", "");
+            account.textSoTuVung = Ui.Label(account.panelKetQuaHocTap.transform, "SoTuVung", "");
+            account.textSoMauCau = Ui.Label(account.panelKetQuaHocTap.transform, "SoMauCau", "");
             hm.PanelUpdatePopup = Off("PanelUpdatePopup");
             hm.PanelListLiveClass = Off("PanelListLiveClass");
             hm.PanelListLiveClass.AddComponent<LiveClassController>();
@@ -250,6 +259,30 @@ namespace Example
             Ui.Label(userFree.transform, "Text", "Hôm nay con đã học đủ phần học mới. Hẹn con ngày mai, hoặc bố mẹ đăng ký VIP để học tiếp nhé!");
             Ui.Button(userFree.transform, "BtnClose", "Đóng", () => UnityEngine.Object.Destroy(userFree));
             hm.PanelPopUpUserFree = userFree;
+
+            // the parent gate: root image, [0] the gate that scales away
+            var gate = Prefab("PanelParentLock", typeof(Image));
+            var boMe = gate.AddComponent<PanelBoMe>();
+            var gateBody = Ui.Node(gate.transform, "Gate");
+            boMe.textQuestion = Ui.Label(gateBody.transform, "Question", "");
+            boMe.inputAnswer = Ui.Add<InputField>(gateBody.transform, "InputAnswer");
+            boMe.textMessage = Ui.Label(gateBody.transform, "Message", "");
+            Ui.Button(gateBody.transform, "BtnXacNhan", "Xác nhận", boMe.OnClickXacNhan);
+            Ui.Button(gateBody.transform, "BtnCloseGate", "Đóng", boMe.OnClickClose);
+            hm.PanelParentLock = gate;
+
+            var device = Prefab("Device");
+            var dev = device.AddComponent<Device>();
+            dev.nameDevice = Ui.Label(device.transform, "NameDevice", "");
+            dev.deviceCurrent = Ui.Label(device.transform, "DeviceCurrent", "");
+            dev.ButtonDelete = Ui.Button(device.transform, "BtnDelete", "Xoá", dev.OnClickDeleteDevice).gameObject;
+            var devices = Prefab("PanelQuanLyThietBi");
+            var qltb = devices.AddComponent<PanelQuanLyThietBi>();
+            Ui.Label(devices.transform, "Title", "Thiết bị đã đăng nhập");
+            qltb.ParentDevice = Ui.Node(devices.transform, "ListDevice", typeof(VerticalLayoutGroup));
+            qltb.DevicePrefab = device;
+            Ui.Button(devices.transform, "BtnCloseDevices", "Đóng", qltb.OnClickDestroyPanel);
+            hm.PanelInfoParent.GetComponent<PanelAccountDetail>().PanelQuanLyThietBiPrefab = devices;
 
             var report = Prefab("PartReport");
             var pr = report.AddComponent<PartReport>();

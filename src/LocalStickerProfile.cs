@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -21,6 +22,11 @@ public class LocalStickerProfile
     /// </summary>
     public int mUnpinedSticker;
 
+    /// <summary>
+    /// Every sticker unlocked so far, by id.
+    /// </summary>
+    public List<int> mUnlockedStickers = new List<int>();
+
     public void LoadProfile()
     {
         if (PlayerPrefs.HasKey(KEY_PROFILE))
@@ -40,6 +46,15 @@ public class LocalStickerProfile
     public void DoUnlockSticker()
     {
         mUnpinedSticker = HomeManager.instance.idSticker;
+        if (mUnpinedSticker > 0 && !mUnlockedStickers.Contains(mUnpinedSticker))
+        {
+            mUnlockedStickers.Add(mUnpinedSticker);
+        }
         SaveProfile();
+    }
+
+    public bool IsUnlocked(int idSticker)
+    {
+        return mUnlockedStickers.Contains(idSticker);
     }
 }

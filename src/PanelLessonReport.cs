@@ -608,7 +608,7 @@ public class PanelLessonReport : MonoBehaviour
         // source_banner is set before the delayed handler runs so the later request is tagged as
         // coming from the report.
         APIRequest.source_banner = "report";
-        StartCoroutine(HomeManager.instance.delayOnClickInfoParent(1, "ClickReport"));
+        StartCoroutine(HomeManager.instance.delayOnClickInfoParent(1, "ClickReport", false));
     }
 
     private void Update()

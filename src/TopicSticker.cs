@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One topic of the sticker book. It stays locked until the child has finished the level it needs;
-/// an open topic shows its page, named and with its own background.
+/// an open topic shows its page, named and with its own background, and its stickers.
 /// </summary>
 public class TopicSticker : MonoBehaviour
 {
@@ -17,6 +17,10 @@ public class TopicSticker : MonoBehaviour
     public GameObject panelTopicDetail;
     public Text textNameTopic;
     public Image imgBgTopicDetail;
+    /// <summary>The page's panel that holds one stickerPrefab per sticker of the topic.</summary>
+    public GameObject panelStickers;
+    /// <summary>One sticker: an Image whose child 0 is the lock over a sticker not unlocked yet.</summary>
+    public GameObject stickerPrefab;
 
     private int profileLevel;
     private int unlockLevel;
@@ -50,7 +54,35 @@ public class TopicSticker : MonoBehaviour
         textNameTopic.text = nameTopic;
         // Home has already cached the background under persistentDataPath.
         HomeManager.instance.LoadImage(urlBgTopicDetail, imgBgTopicDetail.gameObject);
+        ShowStickers();
         panelTopicDetail.SetActive(true);
+    }
+
+    /// <summary>
+    /// The page's back button: back to the list of topics.
+    /// </summary>
+    public void OnClickBackTopic()
+    {
+        panelTopicDetail.SetActive(false);
+    }
+
+    private void ShowStickers()
+    {
+        for (int i = 0; i < panelStickers.transform.childCount; i++)
+        {
+            Destroy(panelStickers.transform.GetChild(i).gameObject);
+        }
+        StickerTopic topic = StickerManager.Instance.GetTopic(idTopic);
+        if (topic == null || topic.stickers == null)
+        {
+            return;
+        }
+        foreach (StickerItem sticker in topic.stickers)
+        {
+            GameObject item = Instantiate(stickerPrefab, panelStickers.transform);
+            item.name = "Sticker" + sticker.id;
+            item.transform.GetChild(0).gameObject.SetActive(!LocalStickerProfile.Instance.IsUnlocked(sticker.id));
+        }
     }
 
     private void ShowLock()

@@ -57,6 +57,14 @@ public class UsingFirebaseAnalytic
         FirebaseAnalytics.LogEvent("level_up", new Parameter("from", from), new Parameter("to", to));
     }
 
+    /// <summary>
+    /// The lesson report is shared; lesson is its label, e.g. "L2U5B3".
+    /// </summary>
+    public void LessonReportShare(string lesson)
+    {
+        FirebaseAnalytics.LogEvent("lesson_report_share", new Parameter("lesson", lesson));
+    }
+
     public void ShowPopUpRate()
     {
         FirebaseAnalytics.LogEvent("show_popup_rate");
