@@ -68,7 +68,11 @@ namespace Example
             var top = Ui.Node(unit.transform, "TopBar");
             hm.iconsController = top.AddComponent<PanelUnitIconsController>();
             hm.TextLevel = Ui.Label(top.transform, "TextLevel", "");
-            var btnSticker = Ui.Button(top.transform, "BtnSticker", "Sách sticker", null);
+            var btnSticker = Ui.Button(top.transform, "BtnSticker", "Sách sticker", () =>
+            {
+                hm.CallApiListStickerTopic(hm.CallbackListStickerTopic);
+                hm.OnClickButtonSticker(true);
+            });
             var btnLevel = Ui.Button(top.transform, "BtnLevel", "Cấp độ", hm.OnClickButtonLevel);
             hm.btnInfoParent = Ui.Button(top.transform, "BtnInfoParent", "Bố mẹ", () => hm.OnClickInfoParent(0)).gameObject;
             hm.BtnCategory = Ui.Button(top.transform, "BtnCategory", "Thư viện", hm.OnClickBtnCategory).gameObject;
@@ -158,6 +162,7 @@ namespace Example
                 return g;
             }
             hm.PanelSticker = Off("PanelSticker");
+            Ui.Button(hm.PanelSticker.transform, "BtnBackSticker", "Quay lại", hm.OnclickBackSticker);
             hm.TopicStickerParent = Ui.Node(hm.PanelSticker.transform, "TopicStickerParent");
             hm.BannerSticker = Off("BannerSticker", hm.PanelSticker.transform);
             var snap = Ui.Node(hm.PanelSticker.transform, "StickerScroll", typeof(UnityEngine.UI.Extensions.HorizontalScrollSnap));
@@ -271,6 +276,25 @@ namespace Example
             Ui.Button(gateBody.transform, "BtnCloseGate", "Đóng", boMe.OnClickClose);
             hm.PanelParentLock = gate;
 
+            // a sticker topic: its icon and lock; its page lists the topic's stickers
+            var sticker = Prefab("Sticker", typeof(Image));
+            Ui.Image(sticker.transform, "Lock", "icon_lock");
+            var topic = Prefab("Topic", typeof(Image), typeof(Button));
+            var ts = topic.AddComponent<TopicSticker>();
+            topic.GetComponent<Button>().onClick.AddListener(ts.OnClickTopic);
+            ts.textName = Ui.Label(topic.transform, "Name", "");
+            ts.imgLock = Ui.Image(topic.transform, "TopicLock", "icon_lock").gameObject;
+            ts.panelTopicDetail = Ui.Node(topic.transform, "TopicDetail");
+            ts.panelTopicDetail.SetActive(false);
+            ts.textNameTopic = Ui.Label(ts.panelTopicDetail.transform, "NameTopic", "");
+            ts.imgBgTopicDetail = Ui.Image(ts.panelTopicDetail.transform, "BgTopic");
+            ts.panelStickers = Ui.Node(ts.panelTopicDetail.transform, "Stickers");
+            Ui.Button(ts.panelTopicDetail.transform, "BtnBackTopic", "Quay lại", ts.OnClickBackTopic);
+            ts.stickerPrefab = sticker;
+            hm.mStickerTopicPref = topic;
+
+            BuildReport(hm);
+
             var device = Prefab("Device");
             var dev = device.AddComponent<Device>();
             dev.nameDevice = Ui.Label(device.transform, "NameDevice", "");
@@ -325,6 +349,86 @@ namespace Example
                 l.GetComponent<Home_Lesson>().PanelPopUpPanelThongBao = thongBao;
                 l.GetComponent<Home_Lesson>().panelToCategory = toCategory;
             }
+        }
+
+        /// <summary>The lesson report and what shows after it.</summary>
+        static void BuildReport(HomeManager hm)
+        {
+            GameObject Off(Transform parent, string name)
+            {
+                var g = Ui.Node(parent, name);
+                g.SetActive(false);
+                return g;
+            }
+            GameObject[] StarRow(Transform parent, int n) => Enumerable.Range(1, n).Select(i =>
+            {
+                var st = Ui.Image(parent, "Star" + i, "star").gameObject;
+                st.SetActive(false);
+                return st;
+            }).ToArray();
+
+            var line = Prefab("LineReport");
+            Ui.Label(line.transform, "Content", "");
+            Ui.Label(line.transform, "Point", "");
+            var speakLine = Prefab("LineSpeakReport");
+            Ui.Label(speakLine.transform, "Content", "");
+            Ui.Label(speakLine.transform, "Point", "");
+            Ui.Image(speakLine.transform, "Icon", "icon_mic");
+            var listenBtn = Ui.Node(speakLine.transform, "BtnListen", typeof(Image), typeof(Button));
+            var phatAm = listenBtn.AddComponent<ButtonPhatAmChuan>();
+            listenBtn.GetComponent<Button>().onClick.AddListener(phatAm.OnClickPhatAm);
+
+            var report = Prefab("PanelLessonReport", typeof(Image));
+            report.tag = "LessonReport";
+            var r = report.AddComponent<PanelLessonReport>();
+            r.imgAvarta = Ui.Image(report.transform, "Avatar", "avatar").gameObject;
+            r.textTitleLesson = Ui.Label(report.transform, "TitleLesson", "");
+            r.textNgayHoc = Ui.Label(report.transform, "NgayHoc", "");
+            r.textKhen = Ui.Label(report.transform, "Khen", "");
+            r.listStar = StarRow(Ui.Node(report.transform, "Stars").transform, 3);
+            r.textNumberTuVung = Ui.Label(report.transform, "SoTuVung", "");
+            r.textNumberMauCau = Ui.Label(report.transform, "SoMauCau", "");
+            r.textNumberSoSanh = Ui.Label(report.transform, "XepHang", "");
+            r.textDaHoc = Ui.Label(report.transform, "DaHoc", "");
+            r.textLevel = Ui.Label(report.transform, "Level", "");
+            r.sliderHoc = Ui.Node(report.transform, "SliderHoc");
+            Ui.Add<UnityEngine.UI.ProceduralImage.ProceduralImage>(r.sliderHoc.transform, "Fill");
+            r.scrRect = Ui.Add<ScrollRect>(report.transform, "Scroll");
+            r.Listen = Off(r.scrRect.transform, "Listen");
+            r.ListenParent = Ui.Node(r.Listen.transform, "Rows");
+            r.listStarListen = StarRow(r.Listen.transform, 5);
+            r.Speaking = Off(r.scrRect.transform, "Speaking");
+            r.listStarSpeak = StarRow(r.Speaking.transform, 5);
+            r.Reading = Off(r.scrRect.transform, "Reading");
+            r.ReadParent = Ui.Node(r.Reading.transform, "Rows");
+            r.listStarRead = StarRow(r.Reading.transform, 5);
+            r.Writing = Off(r.scrRect.transform, "Writing");
+            r.WriteParent = Ui.Node(r.Writing.transform, "Rows");
+            r.listStarWrite = StarRow(r.Writing.transform, 5);
+            r.textListenVn = Ui.Label(r.Listen.transform, "Title", "Nghe").gameObject;
+            r.textSpeakingVn = Ui.Label(r.Speaking.transform, "Title", "Nói").gameObject;
+            r.textReadingVn = Ui.Label(r.Reading.transform, "Title", "Đọc").gameObject;
+            r.textWritingVn = Ui.Label(r.Writing.transform, "Title", "Viết").gameObject;
+            r.LineListenReport = line;
+            r.LineSpeakReport = speakLine;
+            r.btnKhoeNgay = Ui.Button(report.transform, "BtnKhoeNgay", null, r.OnClickKhoeNgay).gameObject;
+            Off(r.btnKhoeNgay.transform, "Vi");
+            Off(r.btnKhoeNgay.transform, "En");
+            r.BottomBanGiaoVu = Ui.Node(report.transform, "BottomBanGiaoVu");
+            Ui.Button(r.BottomBanGiaoVu.transform, "BtnBatDauKhoaHoc", "Bắt đầu khoá học", r.OnClickBatDauKhoaHoc);
+            Ui.Button(r.BottomBanGiaoVu.transform, "BtnKetNoiGiaoVien", "Kết nối giáo viên", r.OnClickKetNoiGiaoVien);
+            Ui.Button(report.transform, "BtnBackReport", "Quay lại", r.OnBackLessonReport);
+            hm.PanelLessonReportPrefab = report;
+            hm.PanelCuoikyReportPrefab = report;
+
+            var addSticker = Prefab("PanelAddSticker", typeof(Image));
+            Ui.Label(addSticker.transform, "Text", "Con nhận được một sticker mới! Hãy xem trong sách sticker nhé.");
+            Ui.Button(addSticker.transform, "BtnCloseAddSticker", "Đóng", () => UnityEngine.Object.Destroy(addSticker));
+            hm.PanelAddStickerPrefab = addSticker;
+            var rate = Prefab("PanelRateApp", typeof(Image));
+            Ui.Label(rate.transform, "Text", "Bố mẹ có hài lòng với ứng dụng không?");
+            Ui.Button(rate.transform, "BtnCloseRate", "Đóng", () => UnityEngine.Object.Destroy(rate));
+            hm.PanelRateAppPrefab = rate;
         }
 
         /// <summary>Stars: [0] background, [1] the three stars (hidden until earned).</summary>

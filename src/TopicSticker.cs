@@ -11,6 +11,8 @@ public class TopicSticker : MonoBehaviour
     public string nameTopic;
     public string urlBgTopicDetail;
 
+    /// <summary>The topic's name on its icon.</summary>
+    public Text textName;
     /// <summary>The lock drawn over a locked topic.</summary>
     public GameObject imgLock;
     /// <summary>The topic's page, with its title and background.</summary>
@@ -24,6 +26,11 @@ public class TopicSticker : MonoBehaviour
 
     private int profileLevel;
     private int unlockLevel;
+
+    void Start()
+    {
+        textName.text = nameTopic;
+    }
 
     /// <summary>
     /// The last level the child has finished (a server level id, 0 for none).

@@ -72,5 +72,26 @@ namespace Tests
             Assert.Equal(-bus.anchoredPosition.x, map.anchoredPosition.x, 1);
             Assert.True(HomeManager.instance.PanelUnit.activeSelf);
         }
+    
+        [Fact]
+        public void TheStickerBookListsTopicsLockedAboveTheFinishedLevelAndOpensATopicsStickers()
+        {
+            using var app = new AppRun((file, json) =>
+            {
+                if (file == "users.json")
+                    json[0]["levelInfos"] = JObject.Parse(@"{ ""24"": { ""isFinishedLevel"": true, ""lessonFinished"": [],
+                        ""lessonPoints"": {}, ""partPoints"": {}, ""unitPoints"": {} } }");
+                return json;
+            }).SignIn().Do("click BtnSticker", "wait 2");
+
+            Assert.Equal(new[] { "Động vật", "Đồ ăn", "Phương tiện" }, app.Lines("Topic(Clone)/Name").Select(l => l.Split('"')[1]).ToArray());
+            var topics = HomeManager.instance.TopicStickerParent.GetComponentsInChildren<TopicSticker>();
+            Assert.Equal(new[] { false, false, true }, topics.Select(t => t.imgLock.activeSelf).ToArray());
+
+            app.Do("click Topic(Clone)[3]");
+            Assert.DoesNotContain("TopicDetail", app.Screen);
+            app.Do("click Topic(Clone)[2]");
+            Assert.Equal(new[] { "Sticker311", "Sticker312" }, app.Lines("TopicDetail/Stickers/").Where(l => !l.Contains("/Lock")).Select(l => l.Split("  [")[0].Split('/').Last()).ToArray());
+        }
     }
 }

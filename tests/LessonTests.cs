@@ -120,5 +120,25 @@ namespace Tests
             Assert.Contains("PopUpToCategory(Clone)/BtnToCategory", app.Screen);
             Assert.False(HomeManager.instance.PanelPart.activeSelf);
         }
+    
+        [Fact]
+        public void AfterALessonTheReportShowsItsCountsRankAndSkillRowsAndBackGivesTheSticker()
+        {
+            using var app = OpenFirstLesson();
+            app.Do("click BtnPart[1]");
+            for (int part = 1; part <= 3; part++) BackToParts(PlayPart(app));
+            app.Do("wait 3");
+
+            Assert.Contains(app.Lines("PanelLessonReport(Clone)/Khen"), l => l.Contains("100% các bạn"));
+            Assert.Contains(app.Lines("PanelLessonReport(Clone)/SoMauCau"), l => l.EndsWith("\"2\""));
+            Assert.Equal(new[] { "Hello! - video", "100" }, app.Lines("Listen/Rows/LineReport(Clone)/").Select(l => l.Split('"')[1]).ToArray());
+            Assert.Equal(new[] { "Hello! - chọn đáp án", "100" }, app.Lines("Reading/Rows/LineReport(Clone)/").Select(l => l.Split('"')[1]).ToArray());
+            Assert.Equal(5, app.Lines("Scroll/Listen/Star").Length);
+            Assert.DoesNotContain("Scroll/Speaking", app.Screen);
+
+            app.Do("click BtnBackReport", "wait 1");
+            Assert.DoesNotContain("PanelLessonReport(Clone)", app.Screen);
+            Assert.Contains("PanelAddSticker(Clone)/Text", app.Screen);
+        }
     }
 }
