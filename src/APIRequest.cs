@@ -31,6 +31,7 @@ public class APIRequest
     public List<StickerTopic> dataListStickerTopic;
     public LessonReport lessonReport;
     public DeviceListData dataListDevice;
+    public Response buyPackage;
     public DataCategories dataCategories;
     public UpPoint upPoint;
     public bool isShowPanelThanhToan;
@@ -226,6 +227,35 @@ public class APIRequest
         {
             dataListStickerTopic = res["data"].ToObject<List<StickerTopic>>();
         }
+        callback(IsOk(res));
+    }
+
+    /// <summary>
+    /// Sends a VIP order (name, phone, address and the package); buyPackage keeps the server's
+    /// answer, whose resultCode is 1 for an order it accepts. The order grants nothing by itself.
+    /// </summary>
+    public IEnumerator ApiBuyPackage(string name, string phone, string address, string a4, string a5,
+        string userId, string token, string a8, string a9, string a10, string a11, Action<bool> callback)
+    {
+        JObject res = null;
+        yield return Request("orders", Form("name", name, "phone", phone, "address", address, "packageId", a4,
+            "quantity", a5, "userId", userId, "token", token, "a8", a8, "a9", a9, "a10", a10, "a11", a11),
+            r => res = r);
+        buyPackage = res?.ToObject<Response>();
+        callback(res != null);
+    }
+
+    /// <summary>
+    /// Sends the order again from the confirmation, with its own fields; the answer is not kept.
+    /// </summary>
+    public IEnumerator ApiBuyPackageV2(string name, string phone, string address, string a4, string a5,
+        string a6, string a7, string userId, string token, string a10, string a11, string a12, string a13,
+        Action<bool> callback)
+    {
+        JObject res = null;
+        yield return Request("orders", Form("name", name, "phone", phone, "address", address, "packageId", a4,
+            "a5", a5, "a6", a6, "quantity", a7, "userId", userId, "token", token, "a10", a10, "a11", a11,
+            "a12", a12, "a13", a13), r => res = r);
         callback(IsOk(res));
     }
 

@@ -105,6 +105,18 @@ namespace LearnServer
                 return Json(removed > 0 ? new { resultCode = 1, message = "Đã xoá thiết bị" } : new { resultCode = 0, message = "Không tìm thấy thiết bị" });
             });
 
+            app.MapPost("/api/orders", (HttpRequest req) =>
+            {
+                var f = req.Form;
+                var user = state.UserById(f["userId"]);
+                if (user == null || user.token != f["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
+                if (new[] { "name", "phone", "address" }.Any(k => string.IsNullOrWhiteSpace(f[k])))
+                    return Json(new { resultCode = 0, message = "Thiếu thông tin đặt hàng" });
+                state.Orders.Add(new JObject { ["userId"] = user.userId, ["name"] = f["name"].ToString(), ["phone"] = f["phone"].ToString(),
+                    ["address"] = f["address"].ToString(), ["packageId"] = f["packageId"].ToString() });
+                return Json(new { resultCode = 1, message = "Đã nhận đơn hàng, chúng tôi sẽ liên hệ với bố mẹ" });
+            });
+
             app.MapPost("/api/log/{kind}", (string kind, HttpRequest req) =>
             {
                 var entry = new JObject { ["kind"] = kind };

@@ -21,6 +21,8 @@ namespace LearnServer
         public JArray Stickers;
         /// <summary>Logs the app sends (reports, download errors), newest last.</summary>
         public List<JObject> Logs = new List<JObject>();
+        /// <summary>The VIP orders received (name, phone, address, package), newest last; none grants VIP days.</summary>
+        public List<JObject> Orders = new List<JObject>();
 
         public static State Load(string dataDir)
         {
