@@ -154,10 +154,9 @@ public class CasePushNotificationCtrls : MonoBehaviour
 
         //Save Info
         UserNotificationSent userNotificationSent = new UserNotificationSent();
-        // The stored id is countNotify + id + 1 while the scheduled notification above uses
-        // countNotify + id; the cancel methods pass this stored id to CancelNotification, so
-        // changing either formula changes which scheduled notification a cancel reaches.
-        userNotificationSent.id = countNotify + (id + 1);
+        // The stored id is the scheduled one (countNotify + id); the cancel methods pass it to
+        // CancelNotification, so both formulas must stay the same.
+        userNotificationSent.id = countNotify + id;
         // idInList keeps the day index so a reschedule can rebuild the same title, event name and
         // id offset.
         userNotificationSent.idInList = id;

@@ -111,6 +111,21 @@ public class SoundManager : MonoBehaviour
         fxSource.Play();
     }
 
+    /// <summary>
+    /// Plays a given clip (a voice-over held by the caller) on the effects source, cutting off the
+    /// one playing. A missing clip plays nothing.
+    /// </summary>
+    public void PlayClip(AudioClip clip)
+    {
+        if (clip == null)
+        {
+            return;
+        }
+        fxSource.Stop();
+        fxSource.clip = clip;
+        fxSource.Play();
+    }
+
     public void StopfxSource()
     {
         fxSource.Stop();

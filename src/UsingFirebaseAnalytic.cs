@@ -104,4 +104,58 @@ public class UsingFirebaseAnalytic
             : content.Select(p => new Parameter(p.Key, p.Value)).ToArray();
         FirebaseAnalytics.LogEvent(eventName, parameters);
     }
+
+    /// <summary>
+    /// The VIP order form opened; fromWhich names the button or popup that opened it.
+    /// </summary>
+    public void OpenRegisterPopup(string fromWhich, string abKey)
+    {
+        FirebaseAnalytics.LogEvent("open_register_popup", new Parameter("from", fromWhich ?? ""),
+            new Parameter("ab_key", abKey ?? ""));
+    }
+
+    /// <summary>
+    /// The order form closed: whether any field was focused and how many submits failed validation.
+    /// </summary>
+    public void CloseRegisterPopup(string trackingLine, string abKey, bool isFocused, int numOfTry)
+    {
+        FirebaseAnalytics.LogEvent("close_register_popup", new Parameter("from", trackingLine ?? ""),
+            new Parameter("ab_key", abKey ?? ""), new Parameter("is_focused", isFocused ? 1 : 0),
+            new Parameter("num_of_try", numOfTry));
+    }
+
+    /// <summary>
+    /// An order submit: value 1 the request was sent, 0 the validation failed.
+    /// </summary>
+    public void SendRegisterRequest(string trackingLine, string abKey, int value)
+    {
+        FirebaseAnalytics.LogEvent("send_register_request", new Parameter("from", trackingLine ?? ""),
+            new Parameter("ab_key", abKey ?? ""), new Parameter("value", value));
+    }
+
+    /// <summary>
+    /// The order's answer: 0 success, 1 rejected by the server, 2 request failed.
+    /// </summary>
+    public void RegisterResult(string trackingLine, string abKey, int result)
+    {
+        FirebaseAnalytics.LogEvent("register_result", new Parameter("from", trackingLine ?? ""),
+            new Parameter("ab_key", abKey ?? ""), new Parameter("result", result));
+    }
+
+    /// <summary>
+    /// The keep-user prompt was answered: action "close" or "contiue" (sent as written).
+    /// </summary>
+    public void UserInteractRemindPopup(string action, string abKey)
+    {
+        FirebaseAnalytics.LogEvent("user_interact_remind_popup", new Parameter("action", action),
+            new Parameter("ab_key", abKey ?? ""));
+    }
+
+    /// <summary>
+    /// Logs an event by its name alone, e.g. "COD_confirm2_success".
+    /// </summary>
+    public void SendTrackingEvent(string eventName)
+    {
+        FirebaseAnalytics.LogEvent(eventName);
+    }
 }
