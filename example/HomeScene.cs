@@ -307,6 +307,7 @@ namespace Example
             qltb.DevicePrefab = device;
             Ui.Button(devices.transform, "BtnCloseDevices", "Đóng", qltb.OnClickDestroyPanel);
             hm.PanelInfoParent.GetComponent<PanelAccountDetail>().PanelQuanLyThietBiPrefab = devices;
+            hm.PanelInfoParent.GetComponent<PanelAccountDetail>().PanelDangKyMuaPrefab = OrderPage.Build(prefabs);
 
             var report = Prefab("PartReport");
             var pr = report.AddComponent<PartReport>();

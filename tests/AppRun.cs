@@ -92,6 +92,9 @@ namespace Tests
 
         public string Screen => Player.Show();
 
+        /// <summary>The server stand-in's state (what it keeps and records).</summary>
+        public LearnServer.State Server => (LearnServer.State)server.Services.GetService(typeof(LearnServer.State));
+
         public void Dispose()
         {
             Player.Reset();

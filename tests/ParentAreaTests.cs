@@ -7,7 +7,7 @@ namespace Tests
     public class ParentAreaTests
     {
         /// <summary>Answers the parent gate's multiplication as a parent would, from the screen.</summary>
-        static AppRun PassGate(AppRun app)
+        internal static AppRun PassGate(AppRun app)
         {
             var q = app.Lines("Gate/Question").Single().Split('"')[1];
             var nums = System.Text.RegularExpressions.Regex.Matches(q, @"\d+").Select(m => int.Parse(m.Value)).ToArray();

@@ -6,6 +6,7 @@ using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -22,8 +23,9 @@ namespace LearnServer
             var builder = WebApplication.CreateSlimBuilder();
             builder.WebHost.UseUrls(url);
             builder.Logging.ClearProviders();
-            var app = builder.Build();
             var state = State.Load(dataDir);
+            builder.Services.AddSingleton(state);
+            var app = builder.Build();
 
             app.MapPost("/api/login/email", (HttpRequest req) =>
             {

@@ -1,0 +1,27 @@
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    public class OrderTests
+    {
+        [Fact]
+        public void TheOrderPageChecksTheFormThenSendsTheOrderAndOpensTheConfirmation()
+        {
+            using var app = new AppRun().SignIn().Do("click BtnCloseIntro", "click BtnInfoParent");
+            ParentAreaTests.PassGate(app).Do("click BtnDangKyMua", "wait 2");
+            Assert.Contains(app.Lines("FormCore/Main/InputPhone"), l => l.EndsWith("\"0912345678\""));
+
+            app.Do("click FormCore/Main/BtnRegister", "wait 1");
+            Assert.Contains("FormCore/Main/Errors/Error", app.Screen);
+            Assert.Empty(app.Server.Orders);
+
+            app.Do("type FormCore/Main/InputName Nguyễn Văn Bình", "type FormCore/Main/InputAddress 12 Hàng Bài, Hà Nội",
+                "click FormCore/Main/BtnRegister", "wait 2");
+            Assert.Contains("FormCore/Confirmation/Main/BtnConfirm", app.Screen);
+            var order = Assert.Single(app.Server.Orders);
+            Assert.Equal("Nguyễn Văn Bình|0912345678|12 Hàng Bài, Hà Nội", $"{order["name"]}|{order["phone"]}|{order["address"]}");
+            Assert.Equal(0, (int)APIRequest.instance.userInfo.info.days_vip);
+        }
+    }
+}
