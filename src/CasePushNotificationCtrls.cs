@@ -131,7 +131,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
         // seven-day series uses ids 100 to 106.
         notification.Id = countNotify + id;
         notification.Data = data;
-        notification.Title = title;
+        notification.Title = notificationDetails.title;
         notification.Subtitle = notificationDetails.subTitle;
         notification.Body = notificationDetails.content;
 

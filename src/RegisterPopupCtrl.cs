@@ -194,11 +194,11 @@ public class RegisterPopupCtrl : MonoBehaviour
     private void Update()
     {
         var timeNow = System.DateTime.Now;
-        // Shows the time left until midnight, but each part is off by one. For example, 10:20:30
-        // shows 14:40:30 instead of 13:39:30, and 0 minutes shows 60.
-        var h = 24 - timeNow.Hour;
-        var m = 60 - timeNow.Minute;
-        var s = 60 - timeNow.Second;
+        // Shows the time left until midnight.
+        var left = timeNow.Date.AddDays(1) - timeNow;
+        var h = left.Hours;
+        var m = left.Minutes;
+        var s = left.Seconds;
 
         mCountDownTxt.GetComponent<TextMeshProUGUI>().text = "00:" + h.ToString("00") + ":" + m.ToString("00") + ":" + s.ToString("00");
 
