@@ -98,7 +98,7 @@ namespace Example
             confirm.mErrorText = Errors(confirm.mMainObj.transform, "Vui lòng nhập thông tin", "Vui lòng nhập thông tin");
             Ui.Button(confirm.mMainObj.transform, "BtnConfirm", "Xác nhận", confirm.OnRegister);
             Ui.Button(confirm.mMainObj.transform, "BtnCloseConfirm", "Đóng", confirm.OnClose);
-            var success = Ui.Node(confirm.transform, "Success").AddComponent<RegisterSuccessCtrl>();
+            var success = Ui.Node(f.transform, "Success").AddComponent<RegisterSuccessCtrl>();
             success.mTextInfor = (TextMeshProUGUI)Ui.TmpLabel(success.transform, "Info", "Đặt hàng thành công! Chúng tôi sẽ liên hệ với bố mẹ sớm.");
             Ui.Button(success.transform, "BtnCloseSuccess", "Đóng", success.OnClose);
             success.gameObject.SetActive(false);

@@ -22,6 +22,13 @@ namespace Tests
             var order = Assert.Single(app.Server.Orders);
             Assert.Equal("Nguyễn Văn Bình|0912345678|12 Hàng Bài, Hà Nội", $"{order["name"]}|{order["phone"]}|{order["address"]}");
             Assert.Equal(0, (int)APIRequest.instance.userInfo.info.days_vip);
+            Assert.Contains("scheduled #700 \"Chúc mừng con đã là VIP\"", app.Log.ToString());
+
+            app.Do("type InputConfirm1 Nguyễn Văn Bình", "type InputConfirm2 12 Hàng Bài, Hà Nội", "click BtnConfirm", "wait 1");
+            Assert.Contains("FormCore/Success/Info", app.Screen);
+            app.Do("click BtnCloseSuccess", "wait 1");
+            Assert.DoesNotContain("FormCore/Success", app.Screen);
+            Assert.Contains("PanelDangKyMua(Clone)/BtnQuitOrder", app.Screen);
         }
     }
 }
