@@ -30,5 +30,26 @@ namespace Tests
             Assert.DoesNotContain("FormCore/Success", app.Screen);
             Assert.Contains("PanelDangKyMua(Clone)/BtnQuitOrder", app.Screen);
         }
+    
+        [Fact]
+        public void QuittingBeforeOrderingAsksToStayOnceAndTheNoticeLayoutShowsOthersOrders()
+        {
+            var config = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(config, "{ \"RegisterABOptimizeIAP\": \"Register_Op_2\" }");
+            System.Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG", config);
+            try
+            {
+                using var app = new AppRun().SignIn().Do("click BtnCloseIntro", "click BtnInfoParent");
+                ParentAreaTests.PassGate(app).Do("click BtnDangKyMua", "wait 12");
+                Assert.Contains("BodyNotice/Text", app.Screen);
+                Assert.Contains(app.Lines("PopupNotice/Alert"), l => l.Contains("đã đăng ký"));
+
+                app.Do("click BtnQuitOrder", "wait 1");
+                Assert.Contains("KeepUserPopup/BtnKeepClose", app.Screen);
+                app.Do("click BtnKeepClose", "click BtnQuitOrder", "wait 1");
+                Assert.DoesNotContain("PanelDangKyMua(Clone)", app.Screen);
+            }
+            finally { System.Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG", null); }
+        }
     }
 }

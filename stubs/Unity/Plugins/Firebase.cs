@@ -50,15 +50,13 @@ namespace Firebase.RemoteConfig
 
     public static class FirebaseRemoteConfig
     {
-        static Dictionary<string, string> values;
+        /// <summary>The settings file, read at each call, as a fetched config would be.</summary>
         static Dictionary<string, string> Values
         {
             get
             {
-                if (values != null) return values;
                 var file = Environment.GetEnvironmentVariable("FIREBASE_REMOTE_CONFIG") ?? Path.Combine(AppContext.BaseDirectory, "firebase-remote-config.json");
-                values = File.Exists(file) ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>();
-                return values;
+                return File.Exists(file) ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>();
             }
         }
         public static ConfigValue GetValue(string key) => new ConfigValue { value = Values.TryGetValue(key, out var v) ? v : null };
