@@ -121,6 +121,13 @@ public class DataListGame
 
 public class Question
 {
+    // A story page (level-3 story step): its text, narration, picture, word timing and
+    // whether the child reads it aloud.
+    public string text { get; set; }
+    public string audio { get; set; }
+    public string image { get; set; }
+    public string focus { get; set; }
+    public bool reading { get; set; }
 }
 
 public class Answer

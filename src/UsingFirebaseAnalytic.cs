@@ -158,4 +158,12 @@ public class UsingFirebaseAnalytic
     {
         FirebaseAnalytics.LogEvent(eventName);
     }
+
+    /// <summary>
+    /// Logs an iSpeak event with one parameter, e.g. ("Ispeak_RealPoint_0", "ISpeakResponse", "Empty").
+    /// </summary>
+    public void ISpeak_Tracking(string eventName, string paramName, string value)
+    {
+        FirebaseAnalytics.LogEvent(eventName, new Parameter(paramName, value ?? ""));
+    }
 }
