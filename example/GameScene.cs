@@ -59,6 +59,9 @@ namespace Example
             game.GameType[(int)eGamePlatform.G_PLATFORM_VIDEO] = video;
 
             AssetBundle.RegisterAsset("MiniGame", MiniGame(prefabs.transform));
+            AssetBundle.RegisterAsset("StoryGameCtrl", Story(prefabs.transform));
+            // what the child reads aloud: the speech stand-in hears the phrase typed here
+            game.customSpeechRecognizer.mInput = Ui.Add<InputField>(canvas, "InputSpeech");
             managerGo.SetActive(true);
         }
 
@@ -84,6 +87,40 @@ namespace Example
 
             Turn(root.transform, 1, "Câu 1: Which one means \"Xin chào\"?", ("Hello", true), ("Goodbye", false));
             Turn(root.transform, 2, "Câu 2: Which colour is \"màu đỏ\"?", ("Blue", false), ("Red", true));
+            return root;
+        }
+
+        /// <summary>A story: its pages (a front with the text, a back with the picture) and the page buttons.</summary>
+        static GameObject Story(Transform prefabs)
+        {
+            var page = Ui.Node(prefabs, "Page", typeof(Canvas), typeof(AudioSource));
+            var p = page.AddComponent<StoryGame.StoryPageCtrl>();
+            var focus = page.AddComponent<StoryGame.TextFocusCtrl>();
+            p.mFrontPage = Ui.Node(page.transform, "Front");
+            focus.mTextObj = (TMPro.TextMeshProUGUI)Ui.TmpLabel(p.mFrontPage.transform, "TextStory");
+            p.mBackPage = Ui.Node(page.transform, "Back");
+            Ui.Image(p.mBackPage.transform, "Image");
+            p.mPageNumberTxt = (TMPro.TextMeshProUGUI)Ui.TmpLabel(page.transform, "PageNumber");
+            p.mReadingPartObjs = Ui.Node(page.transform, "ReadingPart");
+            p.mRecordBtn = Ui.Node(p.mReadingPartObjs.transform, "Record").AddComponent<StoryGame.RecordButtonCtrl>();
+            Ui.Image(p.mRecordBtn.transform, "Recording", "icon_mic").gameObject.SetActive(false);
+            Ui.Button(page.transform, "BtnListen", "Nghe lại", p.UserClickPlayAudio);
+            var stars = Ui.Node(page.transform, "Stars").AddComponent<StoryGame.starFxController>();
+            for (int i = 1; i <= 3; i++) Ui.Image(stars.transform, "Star" + i, "star");
+            stars.gameObject.SetActive(false);
+            p.ParticleStarPrefab = stars.gameObject;
+            p.mStransitionDuration = 0.5f;
+            p.mTimeToNext = 1;
+            foreach (var f in new[] { "mGoodJobAudio", "mNotBadAudio", "mPerfectAudio", "mExellentAudio", "mRetryAudio", "mPageTransAudio" })
+                Ui.Set(p, f, Resources.Load<AudioClip>("story/" + f));
+
+            var root = Ui.Node(prefabs, "StoryGameCtrl");
+            var story = root.AddComponent<StoryGame.StoryCtrl>();
+            story.mPagePrefab = p;
+            story.mPagesParent = Ui.Node(root.transform, "Pages").transform;
+            var bar = Ui.Node(story.mPagesParent, "PageButtons");
+            Ui.Button(bar.transform, "BtnPrevPage", "Trang trước", story.PreviousPage);
+            Ui.Button(bar.transform, "BtnNextPage", "Trang sau", story.NextPage);
             return root;
         }
 
@@ -115,6 +152,7 @@ namespace Example
             var stars = rating.AddComponent<AnimtionStarRatingPart>();
             Ui.Label(rating.transform, "Text", "Giỏi lắm!");
             stars.stars = new[] { 1, 2, 3 }.Select(i => Ui.Image(rating.transform, "Star" + i, "star").gameObject).ToArray();
+            foreach (var st in stars.stars) st.SetActive(false);
             rating.SetActive(true);
         }
     }

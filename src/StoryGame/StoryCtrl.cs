@@ -76,9 +76,11 @@ namespace StoryGame
                 EndStory();
                 yield break;
             }
-            // Added last page first, so the first page is drawn on top.
-            List<StoryPageCtrl> pages = new List<StoryPageCtrl>();
-            for (int i = data.questions.Count - 1; i >= 0; i--)
+            // The media come first, so that all pages are added in one frame and each page counts
+            // the others when it numbers itself.
+            AudioClip[] clips = new AudioClip[data.questions.Count];
+            Sprite[] images = new Sprite[data.questions.Count];
+            for (int i = 0; i < data.questions.Count; i++)
             {
                 Question q = data.questions[i];
                 AudioClip clip = null;
@@ -107,9 +109,17 @@ namespace StoryGame
                     }
                 }
 
+                clips[i] = clip;
+                images[i] = image;
+            }
+            // Added last page first, so the first page is drawn on top.
+            List<StoryPageCtrl> pages = new List<StoryPageCtrl>();
+            for (int i = data.questions.Count - 1; i >= 0; i--)
+            {
+                Question q = data.questions[i];
                 StoryPageCtrl page = Instantiate(mPagePrefab, mPagesParent);
                 page.mPageId = i + 1;
-                page.Init(q.text ?? "", clip, image, string.IsNullOrEmpty(q.focus) ? "Empty" : q.focus);
+                page.Init(q.text ?? "", clips[i], images[i], string.IsNullOrEmpty(q.focus) ? "Empty" : q.focus);
                 page.SetReadingRequired(q.reading);
                 page.SetStage(ePageStage.ePage_front);
                 page.AssigneAudioPlayer(mAudioPlayer);

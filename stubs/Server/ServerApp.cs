@@ -135,6 +135,7 @@ namespace LearnServer
                 if (full.StartsWith(Path.GetFullPath(files)) && File.Exists(full)) return Results.File(full);
                 var ext = Path.GetExtension(full).ToLowerInvariant();
                 if (ext == ".png" || ext == ".jpg") return Results.File(BlankPng, "image/png");
+                if (ext == ".mp3") return Results.File(SilentMp3, "audio/mpeg");
                 return ext == ".mp4" ? Results.File(new byte[16], "video/mp4") : Results.NotFound();
             });
             return app;
@@ -150,6 +151,10 @@ namespace LearnServer
 
         static readonly byte[] BlankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
+
+        /// <summary>Two seconds of silence: 77 empty MPEG-1 layer III frames (128 kbit/s, 44.1 kHz).</summary>
+        static readonly byte[] SilentMp3 = Enumerable.Range(0, 77).SelectMany(i =>
+            new byte[] { 0xFF, 0xFB, 0x90, 0x64 }.Concat(new byte[413])).ToArray();
 
         static IResult Json(object o) => Results.Content(JsonConvert.SerializeObject(o), "application/json");
     }

@@ -1,0 +1,33 @@
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    public class StoryTests
+    {
+        /// <summary>Opens the second lesson's first part, a story step.</summary>
+        static AppRun OpenStory() =>
+            new AppRun().SignIn().Do("click BtnCloseIntro", "click LessonButton[2]", "wait 3", "click BtnPart[1]")
+                .WaitFor("StoryGameCtrl/Pages/Page(Clone)/Front/TextStory");
+
+        [Fact]
+        public void AStoryNarratesItsPagesWithHighlightedWordsTurnsThemAndScoresTheReadingAloud()
+        {
+            using var app = OpenStory();
+            app.WaitFor("<color=#13c6f8>");
+            Assert.Contains(app.Lines("Page(Clone)/PageNumber"), l => l.EndsWith("\"1/2\""));
+
+            app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is your name").WaitFor("PanelRatingPart/Star3");
+            Assert.Equal(100, APIRequest.instance.upPoint.steps["100211"].point);
+        }
+
+        [Fact]
+        public void HalfTheSentenceReadGivesTwoStarsToThePageAndAPartBelowEighty()
+        {
+            using var app = OpenStory();
+            app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is").WaitFor("PanelRatingPart/Star2");
+            Assert.Equal(75, APIRequest.instance.upPoint.steps["100211"].point);
+            Assert.DoesNotContain("PanelRatingPart/Star3", app.Do("wait 0.5").Screen);
+        }
+    }
+}
