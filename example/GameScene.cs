@@ -102,6 +102,10 @@ namespace Example
             Ui.Image(p.mBackPage.transform, "Image");
             p.mPageNumberTxt = (TMPro.TextMeshProUGUI)Ui.TmpLabel(page.transform, "PageNumber");
             p.mReadingPartObjs = Ui.Node(page.transform, "ReadingPart");
+            p.mCoverpageUI = Ui.Node(p.mFrontPage.transform, "Cover");
+            p.mStoryName = (TMPro.TextMeshProUGUI)Ui.TmpLabel(p.mCoverpageUI.transform, "StoryName");
+            p.mAuthor = (TMPro.TextMeshProUGUI)Ui.TmpLabel(p.mCoverpageUI.transform, "Author");
+            p.mCoverpageUI.SetActive(false);
             p.mRecordBtn = Ui.Node(p.mReadingPartObjs.transform, "Record").AddComponent<StoryGame.RecordButtonCtrl>();
             Ui.Image(p.mRecordBtn.transform, "Recording", "icon_mic").gameObject.SetActive(false);
             Ui.Button(page.transform, "BtnListen", "Nghe lại", p.UserClickPlayAudio);
@@ -118,7 +122,7 @@ namespace Example
             var story = root.AddComponent<StoryGame.StoryCtrl>();
             story.mPagePrefab = p;
             story.mPagesParent = Ui.Node(root.transform, "Pages").transform;
-            var bar = Ui.Node(story.mPagesParent, "PageButtons");
+            var bar = Ui.Node(root.transform, "PageButtons");
             Ui.Button(bar.transform, "BtnPrevPage", "Trang trước", story.PreviousPage);
             Ui.Button(bar.transform, "BtnNextPage", "Trang sau", story.NextPage);
             return root;

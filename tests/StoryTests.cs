@@ -14,6 +14,7 @@ namespace Tests
         public void AStoryNarratesItsPagesWithHighlightedWordsTurnsThemAndScoresTheReadingAloud()
         {
             using var app = OpenStory();
+            Assert.Contains(app.Lines("Cover/StoryName"), l => l.EndsWith("\"Tom và bạn mới\""));
             app.WaitFor("<color=#13c6f8>");
             Assert.Contains(app.Lines("Page(Clone)/PageNumber"), l => l.EndsWith("\"1/2\""));
 
@@ -22,12 +23,21 @@ namespace Tests
         }
 
         [Fact]
-        public void HalfTheSentenceReadGivesTwoStarsToThePageAndAPartBelowEighty()
+        public void HalfTheSentenceReadGivesTwoStarsAndBelowHalfIsTriedOnceMore()
         {
-            using var app = OpenStory();
-            app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is").WaitFor("PanelRatingPart/Star2");
-            Assert.Equal(75, APIRequest.instance.upPoint.steps["100211"].point);
-            Assert.DoesNotContain("PanelRatingPart/Star3", app.Do("wait 0.5").Screen);
+            using (var app = OpenStory())
+            {
+                app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is").WaitFor("PanelRatingPart/Star2");
+                Assert.Equal(75, APIRequest.instance.upPoint.steps["100211"].point);
+                Assert.DoesNotContain("PanelRatingPart/Star3", app.Do("wait 0.5").Screen);
+            }
+            using (var app = OpenStory())
+            {
+                app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech my cat", "wait 9");
+                Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("PartRating").isLoaded);
+                app.Do("type InputSpeech What is your name").WaitFor("PanelRatingPart/Star3");
+                Assert.Equal(100, APIRequest.instance.upPoint.steps["100211"].point);
+            }
         }
     }
 }

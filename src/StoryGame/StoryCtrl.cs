@@ -129,19 +129,22 @@ namespace StoryGame
                 page.RegisterPageScoreCB(OnPageScore);
                 pages.Insert(0, page);
             }
+            // The cover (page 0) goes on top: the story's name and author; it plays by itself.
+            StoryPageCtrl cover = Instantiate(mPagePrefab, mPagesParent);
+            cover.mPageId = 0;
+            cover.SetCoverPage(true);
+            cover.Init(data.name ?? "", null, null, "Empty");
+            cover.SetCoverInfor(data.name ?? "", data.description ?? "");
+            cover.SetStage(ePageStage.ePage_front);
+            cover.AssigneAudioPlayer(mAudioPlayer);
+            cover.AssignTeacher(mTeacher);
+            cover.RegisterTrasnCB(OnPageTransitionDone);
+            cover.RegisterPageDoneCB(OnPageDone);
+            cover.RegisterPageScoreCB(OnPageScore);
+            pages.Insert(0, cover);
             mPages = pages;
             mCurrent = 0;
-            if (mPages.Count == 0)
-            {
-                EndStory();
-                yield break;
-            }
-            // Waits a frame so the pages have run Start before the first one plays.
-            yield return null;
-            if (!mIsPaused)
-            {
-                mPages[0].PlayPage();
-            }
+            // The cover plays itself once started.
         }
 
         static string Url(string url)
@@ -187,9 +190,9 @@ namespace StoryGame
 
         void OnPageTransitionDone(int pageId, ePageTransition trans)
         {
-            // Page ids start at 1; after Next the page below is current, after Previous the page
-            // turned back is.
-            mCurrent = trans == ePageTransition.ePage_Next ? pageId : pageId - 1;
+            // A page's id is its place (the cover is 0); after Next the page below is current,
+            // after Previous the page turned back is.
+            mCurrent = trans == ePageTransition.ePage_Next ? pageId + 1 : pageId;
             StoryPageCtrl p = CurrentPage();
             if (!p)
             {
@@ -217,7 +220,11 @@ namespace StoryGame
 
         void OnPageScore(int pageId, int score, string text)
         {
-            if (!mPages[pageId - 1].IsCoverPage() && mUpPointHandler != null)
+            if (mPages[pageId].IsCoverPage())
+            {
+                return;
+            }
+            if (mUpPointHandler != null)
             {
                 mUpPointHandler(mGameId, pageId, text, score);
             }
