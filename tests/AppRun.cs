@@ -101,6 +101,7 @@ namespace Tests
             Application.consoleOut = Console.Out;
             System.Threading.SynchronizationContext.SetSynchronizationContext(testContext);
             server.StopAsync().GetAwaiter().GetResult();
+            try { Directory.Delete(dataDir, true); } catch (IOException) { }
         }
     }
 }
