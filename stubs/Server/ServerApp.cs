@@ -75,7 +75,7 @@ namespace LearnServer
             {
                 var f = req.Form;
                 var user = state.UserByProfile(f["profileId"]);
-                if (user == null || user.token != f["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
+                if (!SignedIn(user, req)) return Expired;
                 string lessonId = f["lessonId"];
                 var lessonParts = ((JArray)state.Parts[lessonId]?["parts"] ?? new JArray()).Select(p => (string)p["id"]);
                 user.KeepPoint(f["levelId"], f["unitId"], lessonId, f["partId"], float.Parse(f["point"], System.Globalization.CultureInfo.InvariantCulture), lessonParts,
@@ -86,7 +86,7 @@ namespace LearnServer
             app.MapPost("/api/report/lesson", (HttpRequest req) =>
             {
                 var user = state.UserByProfile(req.Form["profileId"]);
-                if (user == null || user.token != req.Form["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
+                if (!SignedIn(user, req)) return Expired;
                 return Json(new { resultCode = 1, data = Report.Of(state, user, req.Form["lessonId"]) });
             });
 
@@ -95,14 +95,14 @@ namespace LearnServer
             app.MapPost("/api/devices", (HttpRequest req) =>
             {
                 var user = state.UserById(req.Form["userId"]);
-                if (user == null || user.token != req.Form["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
+                if (!SignedIn(user, req)) return Expired;
                 return Json(new { resultCode = 1, data = new { devices = user.devices } });
             });
 
             app.MapPost("/api/devices/delete", (HttpRequest req) =>
             {
                 var user = state.UserById(req.Form["userId"]);
-                if (user == null || user.token != req.Form["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
+                if (!SignedIn(user, req)) return Expired;
                 int removed = user.devices.RemoveAll(d => d.device_id == req.Form["deviceId"]);
                 return Json(removed > 0 ? new { resultCode = 1, message = "Đã xoá thiết bị" } : new { resultCode = 0, message = "Không tìm thấy thiết bị" });
             });
@@ -111,7 +111,7 @@ namespace LearnServer
             {
                 var f = req.Form;
                 var user = state.UserById(f["userId"]);
-                if (user == null || user.token != f["token"]) return Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
+                if (!SignedIn(user, req)) return Expired;
                 if (new[] { "name", "phone", "address" }.Any(k => string.IsNullOrWhiteSpace(f[k])))
                     return Json(new { resultCode = 0, message = "Thiếu thông tin đặt hàng" });
                 state.Orders.Add(new JObject { ["userId"] = user.userId, ["name"] = f["name"].ToString(), ["phone"] = f["phone"].ToString(),
@@ -155,6 +155,11 @@ namespace LearnServer
         /// <summary>Two seconds of silence: 77 empty MPEG-1 layer III frames (128 kbit/s, 44.1 kHz).</summary>
         static readonly byte[] SilentMp3 = Enumerable.Range(0, 77).SelectMany(i =>
             new byte[] { 0xFF, 0xFB, 0x90, 0x64 }.Concat(new byte[413])).ToArray();
+
+        /// <summary>Whether the request carries the user's current token (given at sign-in).</summary>
+        static bool SignedIn(User user, HttpRequest req) => user != null && user.token == req.Form["token"];
+
+        static readonly IResult Expired = Json(new { resultCode = 0, message = "Phiên đăng nhập đã hết hạn" });
 
         static IResult Json(object o) => Results.Content(JsonConvert.SerializeObject(o), "application/json");
     }

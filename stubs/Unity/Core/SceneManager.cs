@@ -97,8 +97,6 @@ namespace UnityEngine.SceneManagement
                         foreach (var g in Walk(r)) if (!g._destroyed) yield return g;
         }
 
-        internal static IEnumerable<SceneData> LoadedScenes => scenes.Where(s => s.isLoaded).Concat(new[] { dontDestroyScene });
-
         internal static void MoveToScene(GameObject root, SceneData to)
         {
             var from = root._scene;
