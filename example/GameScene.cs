@@ -66,7 +66,7 @@ namespace Example
         }
 
         /// <summary>Two turns: a question and two answers each; an answer is a button.</summary>
-        static GameObject MiniGame(Transform prefabs)
+        internal static GameObject MiniGame(Transform prefabs)
         {
             var root = Ui.Node(prefabs, "MiniGame");
             var edu = root.AddComponent<EduMiniGame>();
@@ -91,7 +91,7 @@ namespace Example
         }
 
         /// <summary>A story: its pages (a front with the text, a back with the picture) and the page buttons.</summary>
-        static GameObject Story(Transform prefabs)
+        internal static GameObject Story(Transform prefabs)
         {
             var page = Ui.Node(prefabs, "Page", typeof(Canvas), typeof(AudioSource));
             var p = page.AddComponent<StoryGame.StoryPageCtrl>();

@@ -14,6 +14,8 @@ namespace Example
             Player.RegisterScene("Home", HomeScene.Build);
             Player.RegisterScene("Game", GameScene.Build);
             Player.RegisterScene("PartRating", GameScene.BuildPartRating);
+            Player.RegisterScene("Categories", CategoryScene.Build);
+            Player.RegisterScene("CategoryDetail", CategoryScene.BuildDetail);
         }
 
         /// <summary>Email sign-in: the email step, then the password step (GlobalSignUpPass).</summary>

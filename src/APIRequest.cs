@@ -33,8 +33,14 @@ public class APIRequest
     public DeviceListData dataListDevice;
     public Response buyPackage;
     public DataCategories dataCategories;
+    public CategoryListByType categoryDataList;
+    public CategoryListGame categoryListGame;
     public UpPoint upPoint;
     public bool isShowPanelThanhToan;
+
+    /// <summary>The category item being played, and the path of its pack or video file.</summary>
+    public int CategoryExerciseID;
+    public string CategoryURL;
 
     /// <summary>
     /// Signs in with email and password. On success the token, user id and profile id are kept in
@@ -290,6 +296,65 @@ public class APIRequest
         {
             dataCategories = res.ToObject<DataCategories>();
         }
+        callback(IsOk(res));
+    }
+
+    /// <summary>
+    /// All items of one category (the show-all list) in categoryDataList; the callback gets the
+    /// category's type and name back.
+    /// </summary>
+    public IEnumerator ApiGetListCategoryByType(string userId, string levelId, string categoryId, int categoryType,
+        string categoryName, Action<bool, int, string> callback)
+    {
+        JObject res = null;
+        yield return Request("categories/items", Form("userId", userId, "levelId", levelId, "categoryId", categoryId,
+            "categoryType", categoryType.ToString()), r => res = r);
+        if (IsOk(res))
+        {
+            categoryDataList = res.ToObject<CategoryListByType>();
+        }
+        callback(IsOk(res), categoryType, categoryName);
+    }
+
+    /// <summary>
+    /// The games of a game topic in categoryListGame; the callback gets the topic's id and name back.
+    /// </summary>
+    public IEnumerator ApiGetListCategoryGamesInUnit(string userId, int unitId, string unitName,
+        Action<bool, int, string> callback)
+    {
+        JObject res = null;
+        yield return Request("categories/games", Form("userId", userId, "unitId", unitId.ToString()), r => res = r);
+        if (IsOk(res))
+        {
+            categoryListGame = res.ToObject<CategoryListGame>();
+        }
+        callback(IsOk(res), unitId, unitName);
+    }
+
+    /// <summary>
+    /// The game info of a category item, kept in dicData by its id; the callback gets the path of
+    /// the file to download: its pack, or its video when it has none.
+    /// </summary>
+    public IEnumerator ApiGetGameInfo(int exerciseId, Action<bool, int, string> callback)
+    {
+        JObject res = null;
+        yield return Request("game", Form("id", exerciseId.ToString()), r => res = r);
+        if (!IsOk(res))
+        {
+            callback(false, exerciseId, "");
+            yield break;
+        }
+        Data data = res.ToObject<DataGame>().data;
+        dicData[exerciseId.ToString()] = data;
+        callback(true, exerciseId, string.IsNullOrEmpty(data.pack_file_window) ? data.video : data.pack_file_window);
+    }
+
+    public IEnumerator ApiCategoryUpPoint(string profileId, string stepId, string point, string unitId, string levelId,
+        string token, Action<bool> callback)
+    {
+        JObject res = null;
+        yield return Request("categories/points", Form("profileId", profileId, "stepId", stepId, "point", point,
+            "unitId", unitId, "levelId", levelId, "token", token), r => res = r);
         callback(IsOk(res));
     }
 

@@ -152,7 +152,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
                     tempGameType.GetComponent<VideoGame>().typeVideo = 1;
 
                     var typeVideoCanSkip = "videoCanSkip";
-                    if (!"default".Equals(typeVideoCanSkip) && HomeManager.instance.part_Code.Equals("L1U01B01P01"))
+                    if (!"default".Equals(typeVideoCanSkip) && "L1U01B01P01".Equals(HomeManager.instance.part_Code))
                     {
                         tempGameType.GetComponent<VideoGame>().typeVideo = 0;
                     }

@@ -19,6 +19,9 @@ public class DataGameMapper
     public static int totalFileLoad;
     public static int fileLoaded;
 
+    /// <summary>Video files among them (none: videos are not packs, VideoGame plays them).</summary>
+    public static int videoFilesNumber;
+
     /// <summary>Failed download tries of the current part.</summary>
     public static int errorTimesDownload;
 

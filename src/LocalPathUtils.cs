@@ -23,4 +23,20 @@ public static class LocalPathUtils
     {
         return Application.persistentDataPath + "/VideoGame/" + lessonId + "/" + stepId + ".mp4";
     }
+
+    /// <summary>
+    /// The folder of the category item being played; it is deleted when the item closes.
+    /// </summary>
+    public static string GetCategoryDetailFolder()
+    {
+        return Application.persistentDataPath + "/CategoryDetail";
+    }
+
+    /// <summary>
+    /// The downloaded pack of a category item (its video adds ".mp4").
+    /// </summary>
+    public static string GetCategoryDetailItemData(string exerciseId)
+    {
+        return GetCategoryDetailFolder() + "/" + exerciseId;
+    }
 }

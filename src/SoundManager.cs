@@ -40,6 +40,7 @@ public class SoundManager : MonoBehaviour
     public string GO_TO_CATEGORY_NOW = "go_to_category_now";
     public string KE_HOACH_HOC_TAP = "ke_hoach_hoc_tap";
     public string KHOA_BAI_HOC = "khoa_bai_hoc";
+    public string KIEN_TRI_HOC = "kien_tri_hoc";
     public string NHO_BM_QUAY_VIDEO = "nho_bm_quay_video";
     public string XEM_KQHT = "xem_kqht";
 

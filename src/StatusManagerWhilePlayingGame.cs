@@ -691,7 +691,8 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
    gameRoot.GetChild(0).gameObject.SetActive(false);
    SoundManager.instance.StopfxSource();
 
-   StartCoroutine("OnGameEnded"); // CategoryDetailController.OnGameEnded, by name while that class is out of the build
+   CategoryDetailController categoryDetailController = this as CategoryDetailController;
+   StartCoroutine(categoryDetailController.OnGameEnded());
    return;
   }
   if (HomeManager.instance.part_Code == "L1U01B01P01") {
@@ -748,7 +749,8 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
    mExtraPlaceholder.transform.GetChild(0).gameObject.SetActive(false);
    SoundManager.instance.StopfxSource();
 
-   StartCoroutine("OnGameEnded"); // CategoryDetailController.OnGameEnded, by name while that class is out of the build
+   CategoryDetailController categoryDetailController = this as CategoryDetailController;
+   StartCoroutine(categoryDetailController.OnGameEnded());
    return;
   }
   OnPartEnded();

@@ -166,4 +166,39 @@ public class UsingFirebaseAnalytic
     {
         FirebaseAnalytics.LogEvent(eventName, new Parameter(paramName, value ?? ""));
     }
+
+    public void JalnenixCategoryPlayVideo()
+    {
+        FirebaseAnalytics.LogEvent("category_play_video");
+    }
+
+    public void JalnenixCategoryPlayStory()
+    {
+        FirebaseAnalytics.LogEvent("category_play_story");
+    }
+
+    public void JalnenixCategoryPlayGame()
+    {
+        FirebaseAnalytics.LogEvent("category_play_game");
+    }
+
+    public void JalnenixCategoryOpenTopicGame()
+    {
+        FirebaseAnalytics.LogEvent("category_open_topic_game");
+    }
+
+    public void JalnenixCategoryVideoList()
+    {
+        FirebaseAnalytics.LogEvent("category_video_list");
+    }
+
+    public void JalnenixCategoryStoryList()
+    {
+        FirebaseAnalytics.LogEvent("category_story_list");
+    }
+
+    public void JalnenixCategoryTopicList()
+    {
+        FirebaseAnalytics.LogEvent("category_topic_list");
+    }
 }

@@ -4,8 +4,9 @@ using UnityEngine.Video;
 
 /// <summary>
 /// A video step (the Game scene's prefab GameType[7], tagged "Video"; child 0 holds the VideoPlayer).
-/// Shown by the Game scene, it plays the step's video from the static domain and, when the video ends
-/// or is skipped, ends its step through the scene's StatusManagerWhilePlayingGame.NextStep.
+/// Shown by the Game scene, it plays the step's video from the static domain (a category item's from its
+/// downloaded file) and, when the video ends or is skipped, ends its step through the scene's
+/// StatusManagerWhilePlayingGame.NextStep.
 /// </summary>
 public class VideoGame : MonoBehaviour
 {
@@ -30,6 +31,12 @@ public class VideoGame : MonoBehaviour
         videoPlayer = transform.GetChild(0).GetComponent<VideoPlayer>();
         string video = APIRequest.instance.dicData[gameId.ToString()].video;
         videoPlayer.url = video.StartsWith("http") ? video : LocalPathUtils.domain + video;
+        ResourceGame downloaded;
+        if (GameDataPool.resources != null && GameDataPool.resources.TryGetValue(gameId.ToString(), out downloaded)
+            && downloaded.allVideo.ContainsKey("video") && downloaded.allVideo["video"][0].isDownloadDone)
+        {
+            videoPlayer.url = downloaded.allVideo["video"][0].url_Video;
+        }
         videoPlayer.isLooping = false;
         videoPlayer.loopPointReached += OnVideoEnd;
         videoPlayer.Play();

@@ -5,4 +5,6 @@ public class Video_Details
 {
     /// <summary>The downloaded file's local path.</summary>
     public string url_Video;
+    public string resourceName;
+    public bool isDownloadDone;
 }

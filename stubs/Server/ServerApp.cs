@@ -119,6 +119,42 @@ namespace LearnServer
                 return Json(new { resultCode = 1, message = "Đã nhận đơn hàng, chúng tôi sẽ liên hệ với bố mẹ" });
             });
 
+            app.MapPost("/api/categories", (HttpRequest req) =>
+            {
+                var levels = (JArray)state.Categories["levels"][(string)req.Form["levelId"]] ?? new JArray();
+                return Json(new { resultCode = 1, data = Learned(levels, state.UserByProfile(req.Form["userId"])) });
+            });
+
+            app.MapPost("/api/categories/items", (HttpRequest req) =>
+            {
+                var group = ((JArray)state.Categories["levels"][(string)req.Form["levelId"]] ?? new JArray())
+                    .SelectMany(c => c["items"]).FirstOrDefault(g => (string)g["categoryId"] == req.Form["categoryId"]);
+                return group == null ? Json(new { resultCode = 0, message = "Không có danh mục này" })
+                    : Json(new { resultCode = 1, data = Learned(group["items"], state.UserByProfile(req.Form["userId"])) });
+            });
+
+            app.MapPost("/api/categories/games", (HttpRequest req) =>
+            {
+                var games = state.Categories["topics"][(string)req.Form["unitId"]];
+                return games == null ? Json(new { resultCode = 0, message = "Không có chủ đề này" })
+                    : Json(new { resultCode = 1, data = Learned(games, state.UserByProfile(req.Form["userId"])) });
+            });
+
+            app.MapPost("/api/game", (HttpRequest req) =>
+            {
+                var game = state.Categories["games"][(string)req.Form["id"]];
+                return game == null ? Json(new { resultCode = 0, message = "Không có bài này" }) : Json(new { resultCode = 1, data = game });
+            });
+
+            app.MapPost("/api/categories/points", (HttpRequest req) =>
+            {
+                var f = req.Form;
+                var user = state.UserByProfile(f["profileId"]);
+                if (!SignedIn(user, req)) return Expired;
+                user.categoryPoints[(string)f["stepId"]] = new JObject { ["point"] = int.Parse(f["point"]), ["unitId"] = f["unitId"].ToString(), ["levelId"] = f["levelId"].ToString() };
+                return Json(new { resultCode = 1, message = "Đã lưu điểm" });
+            });
+
             app.MapPost("/api/log/{kind}", (string kind, HttpRequest req) =>
             {
                 var entry = new JObject { ["kind"] = kind };
@@ -139,6 +175,15 @@ namespace LearnServer
                 return ext == ".mp4" ? Results.File(new byte[16], "video/mp4") : Results.NotFound();
             });
             return app;
+        }
+
+        /// <summary>A copy of the items (at any depth) where each one the user has played has status 1.</summary>
+        static JToken Learned(JToken items, User user)
+        {
+            var copy = items.DeepClone();
+            foreach (var item in copy.SelectTokens("$..status").Select(s => (JObject)s.Parent.Parent).ToList())
+                if (user?.categoryPoints[(string)item["id"]] != null) item["status"] = 1;
+            return copy;
         }
 
         /// <summary>The config with the server's current time, as the app reads it.</summary>

@@ -19,6 +19,8 @@ namespace LearnServer
         /// <summary>Each part's steps (the app's game data), by part id.</summary>
         public JObject Steps;
         public JArray Stickers;
+        /// <summary>The category screen: each level's categories (levels), each game topic's games (topics), each item's game info (games).</summary>
+        public JObject Categories;
         /// <summary>Logs the app sends (reports, download errors), newest last.</summary>
         public List<JObject> Logs = new List<JObject>();
         /// <summary>The VIP orders received (name, phone, address, package), newest last; none grants VIP days.</summary>
@@ -35,7 +37,8 @@ namespace LearnServer
                 Config = (JObject)Read("config.json"),
                 Parts = (JObject)Read("parts.json"),
                 Steps = (JObject)Read("steps.json"),
-                Stickers = (JArray)Read("stickers.json")
+                Stickers = (JArray)Read("stickers.json"),
+                Categories = (JObject)Read("categories.json")
             };
         }
 
@@ -54,6 +57,8 @@ namespace LearnServer
         public JObject levelInfos = new JObject();
         /// <summary>The steps sent with each part's point (point, result by turn), by lesson id then step id.</summary>
         public JObject lessonSteps = new JObject();
+        /// <summary>The points of the category items played (point, unitId, levelId), by item id.</summary>
+        public JObject categoryPoints = new JObject();
 
         public object Profile() => new { data = new { levelInfos } };
 
