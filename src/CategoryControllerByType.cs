@@ -50,9 +50,7 @@ public class CategoryControllerByType : MonoBehaviour
                         listIndexRandom.Add(0);
                         if (data[j].items.Count > 3)
                         {
-                            // Range(1, Count) yields Count values starting at 1, so with 5 items
-                            // the candidates are 1..5. Index 5 matches no item, so a row may end
-                            // up with only one extra marked item.
+                            // The candidates are 1..Count-1, so with 5 items they are 1..4.
                             listIndexRandom.AddRange(GetListIndexRandom(1, data[j].items.Count));
                         }
                         for (int i = 0; i < data[j].items.Count; i++)
@@ -89,8 +87,7 @@ public class CategoryControllerByType : MonoBehaviour
                     {
                         List<int> listIndexRandom = new List<int>();
                         listIndexRandom.Add(0);
-                        // Range(1, 6) yields 1..6, but only indices 0..5 are item tiles. When 6 is
-                        // picked, only one extra item is marked.
+                        // The candidates are 1..5, the item tiles after the first.
                         listIndexRandom.AddRange(GetListIndexRandom(1, 6));
                         // Seven tiles are created: six items, then at i == 6 the show-detail tile.
                         for (int i = 0; i < 7; i++)
@@ -146,9 +143,8 @@ public class CategoryControllerByType : MonoBehaviour
     {
         var rnd = new System.Random();
 
-        // The second argument of Enumerable.Range is a count, not an upper bound. The result is
-        // two distinct values in min..min+max-1.
-        var randoList = Enumerable.Range(min, max)
+        // Two distinct values in min..max-1.
+        var randoList = Enumerable.Range(min, max - min)
            .OrderBy(x => rnd.Next())
            .Take(2)
            .ToList();

@@ -249,15 +249,13 @@ public class PanelCategoryDetailListController : MonoBehaviour
     }
 
     /// <summary>
-    /// Range(min, max) takes max as a count, so (1, 10) gives 1 to 10. That can include an index
-    /// one past the list's last item, and such an index matches no item.
+    /// Two distinct values in min..max-1: the indices after the first item that get a gift too.
     /// </summary>
     List<int> GetListIndexRandom(int min, int max)
     {
         System.Random rnd = new System.Random();
-        // Shuffles the range and keeps two values, giving up to two extra items marked besides
-        // index 0.
-        return Enumerable.Range(min,max).OrderBy(x => rnd.Next()).Take(2).ToList();
+        // Shuffles the range and keeps two values, the two items marked besides index 0.
+        return Enumerable.Range(min,max - min).OrderBy(x => rnd.Next()).Take(2).ToList();
     }
 
     /// <summary>
