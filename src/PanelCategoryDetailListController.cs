@@ -325,8 +325,10 @@ public class PanelCategoryDetailListController : MonoBehaviour
     /// </summary>
     private List<CategoryChildItem> FilterByUnitCompleted()
     {
-        // The indexer throws if the current level has no entry in levelInfos.
-        Dictionary<string, System.Object> listCompleted = APIRequest.instance.profileUser.data.levelInfos[HomeManager.idLevel.ToString()].unitPoints;
+        // A level with no entry in levelInfos has no finished unit yet.
+        LevelInfo levelInfo;
+        APIRequest.instance.profileUser.data.levelInfos.TryGetValue(HomeManager.idLevel.ToString(), out levelInfo);
+        Dictionary<string, System.Object> listCompleted = levelInfo?.unitPoints;
         List<CategoryChildItem> listCompletedFilter = new List<CategoryChildItem>();
         // Null or empty completion data gives an empty list, and then no page label or arrows are
         // shown.

@@ -15,8 +15,9 @@ namespace Tests
         static AppRun OpenCategories(params string[] finishedUnits)
         {
             var app = new AppRun();
-            app.Server.Users[0].levelInfos["24"] = JObject.FromObject(new { lessonFinished = new string[0], lessonPoints = new { },
-                partPoints = new { }, unitPoints = finishedUnits.ToDictionary(u => u, u => 1) });
+            if (finishedUnits.Length > 0)
+                app.Server.Users[0].levelInfos["24"] = JObject.FromObject(new { lessonFinished = new string[0], lessonPoints = new { },
+                    partPoints = new { }, unitPoints = finishedUnits.ToDictionary(u => u, u => 1) });
             PlayerPrefs.SetInt("Tutorial", 1);
             return app.SignIn().Do("click BtnCategory").WaitFor("Row2/Content/ItemVideoAndStory(Clone)/TitleBox/Title");
         }
@@ -99,6 +100,15 @@ namespace Tests
             app.Do("click BtnBackDetail");
             Assert.DoesNotContain("DetailList", app.Screen);
             Assert.Contains("TypeVideo/Row1", app.Screen);
+        }
+
+        [Fact]
+        public void ShowAllBeforeAnyUnitOfTheLevelIsFinishedListsNothing()
+        {
+            using var app = OpenCategories();
+            app.Do("click TypeVideo/Row1/Content/ItemShowDetail(Clone)", "wait 2");
+            Assert.Equal(new[] { "Bài hát tiếng Anh" }, Texts(app, "DetailList/Title"));
+            Assert.Equal(0, Count(app, "ScrollCommon/Content/ItemVideoAndStory(Clone)"));
         }
 
         [Fact]

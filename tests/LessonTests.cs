@@ -119,6 +119,7 @@ namespace Tests
             using var app = new AppRun().SignIn().Do("click BtnCloseIntro", "click LessonButton[6]", "wait 1");
             Assert.Contains("PopUpToCategory(Clone)/BtnToCategory", app.Screen);
             Assert.False(HomeManager.instance.PanelPart.activeSelf);
+            app.Do("click BtnToCategory").WaitFor("CategoryCanvas/ListDefault/TypeVideo/Row1/Name");
         }
     
         [Fact]
