@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.ProceduralImage;
-using UnityEngine.Video;
 
 namespace Example
 {
@@ -186,18 +185,8 @@ namespace Example
             loader.gameplayController = detail;
             detail.customSpeechRecognizer = managerGo.AddComponent<CustomSpeechRecognizer>();
 
-            var canvas = Ui.Canvas("DetailCanvas");
-            detail.gameRoot = Ui.Node(canvas, "GameRoot").transform;
-            detail.canvas_2 = Ui.Node(canvas, "Canvas2").transform;
-            detail.buttonPause = Ui.Button(canvas, "BtnPause", "Tạm dừng", null).gameObject;
-            detail.mCheatNextBtn = Ui.Button(canvas, "BtnCheatNext", "Bỏ qua", null).gameObject;
-            var panel = Ui.Node(canvas, "PanelLoading").AddComponent<PanelLoading>();
-            panel._slider = Ui.Add<Slider>(panel.transform, "Slider");
-            panel.textLoading = Ui.Label(panel.transform, "TextLoading", "");
-            loader.panelLoading = panel;
-            detail.mDefaultCamera = Ui.Node(null, "DefaultCamera", typeof(Camera));
+            var canvas = GameScene.Canvas("DetailCanvas", detail, loader);
             detail.mExtraPlaceholder = Ui.Node(null, "ExtraPlaceholder");
-            detail.videoTexture = new RenderTexture(1280, 720, 0);
 
             var quit = Ui.Node(prefabs, "PanelQuit", typeof(Canvas));
             quit.tag = "PanelQuit";
@@ -207,18 +196,7 @@ namespace Example
             quitPanel.QuitButton = Ui.Button(quit.transform, "BtnQuit", "Thoát", null);
             detail.panelQuitPrefab = quit;
 
-            var video = Ui.Node(prefabs, "VideoGame");
-            video.SetActive(false);
-            video.tag = "Video";
-            var videoGame = video.AddComponent<VideoGame>();
-            Ui.Node(video.transform, "Video", typeof(VideoPlayer), typeof(ChildVideo));
-            videoGame.buttonSkip = Ui.Button(video.transform, "BtnSkip", "Bỏ qua", null);
-            detail.GameType = new List<GameObject>(new GameObject[8]);
-            detail.GameType[(int)eGamePlatform.G_PLATFORM_VIDEO] = video;
-
-            AssetBundle.RegisterAsset("MiniGame", GameScene.MiniGame(prefabs));
-            AssetBundle.RegisterAsset("StoryGameCtrl", GameScene.Story(prefabs));
-            detail.customSpeechRecognizer.mInput = Ui.Add<InputField>(canvas, "InputSpeech");
+            GameScene.Games(prefabs, canvas, detail);
             managerGo.SetActive(true);
         }
     }

@@ -25,8 +25,27 @@ namespace Example
             game.customSpeechRecognizer = managerGo.AddComponent<CustomSpeechRecognizer>();
             loading.gameplayController = game;
 
-            var canvas = Ui.Canvas("GameCanvas");
+            var canvas = Canvas("GameCanvas", game, loading);
             canvas.gameObject.tag = "PanelGamePlay";
+            game.mDefaultCanvas = canvas.gameObject;
+            game.PanelLiveClass = Ui.Node(null, "PanelLiveClass", typeof(LiveClassController));
+            game.PanelLiveClass.SetActive(false);
+
+            var quit = Ui.Node(prefabs.transform, "PanelQuit", typeof(Canvas));
+            quit.tag = "PanelQuit";
+            Ui.Label(quit.transform, "Text", "Con có muốn dừng học không?");
+            Ui.Button(quit.transform, "BtnContinue", "Học tiếp", () => { HomeManager.instance.OnClickPauseGame(); game.OnStepResume(); });
+            Ui.Button(quit.transform, "BtnQuit", "Thoát", () => { HomeManager.instance.OnClickPauseGame(); game.OnClickQuitGame(); });
+            game.panelQuitPrefab = quit;
+
+            Games(prefabs.transform, canvas, game);
+            managerGo.SetActive(true);
+        }
+
+        /// <summary>The canvas of the games: their root, the pause and skip buttons, the loading panel.</summary>
+        internal static Transform Canvas(string name, StatusManagerWhilePlayingGame game, LoadingPanelController loading)
+        {
+            var canvas = Ui.Canvas(name);
             game.gameRoot = Ui.Node(canvas, "GameRoot").transform;
             game.canvas_2 = Ui.Node(canvas, "Canvas2").transform;
             game.buttonPause = Ui.Button(canvas, "BtnPause", "Tạm dừng", null).gameObject;
@@ -36,20 +55,15 @@ namespace Example
             panel.textLoading = Ui.Label(panel.transform, "TextLoading", "");
             loading.panelLoading = panel;
             game.mDefaultCamera = Ui.Node(null, "DefaultCamera", typeof(Camera));
-            game.mDefaultCanvas = canvas.gameObject;
-            game.PanelLiveClass = Ui.Node(null, "PanelLiveClass", typeof(LiveClassController));
-            game.PanelLiveClass.SetActive(false);
             game.videoTexture = new RenderTexture(1280, 720, 0);
+            return canvas;
+        }
 
-            var quit = Ui.Node(prefabs.transform, "PanelQuit", typeof(Canvas));
-            quit.tag = "PanelQuit";
-            Ui.Label(quit.transform, "Text", "Con có muốn dừng học không?");
-            Ui.Button(quit.transform, "BtnContinue", "Học tiếp", () => { HomeManager.instance.OnClickPauseGame(); game.OnStepResume(); });
-            Ui.Button(quit.transform, "BtnQuit", "Thoát", () => { HomeManager.instance.OnClickPauseGame(); game.OnClickQuitGame(); });
-            game.panelQuitPrefab = quit;
-
+        /// <summary>The games a step can be: the video prefab, the pack assets, and the input the speech stand-in hears.</summary>
+        internal static void Games(Transform prefabs, Transform canvas, StatusManagerWhilePlayingGame game)
+        {
             // a video step: kept inactive until the part reaches it
-            var video = Ui.Node(prefabs.transform, "VideoGame");
+            var video = Ui.Node(prefabs, "VideoGame");
             video.SetActive(false);
             video.tag = "Video";
             var videoGame = video.AddComponent<VideoGame>();
@@ -58,15 +72,14 @@ namespace Example
             game.GameType = new List<GameObject>(new GameObject[8]);
             game.GameType[(int)eGamePlatform.G_PLATFORM_VIDEO] = video;
 
-            AssetBundle.RegisterAsset("MiniGame", MiniGame(prefabs.transform));
-            AssetBundle.RegisterAsset("StoryGameCtrl", Story(prefabs.transform));
+            AssetBundle.RegisterAsset("MiniGame", MiniGame(prefabs));
+            AssetBundle.RegisterAsset("StoryGameCtrl", Story(prefabs));
             // what the child reads aloud: the speech stand-in hears the phrase typed here
             game.customSpeechRecognizer.mInput = Ui.Add<InputField>(canvas, "InputSpeech");
-            managerGo.SetActive(true);
         }
 
         /// <summary>Two turns: a question and two answers each; an answer is a button.</summary>
-        internal static GameObject MiniGame(Transform prefabs)
+        static GameObject MiniGame(Transform prefabs)
         {
             var root = Ui.Node(prefabs, "MiniGame");
             var edu = root.AddComponent<EduMiniGame>();
@@ -91,7 +104,7 @@ namespace Example
         }
 
         /// <summary>A story: its pages (a front with the text, a back with the picture) and the page buttons.</summary>
-        internal static GameObject Story(Transform prefabs)
+        static GameObject Story(Transform prefabs)
         {
             var page = Ui.Node(prefabs, "Page", typeof(Canvas), typeof(AudioSource));
             var p = page.AddComponent<StoryGame.StoryPageCtrl>();
