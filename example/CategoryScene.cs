@@ -21,7 +21,7 @@ namespace Example
             var manager = root.AddComponent<CategoryManager>();
             var loader = root.AddComponent<LoadCategoryItem>();
             loader.Canvas = root.GetComponent<CanvasScaler>();
-            loader.PopUp = PopUp(prefabs);
+            loader.PopUp = HomeScene.ThongBao(Ui.Node(prefabs, "PopUpThongBao"));
 
             manager.panelBackToHome = Ui.Node(root.transform, "PanelBackToHome");
             Ui.Label(manager.panelBackToHome.transform, "Text", "Thư viện chưa có bài nào, con quay lại nhé!");
@@ -57,9 +57,9 @@ namespace Example
             var detail = detailGo.AddComponent<PanelCategoryDetailListController>();
             manager.detailList = detail;
             detail.title = Ui.TmpLabel(detailGo.transform, "Title");
-            detail.scrollViewCommon = Scroll(detailGo.transform, "ScrollCommon", true);
+            detail.scrollViewCommon = Scroll(detailGo.transform, "ScrollCommon");
             detail.contentRealCommon = detail.scrollViewCommon.content.gameObject;
-            detail.scrollViewGame = Scroll(detailGo.transform, "ScrollGame", true);
+            detail.scrollViewGame = Scroll(detailGo.transform, "ScrollGame");
             detail.contentRealGame = detail.scrollViewGame.content.gameObject;
             detail.itemCommon = itemVideoAndStory;
             detail.itemGame = itemGame;
@@ -76,7 +76,7 @@ namespace Example
             var unit = unitGo.AddComponent<PanelCategoryListGameUnitController>();
             manager.listGameUnit = unit;
             unit.title = Ui.TmpLabel(unitGo.transform, "Title");
-            unit.scrollViewGame = Scroll(unitGo.transform, "ScrollGame", true);
+            unit.scrollViewGame = Scroll(unitGo.transform, "ScrollGame");
             unit.loading = Ui.Image(unitGo.transform, "Loading", "loading").gameObject;
             unit.loading.SetActive(false);
             unit.retry = Ui.Node(unitGo.transform, "Retry");
@@ -129,7 +129,7 @@ namespace Example
             c.listChildScrollHor = new List<ScrollRect>();
             for (int i = 1; i <= 4; i++)
             {
-                var row = Scroll(rows.transform, "Row" + i, false);
+                var row = Scroll(rows.transform, "Row" + i);
                 Ui.TmpLabel(row.transform, "Name").transform.SetAsFirstSibling();
                 row.gameObject.SetActive(false);
                 c.listChildScrollHor.Add(row);
@@ -141,11 +141,10 @@ namespace Example
             return rows;
         }
 
-        static ScrollRect Scroll(Transform parent, string name, bool fitter)
+        static ScrollRect Scroll(Transform parent, string name)
         {
             var scroll = Ui.Add<ScrollRect>(parent, name);
             scroll.content = (RectTransform)Ui.Node(scroll.transform, "Content", typeof(HorizontalLayoutGroup)).transform;
-            if (fitter) scroll.content.gameObject.AddComponent<ContentSizeFitter>();
             return scroll;
         }
 
@@ -155,19 +154,6 @@ namespace Example
             var list = new List<Sprite> { null };
             foreach (var type in new[] { "video", "story", "game" }) list.Add(Resources.Load<Sprite>(name + "_" + type));
             return list;
-        }
-
-        static GameObject PopUp(Transform prefabs)
-        {
-            var popup = Ui.Node(prefabs, "PopUpThongBao");
-            var tb = popup.AddComponent<PanelPopUpThongBaoUnLock>();
-            tb.popUp1 = Ui.Node(popup.transform, "PopUp1");
-            tb.textPopUp1 = Ui.Label(tb.popUp1.transform, "Text", "");
-            Ui.Button(tb.popUp1.transform, "BtnClose", "Đóng", tb.OnClickClose);
-            tb.popUp1.SetActive(false);
-            tb.popUp2 = Ui.Node(popup.transform, "PopUp2");
-            tb.popUp2.SetActive(false);
-            return popup;
         }
 
         /// <summary>The item being played: its download, its game (a pack's mini game or story, or a video) and the pause panel.</summary>

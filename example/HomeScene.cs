@@ -327,16 +327,7 @@ namespace Example
             Ui.Button(warning.transform, "BtnHocTiep", "Học tiếp", canhBao.DestroyObject);
             hm.PanelPopupWarrningKQHTPrefab = warning;
 
-            var thongBao = Prefab("PopUpThongBao");
-            var tb = thongBao.AddComponent<PanelPopUpThongBaoUnLock>();
-            tb.popUp1 = Ui.Node(thongBao.transform, "PopUp1");
-            tb.popUp1.SetActive(false);
-            tb.textPopUp1 = Ui.Label(tb.popUp1.transform, "Text", "Con hãy học xong bài trước để mở khoá bài này nhé!");
-            Ui.Button(tb.popUp1.transform, "BtnClose", "Đóng", tb.OnClickClose);
-            tb.popUp2 = Ui.Node(thongBao.transform, "PopUp2");
-            Ui.Label(tb.popUp2.transform, "Text", "Bài học này dành cho tài khoản VIP. Bố mẹ hãy đăng ký để mở khoá cho con nhé!");
-            Ui.Button(tb.popUp2.transform, "BtnClose", "Đóng", tb.OnClickClose);
-            tb.popUp2.SetActive(false);
+            var thongBao = ThongBao(Prefab("PopUpThongBao"));
             hm.PanelPopUpPanelThongBao = thongBao;
             hp.PanelPopUpPanelThongBao = thongBao;
 
@@ -350,6 +341,21 @@ namespace Example
                 l.GetComponent<Home_Lesson>().PanelPopUpPanelThongBao = thongBao;
                 l.GetComponent<Home_Lesson>().panelToCategory = toCategory;
             }
+        }
+
+        /// <summary>Makes the object the notice prefab (PanelPopUpThongBaoUnLock): popUp1 for a message, popUp2 for a VIP-only lesson.</summary>
+        internal static GameObject ThongBao(GameObject thongBao)
+        {
+            var tb = thongBao.AddComponent<PanelPopUpThongBaoUnLock>();
+            tb.popUp1 = Ui.Node(thongBao.transform, "PopUp1");
+            tb.popUp1.SetActive(false);
+            tb.textPopUp1 = Ui.Label(tb.popUp1.transform, "Text", "Con hãy học xong bài trước để mở khoá bài này nhé!");
+            Ui.Button(tb.popUp1.transform, "BtnClose", "Đóng", tb.OnClickClose);
+            tb.popUp2 = Ui.Node(thongBao.transform, "PopUp2");
+            Ui.Label(tb.popUp2.transform, "Text", "Bài học này dành cho tài khoản VIP. Bố mẹ hãy đăng ký để mở khoá cho con nhé!");
+            Ui.Button(tb.popUp2.transform, "BtnClose", "Đóng", tb.OnClickClose);
+            tb.popUp2.SetActive(false);
+            return thongBao;
         }
 
         /// <summary>The lesson report and what shows after it.</summary>

@@ -121,14 +121,12 @@ namespace LearnServer
 
             app.MapPost("/api/categories", (HttpRequest req) =>
             {
-                var levels = (JArray)state.Categories["levels"][(string)req.Form["levelId"]] ?? new JArray();
-                return Json(new { resultCode = 1, data = Learned(levels, state.UserByProfile(req.Form["userId"])) });
+                return Json(new { resultCode = 1, data = Learned(state.Library(req.Form["levelId"]), state.UserByProfile(req.Form["userId"])) });
             });
 
             app.MapPost("/api/categories/items", (HttpRequest req) =>
             {
-                var group = ((JArray)state.Categories["levels"][(string)req.Form["levelId"]] ?? new JArray())
-                    .SelectMany(c => c["items"]).FirstOrDefault(g => (string)g["categoryId"] == req.Form["categoryId"]);
+                var group = state.Library(req.Form["levelId"]).SelectMany(c => c["items"]).FirstOrDefault(g => (string)g["categoryId"] == req.Form["categoryId"]);
                 return group == null ? Json(new { resultCode = 0, message = "Không có danh mục này" })
                     : Json(new { resultCode = 1, data = Learned(group["items"], state.UserByProfile(req.Form["userId"])) });
             });

@@ -42,6 +42,9 @@ namespace LearnServer
             };
         }
 
+        /// <summary>A level's categories (none for a level without a library).</summary>
+        public JArray Library(string levelId) => (JArray)Categories["levels"][levelId] ?? new JArray();
+
         public User UserById(string userId) => Users.Find(u => u.userId.ToString() == userId);
         public User UserByProfile(string profileId) => Users.Find(u => u.profileId.ToString() == profileId);
     }
