@@ -242,7 +242,7 @@ namespace Example
             Ui.Button(intro.transform, "BtnCloseIntro", "OK", () => intro.SetActive(false));
             hm.Intro = intro;
 
-            // a part: [0] background, [1] the pulsed card, [2] its button; the lock and stars over it
+            // a part: [0] background, [1] the pulsed card, [2] its button with the lock over it; the stars
             var part = Prefab("Part");
             var hp = part.AddComponent<Home_Part>();
             hp.BgPart = Ui.Image(part.transform, "BgPart", "part_bg");
@@ -253,7 +253,8 @@ namespace Example
             hp.imgLevel = Ui.Image(part.transform, "ImgLevel", "part_level");
             hp.GachNgang = Ui.Image(part.transform, "GachNgang", "line").gameObject;
             hp.MuiTen = Ui.Image(part.transform, "MuiTen", "arrow").gameObject;
-            hp.PartVisible = Ui.Button(part.transform, "PartLock", null, hp.OnClickBtnPartVisible).gameObject;
+            hp.PartVisible = Ui.Button(hp.btnPart.transform, "PartLock", null, hp.OnClickBtnPartVisible).gameObject;
+            hp.PartVisible.GetComponent<Image>().sprite = Resources.Load<Sprite>("icon_lock");
             hp.BgStar = Ui.Image(part.transform, "BgStar", "star_bg").gameObject;
             hp.ImgComplete = Ui.Image(part.transform, "ImgComplete", "complete").gameObject;
             hp.ImgComplete.SetActive(false);
@@ -329,7 +330,11 @@ namespace Example
 
             var thongBao = ThongBao(Prefab("PopUpThongBao"));
             hm.PanelPopUpPanelThongBao = thongBao;
-            hp.PanelPopUpPanelThongBao = thongBao;
+            // a locked part opens its own notice, its message face on (the code turns on no face)
+            var partNotice = ThongBao(Prefab("PopUpPartLock")).GetComponent<PanelPopUpThongBaoUnLock>();
+            partNotice.popUp1.SetActive(true);
+            partNotice.textPopUp1.text = "Con hãy học xong phần trước để mở khoá phần này nhé!";
+            hp.PanelPopUpPanelThongBao = partNotice.gameObject;
 
             var toCategory = Prefab("PopUpToCategory");
             var notify = toCategory.AddComponent<CategoryPopUpNotifyLocked>();

@@ -27,15 +27,18 @@ namespace Tests
         [Fact]
         public void AnOpenLessonListsItsPartsWithTheFirstOpenAndALockedOneSaysSo()
         {
-            using var app = new AppRun().SignIn().Do("click BtnCloseIntro", "click Lock[1]");
+            using var app = new AppRun().SignIn().Do("click BtnCloseIntro", "click LessonButton[2]", "wait 1");
             Assert.Contains("PopUp2/Text", app.Screen);
-            app.Do("click BtnClose", "click LessonButton[1]", "wait 3");
+            Assert.False(HomeManager.instance.PanelPart.activeSelf);
+            app.Do("click BtnClose", "click LessonButton[1]", "wait 3", "click BtnPart[2]", "wait 1");
+            Assert.Contains("PopUpPartLock(Clone)/PopUp1/Text", app.Screen);
+            Assert.False(SceneManager.GetSceneByName("Game").isLoaded);
 
             Assert.Contains(app.Lines("PanelPart/NameLesson"), l => l.EndsWith("\"Hello!\""));
             Assert.Contains(app.Lines("PanelPart/DesLesson"), l => l.EndsWith("\"Bài học: Xin chào!\""));
             Assert.Equal(new[] { "Nghe và xem", "Luyện tập", "Thử thách" }, app.Lines("Part(Clone)/Name").Select(l => l.Split('"')[1]).ToArray());
             Assert.Equal(new[] { "1", "2", "3" }, app.Lines("Part(Clone)/Number").Select(l => l.Split('"')[1]).ToArray());
-            Assert.Equal(2, app.Lines("PartLock").Length);
+            Assert.Equal(2, app.Lines("BtnPart/PartLock").Length);
         }
 
         [Fact]
@@ -50,7 +53,7 @@ namespace Tests
 
             BackToParts(app).Do("wait 1");
             Assert.Equal(3, app.Lines("Part(Clone)/Star/Stars/Star").Length);
-            Assert.Single(app.Lines("PartLock"));
+            Assert.Single(app.Lines("BtnPart/PartLock"));
         }
 
         [Fact]
@@ -103,10 +106,9 @@ namespace Tests
         public void AFreeUserPastTheDaysNewPartsGetsTheFreeUserNoticeInsteadOfThePart()
         {
             using var app = new AppRun().SignIn();
-            PlayerPrefs.SetInt("IndexPartMax25", 2);
-            PlayerPrefs.SetString("TimeUnlockPart25", System.DateTime.Now.Date.ToString());
-            app.Do("click BtnCloseIntro", "click BtnLevel", "wait 1", "click BtnDoiTuongHoc", "click Level2", "wait 3",
-                "click LessonButton[1]", "wait 3", "click BtnPart[1]", "wait 2");
+            PlayerPrefs.SetInt("IndexPartMax24", 2);
+            PlayerPrefs.SetString("TimeUnlockPart24", System.DateTime.Now.Date.ToString());
+            app.Do("click BtnCloseIntro", "click LessonButton[1]", "wait 3", "click BtnPart[1]", "wait 2");
 
             Assert.Contains("PopUpUserFree(Clone)/Text", app.Screen);
             Assert.False(SceneManager.GetSceneByName("Game").isLoaded);
@@ -115,8 +117,12 @@ namespace Tests
         [Fact]
         public void ALessonPastTheConfiguredLimitSendsTheUserToTheCategories()
         {
-            // API_LESSON_LIMIT is 6 for level 1, which LEVEL_LOCK_LESSON (1) locks
-            using var app = new AppRun().SignIn().Do("click BtnCloseIntro", "click LessonButton[6]", "wait 1");
+            // API_LESSON_LIMIT of 1 for level 1, which LEVEL_LOCK_LESSON (1) locks, stops at the first lesson
+            using var app = new AppRun((file, json) =>
+            {
+                if (file == "config.json") json["configs"].First(c => (string)c["key"] == "API_LESSON_LIMIT")["value"] = "1";
+                return json;
+            }).SignIn().Do("click BtnCloseIntro", "click LessonButton[1]", "wait 1");
             Assert.Contains("PopUpToCategory(Clone)/BtnToCategory", app.Screen);
             Assert.False(HomeManager.instance.PanelPart.activeSelf);
             app.Do("click BtnToCategory").WaitFor("CategoryCanvas/ListDefault/TypeVideo/Row1/Name");

@@ -1,14 +1,18 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
 {
     public class StoryTests
     {
-        /// <summary>Opens the second lesson's first part, a story step.</summary>
-        static AppRun OpenStory() =>
-            new AppRun().SignIn().Do("click BtnCloseIntro", "click LessonButton[2]", "wait 3", "click BtnPart[1]")
-                .WaitFor("StoryGameCtrl/Pages/Page(Clone)/Front/TextStory");
+        /// <summary>Opens the second lesson's first part, a story step, once the first lesson is finished.</summary>
+        static AppRun OpenStory()
+        {
+            var app = new AppRun();
+            app.Server.Users[0].levelInfos["24"] = JObject.FromObject(new { lessonFinished = new[] { "1001" }, lessonPoints = new JObject { ["1001"] = 100 }, partPoints = new { }, unitPoints = new { } });
+            return app.SignIn().Do("click LessonButton[2]", "wait 3", "click BtnPart[1]").WaitFor("StoryGameCtrl/Pages/Page(Clone)/Front/TextStory");
+        }
 
         [Fact]
         public void AStoryNarratesItsPagesWithHighlightedWordsTurnsThemAndScoresTheReadingAloud()

@@ -74,10 +74,12 @@ namespace UnityEngine
             return found[0];
         }
 
-        /// <summary>Clicks the object: its Button, Toggle, EventTrigger or pointer-click handler.</summary>
+        /// <summary>Clicks the object: its Button, Toggle, EventTrigger or pointer-click handler. An active
+        /// child drawn over it that takes clicks itself (the last in drawing order) takes the click instead.</summary>
         public static void Click(string path)
         {
             var go = FindPath(path, typeof(Selectable));
+            go = Drawn(go.transform).LastOrDefault(g => g != go && TakesClicks(g)) ?? go;
             var b = go.GetComponent<Button>();
             if (b != null)
             {
@@ -92,6 +94,17 @@ namespace UnityEngine
             if (trig == null && handlers.Count == 0) throw new InvalidOperationException("'" + path + "' has nothing to click");
             trig?.OnPointerClick(new PointerEventData());
             foreach (var h in handlers) h.OnPointerClick(new PointerEventData());
+        }
+
+        static bool TakesClicks(GameObject g) => g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null || g.GetComponent<EventTrigger>() != null || g._components.OfType<IPointerClickHandler>().Any();
+
+        /// <summary>The object and its active descendants in drawing order (each after its parent).</summary>
+        static IEnumerable<GameObject> Drawn(Transform t)
+        {
+            yield return t.gameObject;
+            foreach (Transform c in t)
+                if (c.gameObject.activeSelf)
+                    foreach (var g in Drawn(c)) yield return g;
         }
 
         /// <summary>Types text into the input field, as a user would, and ends the edit.</summary>
