@@ -122,9 +122,8 @@ namespace Example
             p.mRecordBtn = Ui.Node(p.mReadingPartObjs.transform, "Record").AddComponent<StoryGame.RecordButtonCtrl>();
             Ui.Image(p.mRecordBtn.transform, "Recording", "icon_mic").gameObject.SetActive(false);
             Ui.Button(page.transform, "BtnListen", "Nghe lại", p.UserClickPlayAudio);
-            var stars = Ui.Node(page.transform, "Stars").AddComponent<StoryGame.starFxController>();
+            var stars = Ui.Node(prefabs, "ParticleStar").AddComponent<StoryGame.starFxController>();
             for (int i = 1; i <= 3; i++) Ui.Image(stars.transform, "Star" + i, "star");
-            stars.gameObject.SetActive(false);
             p.ParticleStarPrefab = stars.gameObject;
             p.mStransitionDuration = 0.5f;
             p.mTimeToNext = 1;

@@ -90,7 +90,9 @@ namespace Example
             Ui.Button(f.mMainObj.transform, "BtnRegister", "Đặt hàng", f.OnRegister);
             if (popup) Ui.Button(f.mMainObj.transform, "BtnCloseForm", "Đóng", f.OnClose);
 
-            var confirm = Ui.Node(f.transform, "Confirmation").AddComponent<RewardConfirmationPopup>();
+            // the popup form hides itself on an accepted order: its confirmation and success sit beside it
+            var screens = popup ? parent : f.transform;
+            var confirm = Ui.Node(screens, "Confirmation").AddComponent<RewardConfirmationPopup>();
             confirm.mMainObj = Ui.Node(confirm.transform, "Main");
             Ui.Label(confirm.mMainObj.transform, "Text", "Bố mẹ xác nhận lại thông tin nhận quà nhé");
             confirm.mInputFild1 = Ui.Add<InputField>(confirm.mMainObj.transform, "InputConfirm1");
@@ -98,7 +100,7 @@ namespace Example
             confirm.mErrorText = Errors(confirm.mMainObj.transform, "Vui lòng nhập thông tin", "Vui lòng nhập thông tin");
             Ui.Button(confirm.mMainObj.transform, "BtnConfirm", "Xác nhận", confirm.OnRegister);
             Ui.Button(confirm.mMainObj.transform, "BtnCloseConfirm", "Đóng", confirm.OnClose);
-            var success = Ui.Node(f.transform, "Success").AddComponent<RegisterSuccessCtrl>();
+            var success = Ui.Node(screens, "Success").AddComponent<RegisterSuccessCtrl>();
             success.mTextInfor = (TextMeshProUGUI)Ui.TmpLabel(success.transform, "Info", "Đặt hàng thành công! Chúng tôi sẽ liên hệ với bố mẹ sớm.");
             Ui.Button(success.transform, "BtnCloseSuccess", "Đóng", success.OnClose);
             success.gameObject.SetActive(false);

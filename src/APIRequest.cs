@@ -309,10 +309,7 @@ public class APIRequest
         JObject res = null;
         yield return Request("categories/items", Form("userId", userId, "levelId", levelId, "categoryId", categoryId,
             "categoryType", categoryType.ToString()), r => res = r);
-        if (IsOk(res))
-        {
-            categoryDataList = res.ToObject<CategoryListByType>();
-        }
+        categoryDataList = IsOk(res) ? res.ToObject<CategoryListByType>() : new CategoryListByType();
         callback(IsOk(res), categoryType, categoryName);
     }
 
@@ -324,10 +321,7 @@ public class APIRequest
     {
         JObject res = null;
         yield return Request("categories/games", Form("userId", userId, "unitId", unitId.ToString()), r => res = r);
-        if (IsOk(res))
-        {
-            categoryListGame = res.ToObject<CategoryListGame>();
-        }
+        categoryListGame = IsOk(res) ? res.ToObject<CategoryListGame>() : new CategoryListGame();
         callback(IsOk(res), unitId, unitName);
     }
 

@@ -109,6 +109,12 @@ namespace Tests
             app.Do("click TypeVideo/Row1/Content/ItemShowDetail(Clone)", "wait 2");
             Assert.Equal(new[] { "Bài hát tiếng Anh" }, Texts(app, "DetailList/Title"));
             Assert.Equal(0, Count(app, "ScrollCommon/Content/ItemVideoAndStory(Clone)"));
+
+            // a failed request leaves the library as it is
+            Player.MapHost("api.learnapp.example", "127.0.0.1:1");
+            app.Do("click BtnBackDetail", "click TypeVideo/Row1/Content/ItemShowDetail(Clone)", "wait 2");
+            Assert.Contains("TypeVideo/Row1", app.Screen);
+            Assert.DoesNotContain("Exception", app.Log.ToString());
         }
 
         [Fact]
@@ -126,6 +132,13 @@ namespace Tests
             var point = app.Server.Users[0].categoryPoints["7305"];
             Assert.Equal("103", (string)point["unitId"]);
             Assert.Contains("ListGameUnit/Title", app.Screen);
+
+            // a topic whose request fails gets the failed view, not the last topic's games
+            Player.MapHost("api.learnapp.example", "127.0.0.1:1");
+            app.Do("click BtnBackGameUnit", "click TypeGame/Row1/Content/ItemGame(Clone)[2]", "wait 2");
+            Assert.True(Object.FindObjectOfType<CategoryManager>().listGameUnit.retry.activeSelf);
+            Assert.DoesNotContain("ItemGameUnit(Clone)", app.Screen);
+            Assert.DoesNotContain("Exception", app.Log.ToString());
         }
 
         [Fact]

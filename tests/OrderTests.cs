@@ -29,6 +29,12 @@ namespace Tests
             app.Do("click BtnCloseSuccess", "wait 1");
             Assert.DoesNotContain("FormCore/Success", app.Screen);
             Assert.Contains("PanelDangKyMua(Clone)/BtnQuitOrder", app.Screen);
+
+            // the popup form hides itself on an accepted order; its confirmation opens beside it
+            app.Do("click BtnOpenRegister", "type RegisterPopup/Main/InputName Nguyễn Văn Bình", "type RegisterPopup/Main/InputAddress 12 Hàng Bài, Hà Nội",
+                "click RegisterPopup/Main/BtnRegister", "wait 2");
+            Assert.Equal(3, app.Server.Orders.Count);
+            Assert.Contains("PanelDangKyMua(Clone)/Confirmation/Main/BtnConfirm", app.Screen);
         }
     
         [Fact]

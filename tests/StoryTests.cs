@@ -22,7 +22,9 @@ namespace Tests
             app.WaitFor("<color=#13c6f8>");
             Assert.Contains(app.Lines("Page(Clone)/PageNumber"), l => l.EndsWith("\"1/2\""));
 
-            app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is your name").WaitFor("PanelRatingPart/Star3");
+            app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is your name").WaitFor("ReadingPart/ParticleStar(Clone)/Star");
+            Assert.Equal(3, app.Lines("ReadingPart/ParticleStar(Clone)/Star").Length);
+            app.WaitFor("PanelRatingPart/Star3");
             Assert.Equal(100, APIRequest.instance.upPoint.steps["100211"].point);
         }
 
@@ -31,7 +33,9 @@ namespace Tests
         {
             using (var app = OpenStory())
             {
-                app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is").WaitFor("PanelRatingPart/Star2");
+                app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is").WaitFor("ReadingPart/ParticleStar(Clone)/Star");
+                Assert.Equal(2, app.Lines("ReadingPart/ParticleStar(Clone)/Star").Length);
+                app.WaitFor("PanelRatingPart/Star2");
                 Assert.Equal(75, APIRequest.instance.upPoint.steps["100211"].point);
                 Assert.DoesNotContain("PanelRatingPart/Star3", app.Do("wait 0.5").Screen);
             }
