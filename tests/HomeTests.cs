@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -76,13 +77,14 @@ namespace Tests
         [Fact]
         public void TheStickerBookListsTopicsLockedAboveTheFinishedLevelAndOpensATopicsStickers()
         {
-            using var app = new AppRun((file, json) =>
-            {
-                if (file == "users.json")
-                    json[0]["levelInfos"] = JObject.Parse(@"{ ""24"": { ""isFinishedLevel"": true, ""lessonFinished"": [],
-                        ""lessonPoints"": {}, ""partPoints"": {}, ""unitPoints"": {} } }");
-                return json;
-            }).SignIn().Do("click BtnSticker", "wait 2");
+            // every lesson of level 24 finished but the first, whose last part the child plays: the level is finished
+            var done = Enumerable.Range(1002, 12).Select(i => i.ToString()).ToArray();
+            using var app = new AppRun();
+            app.Server.Users[0].levelInfos["24"] = JObject.FromObject(new { isFinishedLevel = false, lessonFinished = done,
+                lessonPoints = done.ToDictionary(l => l, l => 100), partPoints = new Dictionary<string, int> { ["10011"] = 100, ["10012"] = 100 }, unitPoints = new { } });
+            app.SignIn().Do("click LessonButton[1]", "wait 3", "click BtnPart[3]");
+            LessonTests.BackToParts(LessonTests.PlayPart(app)).Do("wait 3", "click BtnBackReport", "wait 1", "click PopUpUserFree(Clone)/BtnClose", "click BtnCloseAddSticker", "click BtnBackPart", "wait 3");
+            app.Do("click BtnSticker", "wait 2");
 
             Assert.Equal(new[] { "Động vật", "Đồ ăn", "Phương tiện" }, app.Lines("Topic(Clone)/Name").Select(l => l.Split('"')[1]).ToArray());
             var topics = HomeManager.instance.TopicStickerParent.GetComponentsInChildren<TopicSticker>();

@@ -11,11 +11,11 @@ namespace Tests
         static AppRun OpenFirstLesson() => new AppRun().SignIn().Do("click BtnCloseIntro", "click LessonButton[1]", "wait 3");
 
         /// <summary>Answers the part's mini game (after its video, if any) until the rating shows.</summary>
-        static AppRun PlayPart(AppRun app) =>
+        internal static AppRun PlayPart(AppRun app) =>
             app.WaitFor("Answer1A").Do("wait 2", "click Answer1A").WaitFor("Answer2B").Do("wait 1", "click Answer2B").WaitFor("PanelRatingPart");
 
         /// <summary>Lets the rating pass and the part list come back.</summary>
-        static AppRun BackToParts(AppRun app)
+        internal static AppRun BackToParts(AppRun app)
         {
             for (int i = 0; i < 300 && SceneManager.GetSceneByName("PartRating").isLoaded; i++) app.Do("wait 0.1");
             return app;

@@ -78,7 +78,8 @@ namespace LearnServer
                 if (!SignedIn(user, req)) return Expired;
                 string lessonId = f["lessonId"];
                 var lessonParts = ((JArray)state.Parts[lessonId]?["parts"] ?? new JArray()).Select(p => (string)p["id"]);
-                user.KeepPoint(f["levelId"], f["unitId"], lessonId, f["partId"], float.Parse(f["point"], System.Globalization.CultureInfo.InvariantCulture), lessonParts,
+                var levelLessons = ((JArray)state.Units[(string)f["levelId"]] ?? new JArray()).SelectMany(u => u["lessons"]).Select(l => (string)l["id"]);
+                user.KeepPoint(f["levelId"], f["unitId"], lessonId, f["partId"], float.Parse(f["point"], System.Globalization.CultureInfo.InvariantCulture), lessonParts, levelLessons,
                     string.IsNullOrEmpty(f["listStep"]) ? new JObject() : JObject.Parse(f["listStep"]));
                 return Json(new { resultCode = 1, message = "Đã lưu điểm" });
             });

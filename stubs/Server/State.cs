@@ -67,9 +67,9 @@ namespace LearnServer
 
         /// <summary>
         /// Keeps a part's point; when every part of the lesson has one, the lesson is finished with
-        /// the mean of its parts' points.
+        /// the mean of its parts' points, and the level once every lesson of it is finished.
         /// </summary>
-        public void KeepPoint(string levelId, string unitId, string lessonId, string partId, float point, IEnumerable<string> lessonParts, JObject steps)
+        public void KeepPoint(string levelId, string unitId, string lessonId, string partId, float point, IEnumerable<string> lessonParts, IEnumerable<string> levelLessons, JObject steps)
         {
             var kept = (JObject)(lessonSteps[lessonId] ??= new JObject());
             foreach (var step in steps) kept[step.Key] = step.Value;
@@ -83,6 +83,7 @@ namespace LearnServer
             level["lessonPoints"][lessonId] = points.Average(p => (float)p);
             var finished = (JArray)level["lessonFinished"];
             if (!finished.Any(f => (string)f == lessonId)) finished.Add(lessonId);
+            level["isFinishedLevel"] = levelLessons.All(l => finished.Any(f => (string)f == l));
             level["unitPoints"][unitId] = level["lessonPoints"].Count();
         }
     }
