@@ -31,6 +31,7 @@ public class PanelAccountDetail : MonoBehaviour
         if (panelDangKyMua == null)
         {
             panelDangKyMua = Instantiate(PanelDangKyMuaPrefab, transform);
+            panelDangKyMua.GetComponent<RegisterPanelCtrl>().Init(Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("RegisterABOptimizeIAP").StringValue);
         }
     }
 

@@ -54,6 +54,7 @@ namespace Tests
                 Assert.Contains("KeepUserPopup/BtnKeepClose", app.Screen);
                 app.Do("click BtnKeepClose", "click BtnQuitOrder", "wait 1");
                 Assert.DoesNotContain("PanelDangKyMua(Clone)", app.Screen);
+                Assert.Contains("\"ab_key\":\"Register_Op_2\"", app.Log.ToString());
             }
             finally { System.Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG", null); }
         }
