@@ -168,6 +168,21 @@ namespace Example
             var snap = Ui.Node(hm.PanelSticker.transform, "StickerScroll", typeof(UnityEngine.UI.Extensions.HorizontalScrollSnap));
             hm.StickerUnitParent = Ui.Node(snap.transform, "StickerUnitParent");
             Ui.Node(hm.StickerUnitParent.transform, "StickerHeader");
+            // the live classes (under the parent area, which their VIP button opens): a tab and an information
+            // page for each class of the config (LIVECLASS_LOP_1_*, LIVECLASS_LOP_2_*)
+            hm.PanelListLiveClass = Off("PanelListLiveClass");
+            var live = hm.PanelListLiveClass.AddComponent<LiveClassController>();
+            live.listInfoLiveClass = new[] { 1, 2 }.Select(n =>
+            {
+                Ui.Button(live.transform, "BtnLop" + n, "Lớp " + n, () => hm.OnClickListInfoLiveClass(n - 1));
+                var info = Off("InfoLop" + n, live.transform);
+                Ui.Label(info.transform, "Text", "Lớp " + n + ": con học tiếng Anh trực tuyến cùng giáo viên mỗi tối.");
+                return info;
+            }).ToArray();
+            live.listInfoLiveClass[0].SetActive(true);
+            Ui.Button(live.transform, "BtnUnlockVIP", "Đăng ký VIP để tham gia", hm.OnClickUnlockVIPUser);
+            Ui.Button(live.transform, "BtnBackLiveClass", "Quay lại", live.OnClickBackLiveClass);
+            hm.BtnLiveClass.GetComponent<Button>().onClick.AddListener(() => hm.PanelListLiveClass.SetActive(true));
             hm.PanelInfoParent = Off("PanelInfoParent");
             var account = hm.PanelInfoParent.AddComponent<PanelAccountDetail>();
             Ui.Label(hm.PanelInfoParent.transform, "Title", "Góc bố mẹ");
@@ -175,13 +190,16 @@ namespace Example
             Ui.Button(hm.PanelInfoParent.transform, "BtnQuanLyThietBi", "Quản lý thiết bị", account.OnClickQuanLyThietBi);
             Ui.Button(hm.PanelInfoParent.transform, "BtnDangKyMua", "Đăng ký VIP", () => account.OnClickDangKyMua(false, "ParentArea"));
             Ui.Button(hm.PanelInfoParent.transform, "BtnBackParent", "Quay lại", account.OnClickBack);
+            Ui.Button(hm.PanelInfoParent.transform, "BtnCauHoiThuongGap", "Câu hỏi thường gặp", hm.CauHoiThuongGap);
+            Ui.Button(hm.PanelInfoParent.transform, "BtnVeChungToi", "Về chương trình học", hm.VeChungToi);
+            Ui.Button(hm.PanelInfoParent.transform, "BtnChinhSach", "Chính sách bảo mật", hm.OpenPolicy);
+            Ui.Button(hm.PanelInfoParent.transform, "BtnChiaSe", "Chia sẻ ứng dụng", hm.ShareApp);
+            Ui.Button(hm.PanelInfoParent.transform, "BtnHotline", "Gọi hotline", hm.PhoneCall);
             account.panelKetQuaHocTap = Off("PanelKetQuaHocTap", hm.PanelInfoParent.transform);
             account.textSoBaiHoc = Ui.Label(account.panelKetQuaHocTap.transform, "SoBaiHoc", "");
             account.textSoTuVung = Ui.Label(account.panelKetQuaHocTap.transform, "SoTuVung", "");
             account.textSoMauCau = Ui.Label(account.panelKetQuaHocTap.transform, "SoMauCau", "");
             hm.PanelUpdatePopup = Off("PanelUpdatePopup");
-            hm.PanelListLiveClass = Off("PanelListLiveClass");
-            hm.PanelListLiveClass.AddComponent<LiveClassController>();
             hm.popupJoinLiveClassNow = Off("PopupJoinLiveClassNow");
             hm.Loadding1 = Ui.Image(home, "Loadding1", "loading").gameObject;
             hm.Loadding1.SetActive(false);
@@ -193,7 +211,10 @@ namespace Example
             var lesson = Prefab("Lesson");
             var connector = Ui.Image(lesson.transform, "Connector", "road");
             Ui.Image(connector.transform, "Done", "road_done").gameObject.SetActive(false);
-            Ui.Image(lesson.transform, "Highlight", "lesson_current").gameObject.SetActive(false);
+            var highlight = Ui.Image(lesson.transform, "Highlight", "lesson_current").gameObject;
+            highlight.AddComponent<UniformModifier>();
+            highlight.AddComponent<EffectLeson>();
+            highlight.SetActive(false);
             var lessonButton = Ui.Node(lesson.transform, "LessonButton", typeof(Image), typeof(Button));
             LessonFields(lessonButton, hm);
             hm.LessonPrefab = lesson;
@@ -234,7 +255,17 @@ namespace Example
             itemLevel.textContent = Ui.TmpLabel(item.transform, "Content");
             hm.ItemListLevelPrefab = item;
 
-            hm.bantayHuongDan = Ui.Image(Prefab("Hand").transform, "Icon", "hand").transform.parent.gameObject;
+            // the hand hint: [0..2] the rings it pulses (off until their turn), then the hand
+            var hand = Prefab("Hand", typeof(CircleFingerAnimation));
+            for (int i = 1; i <= 3; i++)
+            {
+                var ring = Ui.Add<UnityEngine.UI.ProceduralImage.ProceduralImage>(hand.transform, "Ring" + i);
+                ring.sprite = Resources.Load<Sprite>("ring");
+                ring.transform.localScale = new Vector3(0.3f, 0.3f, 1f);
+                ring.gameObject.SetActive(false);
+            }
+            Ui.Image(hand.transform, "Icon", "hand");
+            hm.bantayHuongDan = hand;
             hm.TargetLessonPrefab = Prefab("Target", typeof(Image));
 
             var intro = Prefab("Intro", typeof(Image));

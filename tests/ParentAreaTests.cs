@@ -25,9 +25,25 @@ namespace Tests
             PassGate(app);
             Assert.True(HomeManager.instance.PanelInfoParent.activeSelf);
             Assert.DoesNotContain("PanelParentLock", app.Screen);
+            app.Do("click BtnChinhSach");
+            Assert.Contains("[OpenURL] https://www.learnapp.example/chinh-sach-bao-mat", app.Log.ToString());
 
             app.Do("click BtnBackParent", "wait 4");
             Assert.True(HomeManager.instance.PanelUnit.activeSelf);
+        }
+
+        [Fact]
+        public void TheLiveClassPanelShowsAClasssPageAndBackClosesIt()
+        {
+            using var app = new AppRun();
+            PlayerPrefs.SetInt("Tutorial", 1);
+            app.SignIn().Do("click BtnLiveClass");
+            Assert.Contains("PanelListLiveClass/InfoLop1/Text", app.Screen);
+            app.Do("click BtnLop2");
+            Assert.Contains("PanelListLiveClass/InfoLop2/Text", app.Screen);
+            Assert.DoesNotContain("InfoLop1", app.Screen);
+            app.Do("click BtnBackLiveClass");
+            Assert.DoesNotContain("PanelListLiveClass", app.Screen);
         }
 
         [Fact]
