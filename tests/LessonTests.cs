@@ -115,6 +115,19 @@ namespace Tests
         }
     
         [Fact]
+        public void AVipUserStartingAtLevelTwoPlaysAPartOfItsFirstLesson()
+        {
+            using var app = new AppRun();
+            app.Server.Users[0].userInfo["info"]["days_vip"] = 30;
+            app.Server.Users[0].userInfo["users"][0]["starting_level"] = 2;
+            app.SignIn().Do("click BtnCloseIntro", "click BtnLevel", "wait 1", "click BtnDoiTuongHoc", "click Level2", "wait 3",
+                "click LessonButton[1]", "wait 3", "click BtnPart[1]", "wait 2");
+
+            Assert.True(SceneManager.GetSceneByName("Game").isLoaded);
+            Assert.DoesNotContain("Exception", app.Log.ToString());
+        }
+
+        [Fact]
         public void ALessonPastTheConfiguredLimitSendsTheUserToTheCategories()
         {
             // API_LESSON_LIMIT of 1 for level 1, which LEVEL_LOCK_LESSON (1) locks, stops at the first lesson
