@@ -2983,9 +2983,7 @@ public class HomeManager : MonoBehaviour
                                     }
                                 }
 
-                                // There is no bounds check here, unlike the paid branch, so the
-                                // last lesson of the list reads past the end.
-                                if (!listLesson[y + 1].GetComponent<Home_Lesson>().isLessonCompleted)
+                                if (y < listLesson.Count - 1 && !listLesson[y + 1].GetComponent<Home_Lesson>().isLessonCompleted)
                                 {
                                     listLesson[y + 1].GetComponent<Home_Lesson>().LockAndStar.SetActive(false);
                                     listLesson[y + 1].GetComponent<Home_Lesson>().nameLesson.color =
@@ -3082,9 +3080,12 @@ public class HomeManager : MonoBehaviour
                                 listLesson[y].transform.parent.GetChild(1).gameObject.SetActive(false);
                                 listLesson[y].transform.parent.GetChild(0).GetChild(0).gameObject
                                     .SetActive(true);
-                                indexMove = listLesson[y + 1].transform.parent.parent.parent.parent
-                                    .GetSiblingIndex();
-                                OnClickLessonInLevelDetail(indexMove);
+                                if (y < listLesson.Count - 1)
+                                {
+                                    indexMove = listLesson[y + 1].transform.parent.parent.parent.parent
+                                        .GetSiblingIndex();
+                                    OnClickLessonInLevelDetail(indexMove);
+                                }
                                 listLesson[y].GetComponent<Home_Lesson>().FillStar();
                                 break;
                             }

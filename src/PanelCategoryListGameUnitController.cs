@@ -74,6 +74,7 @@ public class PanelCategoryListGameUnitController : MonoBehaviour
 
     private void ShowLoadDataFailed()
     {
+        gameObject.SetActive(true);
         retry.SetActive(true);
     }
 

@@ -136,7 +136,8 @@ namespace Tests
             // a topic whose request fails gets the failed view, not the last topic's games
             Player.MapHost("api.learnapp.example", "127.0.0.1:1");
             app.Do("click BtnBackGameUnit", "click TypeGame/Row1/Content/ItemGame(Clone)[2]", "wait 2");
-            Assert.True(Object.FindObjectOfType<CategoryManager>().listGameUnit.retry.activeSelf);
+            Assert.Contains("ListGameUnit/Retry/Text  [Text]  \"Chưa tải được trò chơi, con thử lại nhé!\"", app.Screen);
+            Assert.Contains("ListGameUnit/BtnBackGameUnit", app.Screen);
             Assert.DoesNotContain("ItemGameUnit(Clone)", app.Screen);
             Assert.DoesNotContain("Exception", app.Log.ToString());
         }

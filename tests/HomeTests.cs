@@ -75,25 +75,31 @@ namespace Tests
         }
     
         [Fact]
-        public void TheStickerBookListsTopicsLockedAboveTheFinishedLevelAndOpensATopicsStickers()
+        public void AFreeUserFinishingALevelsLastLessonGetsTheReportAndTheStickerBookOpensTheLevelsTopic()
         {
-            // every lesson of level 24 finished but the first, whose last part the child plays: the level is finished
-            var done = Enumerable.Range(1002, 12).Select(i => i.ToString()).ToArray();
+            // level 24 finished; of level 25 (lessons 2001 and 2002) all but the last part of its last lesson, which the child plays
+            var level24 = Enumerable.Range(1001, 13).Select(i => i.ToString()).ToArray();
             using var app = new AppRun();
-            app.Server.Users[0].levelInfos["24"] = JObject.FromObject(new { isFinishedLevel = false, lessonFinished = done,
-                lessonPoints = done.ToDictionary(l => l, l => 100), partPoints = new Dictionary<string, int> { ["10011"] = 100, ["10012"] = 100 }, unitPoints = new { } });
-            app.SignIn().Do("click LessonButton[1]", "wait 3", "click BtnPart[3]");
-            LessonTests.BackToParts(LessonTests.PlayPart(app)).Do("wait 3", "click BtnBackReport", "wait 1", "click PopUpUserFree(Clone)/BtnClose", "click BtnCloseAddSticker", "click BtnBackPart", "wait 3");
-            app.Do("click BtnSticker", "wait 2");
+            app.Server.Stickers.Add(JObject.Parse(@"{ ""id"": 34, ""name"": ""Âm nhạc"", ""levelUnlock"": 30, ""stickers"": [{ ""id"": 331 }] }"));
+            var user = app.Server.Users[0];
+            user.userInfo["users"][0]["starting_level"] = 2;
+            user.levelInfos["24"] = JObject.FromObject(new { isFinishedLevel = true, lessonFinished = level24, lessonPoints = level24.ToDictionary(l => l, l => 100), partPoints = new { }, unitPoints = new { } });
+            user.levelInfos["25"] = JObject.FromObject(new { isFinishedLevel = false, lessonFinished = new[] { "2001" }, lessonPoints = new JObject { ["2001"] = 100 },
+                partPoints = new JObject { ["20021"] = 100, ["20022"] = 100 }, unitPoints = new { } });
+            app.SignIn().Do("click BtnLevel", "wait 1", "click BtnDoiTuongHoc", "click Level2", "wait 3", "click LessonButton[2]", "wait 3", "click BtnPart[3]");
+            LessonTests.BackToParts(LessonTests.PlayPart(app)).Do("wait 3");
+            Assert.Contains("PanelLessonReport(Clone)", app.Screen);
+            Assert.DoesNotContain("Exception", app.Log.ToString());
+            app.Do("click BtnBackReport", "wait 1", "click BtnCloseAddSticker", "click BtnBackPart", "wait 3", "click BtnSticker", "wait 2");
 
-            Assert.Equal(new[] { "Động vật", "Đồ ăn", "Phương tiện" }, app.Lines("Topic(Clone)/Name").Select(l => l.Split('"')[1]).ToArray());
+            Assert.Equal(new[] { "Động vật", "Đồ ăn", "Phương tiện", "Âm nhạc" }, app.Lines("Topic(Clone)/Name").Select(l => l.Split('"')[1]).ToArray());
             var topics = HomeManager.instance.TopicStickerParent.GetComponentsInChildren<TopicSticker>();
-            Assert.Equal(new[] { false, false, true }, topics.Select(t => t.imgLock.activeSelf).ToArray());
+            Assert.Equal(new[] { false, false, false, true }, topics.Select(t => t.imgLock.activeSelf).ToArray());
 
-            app.Do("click Topic(Clone)[3]");
+            app.Do("click Topic(Clone)[4]");
             Assert.DoesNotContain("TopicDetail", app.Screen);
-            app.Do("click Topic(Clone)[2]");
-            Assert.Equal(new[] { "Sticker311", "Sticker312" }, app.Lines("TopicDetail/Stickers/").Where(l => !l.Contains("/Lock")).Select(l => l.Split("  [")[0].Split('/').Last()).ToArray());
+            app.Do("click Topic(Clone)[3]");
+            Assert.Equal(new[] { "Sticker321", "Sticker322" }, app.Lines("TopicDetail/Stickers/").Where(l => !l.Contains("/Lock")).Select(l => l.Split("  [")[0].Split('/').Last()).ToArray());
         }
     }
 }

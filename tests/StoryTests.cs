@@ -14,6 +14,13 @@ namespace Tests
             return app.SignIn().Do("click LessonButton[2]", "wait 3", "click BtnPart[1]").WaitFor("StoryGameCtrl/Pages/Page(Clone)/Front/TextStory");
         }
 
+        /// <summary>Runs frame by frame until the reading page's star effect is made, and counts the stars it shows on that frame.</summary>
+        static int StarsOnFirstFrame(AppRun app)
+        {
+            for (int i = 0; i < 1800 && UnityEngine.Object.FindObjectOfType<StoryGame.starFxController>() == null; i++) UnityEngine.Player.Frame();
+            return app.Lines("ReadingPart/ParticleStar(Clone)/Star").Length;
+        }
+
         [Fact]
         public void AStoryNarratesItsPagesWithHighlightedWordsTurnsThemAndScoresTheReadingAloud()
         {
@@ -22,8 +29,7 @@ namespace Tests
             app.WaitFor("<color=#13c6f8>");
             Assert.Contains(app.Lines("Page(Clone)/PageNumber"), l => l.EndsWith("\"1/2\""));
 
-            app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is your name").WaitFor("ReadingPart/ParticleStar(Clone)/Star");
-            Assert.Equal(3, app.Lines("ReadingPart/ParticleStar(Clone)/Star").Length);
+            Assert.Equal(3, StarsOnFirstFrame(app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is your name")));
             app.WaitFor("PanelRatingPart/Star3");
             Assert.Equal(100, APIRequest.instance.upPoint.steps["100211"].point);
         }
@@ -33,15 +39,15 @@ namespace Tests
         {
             using (var app = OpenStory())
             {
-                app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is").WaitFor("ReadingPart/ParticleStar(Clone)/Star");
-                Assert.Equal(2, app.Lines("ReadingPart/ParticleStar(Clone)/Star").Length);
+                Assert.Equal(2, StarsOnFirstFrame(app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is")));
                 app.WaitFor("PanelRatingPart/Star2");
                 Assert.Equal(75, APIRequest.instance.upPoint.steps["100211"].point);
                 Assert.DoesNotContain("PanelRatingPart/Star3", app.Do("wait 0.5").Screen);
             }
             using (var app = OpenStory())
             {
-                app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech my cat", "wait 9");
+                Assert.Equal(0, StarsOnFirstFrame(app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech my cat")));
+                app.Do("wait 9");
                 Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("PartRating").isLoaded);
                 app.Do("type InputSpeech What is your name").WaitFor("PanelRatingPart/Star3");
                 Assert.Equal(100, APIRequest.instance.upPoint.steps["100211"].point);

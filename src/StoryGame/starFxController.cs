@@ -9,7 +9,7 @@ namespace StoryGame
     {
         public int ea;
 
-        public void Start()
+        public void Awake()
         {
             for (int i = 0; i < transform.childCount; i++)
             {
