@@ -18,6 +18,7 @@ namespace Tests
         static int StarsOnFirstFrame(AppRun app)
         {
             for (int i = 0; i < 1800 && UnityEngine.Object.FindObjectOfType<StoryGame.starFxController>() == null; i++) UnityEngine.Player.Frame();
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<StoryGame.starFxController>());
             return app.Lines("ReadingPart/ParticleStar(Clone)/Star").Length;
         }
 
