@@ -101,11 +101,11 @@ public class CasePushNotificationCtrls : MonoBehaviour
         //Cắt chuỗi: Title max 35, Content (Body) < 100
         if (notificationDetails.title.Length > 35)
         {
-            notificationDetails.title = notificationDetails.title.Substring(0, 36) + "...";
+            notificationDetails.title = notificationDetails.title.Substring(0, 35) + "...";
         }
         if (notificationDetails.content.Length > 100)
         {
-            notificationDetails.content = notificationDetails.content.Substring(0, 101) + "...";
+            notificationDetails.content = notificationDetails.content.Substring(0, 100) + "...";
         }
         return notificationDetails;
     }
@@ -392,20 +392,15 @@ public class CasePushNotificationCtrls : MonoBehaviour
             }
         }
 
-        // The became-VIP flag is written as YES before anything is scheduled, so this block runs
-        // at most once per install even if scheduling returns early.
         if (PlayerPrefs.GetString(CONDITION_PUSH.BECAME_VIP_MHBL.ToString(), DataInfo.NO).Equals(DataInfo.NO))
         {
-            // SendNotification_BecameVip checks this same flag, so once it is set here that method
-            // schedules nothing.
-            PlayerPrefs.SetString(CONDITION_PUSH.BECAME_VIP_MHBL.ToString(), DataInfo.YES);
             int countNotificationFirebase7 = userNotificationAll.userNotifications[6].id;
             {
                 if (userNotificationAll.userNotifications[6].isSendFirst)
                 {
                     for (int i = 0; i < userNotificationAllSent.userNotificationSents.Count; i++)
                     {
-                        if (userNotificationAllSent.userNotificationSents[i].type == TYPE_NOTIFICATION.US_5)
+                        if (userNotificationAllSent.userNotificationSents[i].type == TYPE_NOTIFICATION.US_7)
                         {
                             if (DateTime.Compare(DateTime.Now.ToLocalTime(), DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent)) < 0)
                             {

@@ -25,11 +25,15 @@ public class Device : MonoBehaviour
 
     private void CallbackDeleteDevice(bool callback, string message)
     {
-        // On success the row is removed from the list; the spinner only closes in this branch.
+        // On success the row is removed from the list; otherwise the server's message is shown.
+        WaitingCycle.HideCycle();
         if (callback)
         {
-            WaitingCycle.HideCycle();
             Destroy(gameObject);
+        }
+        else
+        {
+            PopupManager.PopUpDialog("Thông báo", message, "Đóng", "", "", PopupManager.DialogType.OkDialog, null, () => { });
         }
     }
 }

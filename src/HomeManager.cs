@@ -278,12 +278,12 @@ public class HomeManager : MonoBehaviour
         // The delay gives UnlockLesson time to mark lesson completion before it is read here.
         yield return new WaitForSeconds(0.5f);
         PlayerPrefs.SetString(CONDITION_PUSH.REGITERED_LOGIN.ToString(), DataInfo.YES);
-        if (PlayerPrefs.GetString(DataInfo.RESET_US_1, DataInfo.NO).Equals(DataInfo.NO))
+        if (PlayerPrefs.GetString(DataInfo.RESET_US_1, DataInfo.NO).Equals(DataInfo.NO) && listLesson.Count > 0)
         {
             PlayerPrefs.SetString(DataInfo.RESET_US_1, DataInfo.YES);
             // The first lesson decides whether this is a returning learner, whose early reminders
             // are marked as already sent, or a new learner. This runs only once per install,
-            // through the RESET_US_1 flag.
+            // through the RESET_US_1 flag, and waits for a start whose lessons have loaded.
             if (listLesson[0].GetComponent<Home_Lesson>().isLessonCompleted)
             {
                 Debug.Log("--------------old user ----------------");
@@ -436,8 +436,10 @@ public class HomeManager : MonoBehaviour
             string currentTime = APIRequest.instance.dataConfig.data.current_time;
             string timeStartLop1 = string.Empty;
             string timeEndLop1 = string.Empty;
-            string timeStartLop2 = string.Empty;
-            string timeEndLop2 = string.Empty;
+            // Without class 2 in the config its times stay null, which Convert.ToDateTime reads as
+            // DateTime.MinValue, so class 2 is never current.
+            string timeStartLop2 = null;
+            string timeEndLop2 = null;
             foreach (var conf in APIRequest.instance.dataConfig.data.configs)
             {
                 if (conf.key.Equals("LIVECLASS_LOP_1_TIMESTART"))
@@ -851,6 +853,8 @@ public class HomeManager : MonoBehaviour
             ClearAllChild();
             if (unitIndex != null)
                 unitIndex.Clear();
+            listLesson.Clear();
+            listActivity.Clear();
             if (APIRequest.instance.dataUnit.data != null)
             {
                 Debug.Log("data.Count: " + APIRequest.instance.dataUnit.data.Count);
@@ -1760,9 +1764,10 @@ public class HomeManager : MonoBehaviour
                         var imgURL = APIRequest.instance.dataPart.parts[i].imgPart;
                         if(imgURL!=null&&!"".Equals(imgURL))
                             LoadImagePart(APIRequest.instance.dataPart.parts[i].imgPart, gameObject);
-                        // There are only five colours, so a lesson with more than five parts
-                        // indexes past the array.
-                        gameObject.GetComponent<Home_Part>().BgPart.color = bgColorPart[i];
+                        else
+                            indexLoadingPart++; // a part without an image has nothing to wait for
+                        // The colours repeat after the last one, for a lesson with more parts than colours.
+                        gameObject.GetComponent<Home_Part>().BgPart.color = bgColorPart[i % bgColorPart.Length];
                         gameObject.GetComponent<Home_Part>().idPart = APIRequest.instance.dataPart.parts[i].id;
                         gameObject.GetComponent<Home_Part>().partCode = APIRequest.instance.dataPart.parts[i].partCode;
                         if (APIRequest.instance.profileUser.data != null)
@@ -1801,7 +1806,7 @@ public class HomeManager : MonoBehaviour
                         gameObject.GetComponent<Home_Part>().Name.text = APIRequest.instance.dataPart.parts[i].name;
                         gameObject.GetComponent<Home_Part>().textNumber.text = (i + 1).ToString();
                         LoadImagePart(APIRequest.instance.dataPart.parts[i].imgPart, gameObject);
-                        gameObject.GetComponent<Home_Part>().BgPart.color = bgColorPart[i];
+                        gameObject.GetComponent<Home_Part>().BgPart.color = bgColorPart[i % bgColorPart.Length];
                         gameObject.GetComponent<Home_Part>().idPart = APIRequest.instance.dataPart.parts[i].id;
                         gameObject.GetComponent<Home_Part>().partCode = APIRequest.instance.dataPart.parts[i].partCode;
                         gameObject.GetComponent<Home_Part>().Star.SetActive(false);
@@ -1942,8 +1947,8 @@ public class HomeManager : MonoBehaviour
             }
         }
 
-        // A listener is added on every run of UnlockPart, so repeated runs stack several back
-        // handlers on the button.
+        // UnlockPart runs again as parts are played, so the back handler is set anew each time.
+        btnBackPart.onClick.RemoveAllListeners();
         btnBackPart.onClick.AddListener(() => { OnClickBackPart(isShowWarrningKQHT); });
 
 
@@ -2703,9 +2708,9 @@ public class HomeManager : MonoBehaviour
         string point = avgPoint.ToString();
         
         UsingFirebaseAnalytic.instance.CompletedPart(part_Code, avgPoint);
-        // The key joins the ids as plain text with no separator, so levelId 2 with unit 34 and
-        // levelId 23 with unit 4 both start with "234".
-        string keyPart = levelId + unitid + lessonid + partid;
+        // The ids are joined with a separator, so levelId 2 with unit 34 and levelId 23 with unit 4
+        // give different keys.
+        string keyPart = levelId + "_" + unitid + "_" + lessonid + "_" + partid;
         if (!dicTotalPart.ContainsKey(keyPart))
         {
             dicTotalPart.Add(keyPart, point);

@@ -51,9 +51,8 @@ public class Home_Part : MonoBehaviour
                 Star.transform.GetChild(1).GetChild(2).gameObject.SetActive(true);
             }
         }
-        // The key is a plain concatenation with no separator, so level 1, unit 12 and level 11,
-        // unit 2 both produce "112…" for the same lesson and part.
-        keyPart = HomeManager.idLevel.ToString() + HomeManager.idUnit.ToString() + HomeManager.idLesson.ToString() + idPart.ToString();
+        // The same key as HomeManager's part score: the ids joined with a separator.
+        keyPart = HomeManager.idLevel + "_" + HomeManager.idUnit + "_" + HomeManager.idLesson + "_" + idPart;
 
         // Local scores are checked after the profile, so when both exist the local value decides
         // the stars and scorePart. This branch also turns off the stars it does not use, which the
@@ -95,7 +94,7 @@ public class Home_Part : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        keyPart = HomeManager.idLevel.ToString() + HomeManager.idUnit.ToString() + HomeManager.idLesson.ToString() + idPart.ToString();
+        keyPart = HomeManager.idLevel + "_" + HomeManager.idUnit + "_" + HomeManager.idLesson + "_" + idPart;
         if (HomeManager.instance.dicTotalPart.ContainsKey(keyPart))
         {
             ImgComplete.SetActive(true);

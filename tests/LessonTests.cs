@@ -42,6 +42,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ALessonWithMorePartsThanColoursListsThemAllAndLoads()
+        {
+            using var app = new AppRun();
+            var parts = (JArray)app.Server.Parts["1001"]["parts"];
+            for (int i = 4; i <= 6; i++) parts.Add(new JObject { ["id"] = 10010 + i, ["name"] = "Phần " + i, ["partCode"] = "L1U01B01P" + i, ["imgPart"] = "" });
+            app.SignIn().Do("click BtnCloseIntro", "click LessonButton[1]", "wait 3");
+            Assert.Equal(new[] { "1", "2", "3", "4", "5", "6" }, app.Lines("Part(Clone)/Number").Select(l => l.Split('"')[1]).ToArray());
+            Assert.False(HomeManager.instance.Loadding1.activeSelf);
+        }
+
+        [Fact]
         public void APlayedPartIsRatedItsScoreKeptAndTheNextPartOpens()
         {
             using var app = OpenFirstLesson();

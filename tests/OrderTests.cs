@@ -31,7 +31,10 @@ namespace Tests
             Assert.Contains("PanelDangKyMua(Clone)/BtnQuitOrder", app.Screen);
 
             // the popup form hides itself on an accepted order; its confirmation opens beside it
-            app.Do("click BtnOpenRegister", "type RegisterPopup/Main/InputName Nguyễn Văn Bình", "type RegisterPopup/Main/InputAddress 12 Hàng Bài, Hà Nội",
+            app.Do("click BtnOpenRegister", "wait 0.1");
+            var countDown = System.TimeSpan.Parse(app.Lines("RegisterPopup/Main/CountDown").Single().Split('"')[1].Substring(3));
+            Assert.InRange((System.DateTime.Today.AddDays(1) - System.DateTime.Now - countDown).TotalSeconds, -2, 2);
+            app.Do("type RegisterPopup/Main/InputName Nguyễn Văn Bình", "type RegisterPopup/Main/InputAddress 12 Hàng Bài, Hà Nội",
                 "click RegisterPopup/Main/BtnRegister", "wait 2");
             Assert.Equal(3, app.Server.Orders.Count);
             Assert.Contains("PanelDangKyMua(Clone)/Confirmation/Main/BtnConfirm", app.Screen);

@@ -60,6 +60,14 @@ namespace Tests
             app.Do("click PopupDialog/Button1");
             Assert.Equal(2, app.Lines("Device(Clone)/NameDevice").Length);
 
+            var other = app.Server.Users[0].devices.Single(d => d.device_id != SystemInfo.deviceUniqueIdentifier);
+            app.Server.Users[0].devices.Remove(other);
+            app.Do("click BtnDelete", "click PopupDialog/Button2", "wait 1");
+            Assert.Contains(app.Lines("PopupDialog/Message"), l => l.EndsWith("\"Không tìm thấy thiết bị\""));
+            Assert.DoesNotContain("WaitingCycle", app.Screen);
+            app.Server.Users[0].devices.Add(other);
+            app.Do("click PopupDialog/Button1");
+
             app.Do("click BtnDelete", "click PopupDialog/Button2", "wait 1");
             Assert.Single(app.Lines("Device(Clone)/NameDevice"));
             var listed = app.Api("devices", ("userId", "1001"), ("token", PlayerPrefs.GetString(DataInfo.KEY_TOKEN)))["data"]["devices"];
