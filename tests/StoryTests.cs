@@ -28,6 +28,7 @@ namespace Tests
             using var app = OpenStory();
             Assert.Contains(app.Lines("Cover/StoryName"), l => l.EndsWith("\"Tom và bạn mới\""));
             app.WaitFor("<color=#13c6f8>");
+            Assert.Contains(app.Do("wait 1.5").Lines("Front/TextStory"), l => l.Contains("\"Hello, <color=#13c6f8>I</color> am Tom. \""));
             Assert.Contains(app.Lines("Page(Clone)/PageNumber"), l => l.EndsWith("\"1/2\""));
 
             Assert.Equal(3, StarsOnFirstFrame(app.WaitFor("Back/Image  [Image:p1.png]").Do("type InputSpeech What is your name")));

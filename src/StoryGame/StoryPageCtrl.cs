@@ -64,7 +64,7 @@ namespace StoryGame
 
         public bool IsAllowAutoNext()
         {
-            return !mIsManualStartpage;
+            return !mIsManualStartpage && mAllowAutoNext;
         }
 
         public bool IsPageStartedPlay()
@@ -638,6 +638,7 @@ namespace StoryGame
             // Clears the start flags so the page can be played again after turning.
             mIsPageStarted = false; // Reset Flag to normal state when do transition
             mIsManualStartpage = false; // Reset Flag to normal state when do transition
+            mAllowAutoNext = true; // Reset Flag to normal state when do transition
             mAudioPlayer.PlayOneShot(mPageTransAudio);
             Vector3 eulerAngle = new Vector3(0, 0, 0);
             if (trans == ePageTransition.ePage_Next)

@@ -59,8 +59,9 @@ namespace StoryGame
         {
             mSentence = text;
             
-            // Words are appended without clearing first, so each Init call adds to the existing
-            // lists.
+            // The lists are emptied first, so each Init call holds only the new sentence.
+            mListWords.Clear();
+            mListAttribute.Clear();
             foreach(string s in mSentence.Split(' '))
             {
                 mListWords.Add(s);
@@ -69,7 +70,7 @@ namespace StoryGame
             // See the configues data, if it difference "Empty" then try to parse it to be an object
             bool isParseable = true;
             // The literal "Empty" means there is no timing data; each word then gets a fixed 1
-            // second time.
+            // second, word i starting at i seconds.
             if (timelineData.Equals("Empty"))
             {
                 isParseable = false; ;
@@ -98,7 +99,7 @@ namespace StoryGame
                 }
                 else
                 {//Parser failed
-                    a.mPlayTime = 1f;
+                    a.mPlayTime = i * 1f;
                 }
                 mListAttribute.Add(a);
             }
@@ -116,7 +117,7 @@ namespace StoryGame
                 {
                     if (!listFocus[i])
                     {
-                        mNewText += "<color=#13c6f8>" + mListAttribute[i].mWord + "</color> ";
+                        mNewText += mListAttribute[i].mWord + " ";
                     }
                     else
                     {
