@@ -352,7 +352,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
 
  /// <summary>
  /// Loads synchronously. It returns null for any other platform or on a load failure, and the
- /// caller adds the result to listGame as it is.
+ /// caller adds only a loaded game to listGame.
  /// </summary>
  protected GameObject LoadStoryLvl3Game(eGamePlatform platformID, int gameID, string bundleData, Transform parent) {
   if (platformID != eGamePlatform.G_PLATFORM_STORY_LVL3) {
@@ -418,7 +418,9 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
     }
     else if (platformGameId == (int)eGamePlatform.G_PLATFORM_STORY_LVL3) {
      GameObject go = LoadStoryLvl3Game((eGamePlatform)platformGameId, mPartInfor.listStepsId[index], bundlePathData, gameRoot);
-     listGame.Add(go);
+     if (go != null) {
+      listGame.Add(go);
+     }
     }
     else {
      Debug.Log("DevLog - minigame Data: " + bundlePathData);
@@ -800,6 +802,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
     }
     SoundManager.instance.PlayFxAndMusic();
     Time.timeScale = 1;
+    OnStepResume();
    }
    else {
     var video = GameObject.FindGameObjectWithTag("Video");
@@ -842,6 +845,9 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
     }
    }
    else {
+    // Hidden first: Destroy takes effect at the end of the frame, and the resume callback resumes
+    // only when no active panel is found.
+    panel.SetActive(false);
     action(false);
     Destroy(panel);
    }

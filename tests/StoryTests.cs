@@ -36,6 +36,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AStoryPausedAndResumedWithEscapeGoesOnAndOpensAgainWithoutErrorAfterQuitting()
+        {
+            using var app = OpenStory();
+            app.Do("key Escape", "key Escape").WaitFor("Back/Image  [Image:p1.png]");
+            app.Do("click BtnPause", "click BtnQuit", "wait 2", "click BtnPart[1]", "wait 3");
+            Assert.DoesNotContain("NullReferenceException", app.Log.ToString());
+            Assert.Contains("GameCanvas/BtnPause", app.Screen);
+        }
+
+        [Fact]
         public void HalfTheSentenceReadGivesTwoStarsAndBelowHalfIsTriedOnceMore()
         {
             using (var app = OpenStory())
