@@ -68,10 +68,38 @@ namespace Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.DoesNotContain("PanelQuit", app.Screen);
 
+            app.Do("key Escape", "click BtnPause");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.DoesNotContain("PanelQuit", app.Screen);
+
             app.Do("click BtnPause", "click BtnQuit", "wait 1");
             Assert.Equal(1f, Time.timeScale);
             Assert.False(SceneManager.GetSceneByName("Game").isLoaded);
             Assert.Equal(3, app.Lines("Part(Clone)/Name").Length);
+        }
+
+        [Fact]
+        public void ATimedGameWhoseTurnsRunOutPlaysEachTurnThenEnds()
+        {
+            using var app = OpenFirstLesson();
+            app.Do("click BtnPart[1]").WaitFor("Answer1A");
+            var game = Object.FindObjectOfType<MiniGameFrameWork.EduMiniGame>();
+            game.mLimitTime = 3;
+            game.mTotalBaseScore = 1;
+            // 1 s of intro, then turn 1 runs out at 4 s and turn 2 at 7 s
+            Assert.Contains("Answer2B", app.Do("wait 6").Screen);
+            app.WaitFor("PanelRatingPart");
+        }
+
+        [Fact]
+        public void AWrongAnswerInAOneChoiceGameEndsItsTurnAndTheNextIsPlayed()
+        {
+            using var app = OpenFirstLesson();
+            app.Do("click BtnPart[1]").WaitFor("Answer1A");
+            var game = Object.FindObjectOfType<MiniGameFrameWork.EduMiniGame>();
+            game.mOneChoose = game.IncorrectAnswersAllowed = true;
+            app.Do("wait 2", "click Answer1B").WaitFor("Answer2B").Do("wait 1", "click Answer2B").WaitFor("PanelRatingPart");
+            Assert.Equal(50, APIRequest.instance.upPoint.steps["100112"].point);
         }
 
         [Fact]

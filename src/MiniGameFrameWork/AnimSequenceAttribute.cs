@@ -68,13 +68,13 @@ namespace MiniGameFrameWork
             mFinishCallback = cb;
             // The coroutine runs on the first MonoBehaviour of the object named "MiniGame", which
             // must exist.
-            GameObject.Find("MiniGame").gameObject.GetComponent<MonoBehaviour>().StartCoroutine(PlaySequence());
+            GameObject.Find("MiniGame").gameObject.GetComponent<MonoBehaviour>().StartCoroutine(PlaySequence(cb));
         }         
-        IEnumerator PlaySequence()
+        IEnumerator PlaySequence(FinishCallback cb)
         {
             yield return new WaitForSeconds(mDelayTime);
-            if (mFinishCallback != null)
-                mFinishCallback() ;
+            if (cb != null)
+                cb() ;
         }
     }
 

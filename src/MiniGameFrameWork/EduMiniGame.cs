@@ -155,6 +155,7 @@ namespace MiniGameFrameWork
         void ResetBlockInput()
         {
             IsBlockInput = false;
+            mBlockCountdown = 0;
         }
 
         void OnGamePlayStart()
@@ -372,6 +373,11 @@ namespace MiniGameFrameWork
                 {
                     mCurrentBaseScore++;
                 }
+                else if (mOneChoose)
+                {
+                    // HandleScore has already moved a wrong answer on to the next turn.
+                    return;
+                }
 
                 mCurrentTurn++;
                 Debug.Log("Dev Log: NotifyGameTurn when recieve answer");
@@ -380,8 +386,8 @@ namespace MiniGameFrameWork
 
             // Scoring runs before the turn advance below because HandleScore reads
             // mListTurnContents[mCurrentTurn] for the turn being answered. With mOneChoose, a
-            // wrong answer already advances the turn inside HandleScore, so f() can advance it a
-            // second time when IncorrectAnswersAllowed is true.
+            // wrong answer already advances the turn inside HandleScore, so f() does not advance it
+            // again.
             HandleScore(isCorrect);
             // When wrong answers are not allowed, a wrong non-iSpeak answer keeps the player on
             // the same turn and skips the base-score increment. An iSpeak answer always moves on,
@@ -642,8 +648,7 @@ namespace MiniGameFrameWork
         void BlockInputCountdown()
         {
             // This counts up independently of the Invoke("ResetBlockInput") timer, so input is
-            // released by whichever finishes first. mBlockCountdown is reset only when it expires,
-            // so it can carry over between blocks.
+            // released by whichever finishes first. Either release resets mBlockCountdown.
             if (IsBlockInput)
             {
                 mBlockCountdown += Time.deltaTime;
@@ -715,10 +720,9 @@ namespace MiniGameFrameWork
                         if (mGameRuleType == eGameRuleType.GAME_RULE_CHOOSE_CORRECT_OBJ
                             || mGameRuleType == eGameRuleType.GAME_RULE_PAIRING)
                         {
-                            // This compares turns against mTotalBaseScore, not mTotalTurn, so for
-                            // timed choose and pairing games the two must match for the game to
-                            // end on the last turn.
-                            if (mCurrentTurn <= mTotalBaseScore)
+                            // Choose and pairing games end on the turn count, as in
+                            // OnRecievePlayerAnswer.
+                            if (mCurrentTurn <= mTotalTurn)
                             {
                                 HandleAutoTurnScore();
                                 mCurrentTurn++;
@@ -734,9 +738,9 @@ namespace MiniGameFrameWork
                                 }
 
                                 // Results start exactly when the turn count reaches
-                                // mTotalBaseScore. Going past it falls to the else branch on the
+                                // mTotalTurn. Going past it falls to the else branch on the
                                 // next timeout.
-                                if (mCurrentTurn == mTotalBaseScore)
+                                if (mCurrentTurn == mTotalTurn)
                                     SetState(GameState.State_Result);
                             }
                             else
