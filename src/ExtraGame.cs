@@ -32,4 +32,13 @@ public class ExtraGame : MonoBehaviour
     {
         mUpFinalPointHandler = cb;
     }
+
+    /// <summary>Lets the pack go with its game, so the game can be loaded from it again.</summary>
+    void OnDestroy()
+    {
+        if (mBundle != null)
+        {
+            mBundle.Unload(false);
+        }
+    }
 }

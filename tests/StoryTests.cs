@@ -37,11 +37,22 @@ namespace Tests
         }
 
         [Fact]
-        public void AStoryPausedAndResumedWithEscapeGoesOnAndOpensAgainWithoutErrorAfterQuitting()
+        public void AStoryPausedAndResumedWithEscapeGoesOnAndOpensAgainAfterQuitting()
         {
             using var app = OpenStory();
             app.Do("key Escape", "key Escape").WaitFor("Back/Image  [Image:p1.png]");
-            app.Do("click BtnPause", "click BtnQuit", "wait 2", "click BtnPart[1]", "wait 3");
+            app.Do("click BtnPause", "click BtnQuit", "wait 2", "click BtnPart[1]").WaitFor("Cover/StoryName");
+        }
+
+        [Fact]
+        public void AStoryWhosePackLacksItsGameLeavesThePartOpenWithoutError()
+        {
+            using var app = new AppRun();
+            app.Server.Users[0].levelInfos["24"] = JObject.FromObject(new { lessonFinished = new[] { "1001" }, lessonPoints = new JObject { ["1001"] = 100 }, partPoints = new { }, unitPoints = new { } });
+            var pack = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "GameData", "1002", "100211", "story.pack");
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(pack));
+            System.IO.File.WriteAllText(pack, "");
+            app.SignIn().Do("click LessonButton[2]", "wait 3", "click BtnPart[1]", "wait 3");
             Assert.DoesNotContain("NullReferenceException", app.Log.ToString());
             Assert.Contains("GameCanvas/BtnPause", app.Screen);
         }
