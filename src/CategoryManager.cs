@@ -86,9 +86,9 @@ public class CategoryManager : MonoBehaviour
                                     continue;
                                 }
                             }
-                            ShowPanelLoadDataFailed();
                         }
                     }
+                    ShowPanelLoadDataFailed();
                 }
                 else
                 {

@@ -71,6 +71,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ALevelWhoseVideoCategoriesHaveNoItemsYetOpensTheLibraryWithItsStories()
+        {
+            using var app = new AppRun((file, json) =>
+            {
+                if (file == "categories.json") foreach (var c in json["levels"]["24"][0]["items"]) c["items"] = new JArray();
+                return json;
+            });
+            PlayerPrefs.SetInt("Tutorial", 1);
+            app.SignIn().Do("click BtnCategory", "wait 2");
+            Assert.DoesNotContain("PanelBackToHome", app.Screen);
+            app.Do("click BtnStory");
+            Assert.Equal(new[] { "Truyện kể" }, Texts(app, "TypeStory/Row1/Name"));
+        }
+
+        [Fact]
         public void ARowOfSixOrMoreItemsCoversItsFirstTileAndTwoOthersWithGifts()
         {
             using var app = OpenCategories();
