@@ -92,8 +92,9 @@ public class CategoryItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes the response straight to the cache path; removeFileOnAbort removes a partial file so
-    /// a failed download is retried next time instead of read as a cached one.
+    /// Writes the response straight to the cache path; removeFileOnAbort removes a partial file, and
+    /// an error response written there is deleted, so a failed download is retried next time instead
+    /// of read as a cached one.
     /// </summary>
     private IEnumerator SaveResourceFile(string url, string localPath)
     {
@@ -108,6 +109,10 @@ public class CategoryItem : MonoBehaviour
             if (!(www.isNetworkError || www.isHttpError))
             {
                 LoadImageLocal(localPath);
+            }
+            else if (File.Exists(localPath))
+            {
+                File.Delete(localPath);
             }
         }
     }

@@ -55,6 +55,10 @@ public class CategoryItemGameUnit : MonoBehaviour
             {
                 LoadImageLocal(localPath);
             }
+            else if (File.Exists(localPath))
+            {
+                File.Delete(localPath);
+            }
         }
     }
 

@@ -100,11 +100,14 @@ namespace Tests
         public void ShowAllListsTheItemsOfFinishedUnitsTwentyAPage()
         {
             using var app = OpenCategories("101", "102");
-            app.Do("click TypeVideo/Row1/Content/ItemShowDetail(Clone)").WaitFor("DetailList/TxtPage");
+            app.Server.Categories["levels"]["24"][0]["items"][0]["items"][0]["thumbnailPath"] = "/thumbs/7001.gif";
+            app.Do("click TypeVideo/Row1/Content/ItemShowDetail(Clone)").WaitFor("DetailList/TxtPage").Do("wait 1");
             Assert.Equal(new[] { "Bài hát tiếng Anh" }, Texts(app, "DetailList/Title"));
             Assert.Equal(new[] { "1/2" }, Texts(app, "DetailList/TxtPage"));
             Assert.Equal(20, Count(app, "ScrollCommon/Content/ItemVideoAndStory(Clone)"));
             Assert.DoesNotContain("BtnPreviousCommon", app.Screen);
+            // a thumbnail the server has not got is not kept as one, so it is asked for again next time
+            Assert.False(System.IO.File.Exists(Application.persistentDataPath + "/thumbs/7001.gif"));
 
             app.Do("click BtnNextCommon", "wait 1");
             Assert.Equal(new[] { "2/2" }, Texts(app, "DetailList/TxtPage"));
@@ -136,9 +139,11 @@ namespace Tests
         public void AGameTopicListsItsGamesAndOneOfThemPlaysAndSendsItsPoint()
         {
             using var app = OpenCategories();
-            app.Do("click BtnGame", "click TypeGame/Row1/Content/ItemGame(Clone)[3]").WaitFor("ListGameUnit/Title");
+            app.Server.Categories["topics"]["103"][0]["thumbnailPath"] = "/thumbs/g7304.gif";
+            app.Do("click BtnGame", "click TypeGame/Row1/Content/ItemGame(Clone)[3]").WaitFor("ListGameUnit/Title").Do("wait 1");
             Assert.Equal(new[] { "COLOURS" }, Texts(app, "ListGameUnit/Title"));
             Assert.Equal(3, app.Lines("ListGameUnit/ScrollGame/Content/ItemGameUnit(Clone)").Length);
+            Assert.False(System.IO.File.Exists(Application.persistentDataPath + "/thumbs/g7304.gif"));
 
             app.Do("click ItemGameUnit(Clone)[2]").WaitFor("DetailCanvas/GameRoot/MiniGame/Answer1A");
             Assert.False(GameObject.FindWithTag("PopupRoot"));

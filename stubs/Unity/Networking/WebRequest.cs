@@ -231,7 +231,8 @@ namespace UnityEngine.Networking
             else if (code >= 400) { result = Result.ProtocolError; error = "HTTP/1.1 " + code + " " + ReasonPhrase(code); }
             else result = Result.Success;
             downloadedBytes = (ulong)(body?.Length ?? 0);
-            downloadHandler?.Receive(body ?? new byte[0], result == Result.Success);
+            // as Unity's, a file handler writes the body of an HTTP error too: only a failed transfer is not written
+            downloadHandler?.Receive(body ?? new byte[0], result == Result.Success || err == null && downloadHandler is DownloadHandlerFile);
             isDone = true;
             op.Complete();
         }
