@@ -12,19 +12,24 @@ namespace Example
     {
         static Transform prefabs;
 
-        /// <summary>A prefab: an object kept out of the running scene until the code clones it.</summary>
+        /// <summary>
+        /// A prefab: an object kept out of the running scene until the code clones it; as an asset, it
+        /// outlives Home (the library's detail clones HomeManager's notice), until Home is built again.
+        /// </summary>
         static GameObject Prefab(string name, params Type[] components)
         {
             if (prefabs == null || !prefabs)
             {
                 prefabs = Ui.Node(null, "Prefabs").transform;
                 prefabs.gameObject.SetActive(false);
+                UnityEngine.Object.DontDestroyOnLoad(prefabs.gameObject);
             }
             return Ui.Node(prefabs, name, components);
         }
 
         public static void Build()
         {
+            if (prefabs) UnityEngine.Object.Destroy(prefabs.gameObject);
             prefabs = null;
             var hmGo = Ui.Node(null, "HomeManager");
             hmGo.SetActive(false);

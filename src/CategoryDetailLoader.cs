@@ -33,10 +33,11 @@ public class CategoryDetailLoader : LoadingPanelController
         if (!CheckInternetConnection.CheckConnectionNow() && panelLoading.gameObject.activeSelf)
         {
             timerNetworkError += Time.deltaTime;
-            // The lost-network popup appears after 30 s of being offline in total while the panel
-            // is visible. It fires every frame after that.
-            if (timerNetworkError >= 30f)
+            // The lost-network popup appears once, after 30 s of being offline in total while the
+            // panel is visible, and the download is given up.
+            if (timerNetworkError >= 30f && !isStopDownload)
             {
+                isStopDownload = true;
                 ShowMessageLostInternetConnection();
             }
         }
@@ -147,6 +148,10 @@ public class CategoryDetailLoader : LoadingPanelController
 
     void ShowMessageLostInternetConnection()
     {
+        // Showing the network error also leaves the detail scene, first, so the category canvas
+        // (the PopupRoot, hidden while the detail runs) is shown again to hold the popup.
+        DetailController.UnloadCategoryDetail();
+
         GameObject Popup = Instantiate(HomeManager.instance.PanelPopUpPanelThongBao, GameObject.FindGameObjectWithTag("PopupRoot").transform);
         Popup.transform.SetAsLastSibling();
         Popup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
@@ -157,9 +162,6 @@ public class CategoryDetailLoader : LoadingPanelController
         {
             Popup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text = "Download failed.";
         }
-
-        // Showing the network error also leaves the detail scene.
-        DetailController.UnloadCategoryDetail();
     }
 
     void ShowPanelQuitOrContinueWaiting()

@@ -176,6 +176,18 @@ namespace Tests
         }
 
         [Fact]
+        public void OfflineForHalfAMinuteWhileAnItemLoadsSaysTheNetworkIsLostOnce()
+        {
+            using var app = OpenCategories();
+            Player.MapHost("static.learnapp.example", "127.0.0.1:1");
+            app.Do("click Row2/Content/ItemVideoAndStory(Clone)[2]").WaitFor("TextLoading");
+            Application.internetReachability = NetworkReachability.NotReachable;
+            app.Do("wait 31");
+            Assert.Contains("Mất kết nối mạng", Assert.Single(app.Lines("PopUpThongBao(Clone)/PopUp1/Text")));
+            Assert.False(SceneManager.GetSceneByName("CategoryDetail").isLoaded);
+        }
+
+        [Fact]
         public void PauseAsksToContinueOrQuitAndQuitReturnsToTheListWithoutAPoint()
         {
             using var app = OpenCategories();
