@@ -62,15 +62,15 @@ public class ControlScrollByArrow : MonoBehaviour {
     }
 
     /// <summary>
-    /// Up lowers verticalNormalizedPosition and down raises it; movement stops once the value
-    /// passes 0 or 1.
+    /// Down lowers verticalNormalizedPosition and up raises it (1 is the top); movement stops once
+    /// the value passes 0 or 1.
     /// </summary>
     private void MoveScrollUpDown(bool isUp)
     {
         if (isBlock)
             return;
 
-        if (isUp)
+        if (!isUp)
 		{
             if (scrollRect)
             {
