@@ -199,6 +199,15 @@ public class HomeManager : MonoBehaviour
     public List<GameObject> listPart = new List<GameObject>();
     public List<GameObject> listLevel = new List<GameObject>();
     public Dictionary<string, string> dicTotalPart = new Dictionary<string, string>();
+
+    /// <summary>
+    /// A part's key in dicTotalPart: the current level, unit and lesson and the part's id, joined
+    /// with a separator, so levelId 2 with unit 34 and levelId 23 with unit 4 give different keys.
+    /// </summary>
+    public static string PartScoreKey(int partId)
+    {
+        return idLevel + "_" + idUnit + "_" + idLesson + "_" + partId;
+    }
     public Dictionary<string, string> dicTotalLesson = new Dictionary<string, string>();
     public Dictionary<string, bool> keyLoadVideo = new Dictionary<string, bool>();
     public MuteSwitchDetector detector;
@@ -2708,9 +2717,7 @@ public class HomeManager : MonoBehaviour
         string point = avgPoint.ToString();
         
         UsingFirebaseAnalytic.instance.CompletedPart(part_Code, avgPoint);
-        // The ids are joined with a separator, so levelId 2 with unit 34 and levelId 23 with unit 4
-        // give different keys.
-        string keyPart = levelId + "_" + unitid + "_" + lessonid + "_" + partid;
+        string keyPart = PartScoreKey(idPart);
         if (!dicTotalPart.ContainsKey(keyPart))
         {
             dicTotalPart.Add(keyPart, point);

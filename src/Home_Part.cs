@@ -51,8 +51,7 @@ public class Home_Part : MonoBehaviour
                 Star.transform.GetChild(1).GetChild(2).gameObject.SetActive(true);
             }
         }
-        // The same key as HomeManager's part score: the ids joined with a separator.
-        keyPart = HomeManager.idLevel + "_" + HomeManager.idUnit + "_" + HomeManager.idLesson + "_" + idPart;
+        keyPart = HomeManager.PartScoreKey(idPart);
 
         // Local scores are checked after the profile, so when both exist the local value decides
         // the stars and scorePart. This branch also turns off the stars it does not use, which the
@@ -94,7 +93,7 @@ public class Home_Part : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        keyPart = HomeManager.idLevel + "_" + HomeManager.idUnit + "_" + HomeManager.idLesson + "_" + idPart;
+        keyPart = HomeManager.PartScoreKey(idPart);
         if (HomeManager.instance.dicTotalPart.ContainsKey(keyPart))
         {
             ImgComplete.SetActive(true);

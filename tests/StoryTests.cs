@@ -6,13 +6,17 @@ namespace Tests
 {
     public class StoryTests
     {
-        /// <summary>Opens the second lesson's first part, a story step, once the first lesson is finished.</summary>
-        static AppRun OpenStory()
+        /// <summary>A run whose user has finished the first lesson, so the second lesson's first part, a story step, opens.</summary>
+        static AppRun FirstLessonFinished()
         {
             var app = new AppRun();
             app.Server.Users[0].levelInfos["24"] = JObject.FromObject(new { lessonFinished = new[] { "1001" }, lessonPoints = new JObject { ["1001"] = 100 }, partPoints = new { }, unitPoints = new { } });
-            return app.SignIn().Do("click LessonButton[2]", "wait 3", "click BtnPart[1]").WaitFor("StoryGameCtrl/Pages/Page(Clone)/Front/TextStory");
+            return app;
         }
+
+        /// <summary>Opens the second lesson's first part, a story step, once the first lesson is finished.</summary>
+        static AppRun OpenStory() =>
+            FirstLessonFinished().SignIn().Do("click LessonButton[2]", "wait 3", "click BtnPart[1]").WaitFor("StoryGameCtrl/Pages/Page(Clone)/Front/TextStory");
 
         /// <summary>Runs frame by frame until the reading page's star effect is made, and counts the stars it shows on that frame.</summary>
         static int StarsOnFirstFrame(AppRun app)
@@ -47,8 +51,7 @@ namespace Tests
         [Fact]
         public void AStoryWhosePackLacksItsGameLeavesThePartOpenWithoutError()
         {
-            using var app = new AppRun();
-            app.Server.Users[0].levelInfos["24"] = JObject.FromObject(new { lessonFinished = new[] { "1001" }, lessonPoints = new JObject { ["1001"] = 100 }, partPoints = new { }, unitPoints = new { } });
+            using var app = FirstLessonFinished();
             var pack = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "GameData", "1002", "100211", "story.pack");
             System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(pack));
             System.IO.File.WriteAllText(pack, "");
