@@ -192,16 +192,16 @@ public class PanelLessonReport : MonoBehaviour
 
                 foreach (KeyValuePair<string, List<float>> equationPair in test)
                 {
-                    float sume = 0;
+                    float pointSum = 0;
                     int round = 0;
                     for (int i = 0; i < equationPair.Value.Count; i++)
                     {
-                        sume += equationPair.Value[i];
+                        pointSum += equationPair.Value[i];
                     }
 
                     // The cast truncates rather than rounds, so attempts scoring 70 and 75 average
                     // 72.5 and show 72.
-                    round = (int)(sume / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / (float)equationPair.Value.Count);
 
                     roundPoint.Add(equationPair.Key, round);
                 }
@@ -295,14 +295,14 @@ public class PanelLessonReport : MonoBehaviour
                 {
                     
 
-                    float sume = 0;
+                    float pointSum = 0;
                     int round = 0;
                     for (int i = 0; i < equationPair.Value.Count; i++)
                     {
-                        sume += equationPair.Value[i];
+                        pointSum += equationPair.Value[i];
                     }
 
-                    round = (int)(sume / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / (float)equationPair.Value.Count);
 
                     roundPoint.Add(equationPair.Key, round);
                 }
@@ -400,14 +400,14 @@ public class PanelLessonReport : MonoBehaviour
 
                 foreach (KeyValuePair<string, List<float>> equationPair in countPointRead)
                 {
-                    float sume = 0;
+                    float pointSum = 0;
                     int round = 0;
                     for (int i = 0; i < equationPair.Value.Count; i++)
                     {
-                        sume += equationPair.Value[i];
+                        pointSum += equationPair.Value[i];
                     }
 
-                    round = (int)(sume / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / (float)equationPair.Value.Count);
 
                     roundPoint.Add(equationPair.Key, round);
                 }
@@ -493,14 +493,14 @@ public class PanelLessonReport : MonoBehaviour
 
                 foreach (KeyValuePair<string, List<float>> equationPair in countPointWrite)
                 {
-                    float sume = 0;
+                    float pointSum = 0;
                     int round = 0;
                     for (int i = 0; i < equationPair.Value.Count; i++)
                     {
-                        sume += equationPair.Value[i];
+                        pointSum += equationPair.Value[i];
                     }
 
-                    round = (int)(sume / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / (float)equationPair.Value.Count);
 
                     roundPoint.Add(equationPair.Key, round);
                 }
