@@ -166,31 +166,31 @@ public class PanelLessonReport : MonoBehaviour
             {
                 Listen.SetActive(true);
                 float pointChild = 0;
-                Dictionary<string, List<float>> test = new Dictionary<string, List<float>>();
+                Dictionary<string, List<float>> countPointListen = new Dictionary<string, List<float>>();
 
                 for (int i = 0; i < APIRequest.instance.lessonReport.data.listens.Count; i++)
                 {
                     List<float> countPoint = new List<float>();
                     // Repeated attempts at the same content share one key, so a word tried three
                     // times gives a single line, not three.
-                    if (test.ContainsKey(APIRequest.instance.lessonReport.data.listens[i].content))
+                    if (countPointListen.ContainsKey(APIRequest.instance.lessonReport.data.listens[i].content))
                     {
-                        countPoint = test[APIRequest.instance.lessonReport.data.listens[i].content];
+                        countPoint = countPointListen[APIRequest.instance.lessonReport.data.listens[i].content];
                         countPoint.Add(APIRequest.instance.lessonReport.data.listens[i].point);
-                        test[APIRequest.instance.lessonReport.data.listens[i].content] = countPoint;
+                        countPointListen[APIRequest.instance.lessonReport.data.listens[i].content] = countPoint;
                     }
                     else
                     {
                         countPoint = new List<float>();
                         countPoint.Add(APIRequest.instance.lessonReport.data.listens[i].point);
-                        test.Add(APIRequest.instance.lessonReport.data.listens[i].content, countPoint);
+                        countPointListen.Add(APIRequest.instance.lessonReport.data.listens[i].content, countPoint);
 
                     }
                 }
 
                 Dictionary<string, float> roundPoint = new Dictionary<string, float>();
 
-                foreach (KeyValuePair<string, List<float>> equationPair in test)
+                foreach (KeyValuePair<string, List<float>> equationPair in countPointListen)
                 {
                     float pointSum = 0;
                     int round = 0;
