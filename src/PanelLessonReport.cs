@@ -190,20 +190,20 @@ public class PanelLessonReport : MonoBehaviour
 
                 Dictionary<string, float> roundPoint = new Dictionary<string, float>();
 
-                foreach (KeyValuePair<string, List<float>> equationPair in countPointListen)
+                foreach (KeyValuePair<string, List<float>> contentPoints in countPointListen)
                 {
                     float pointSum = 0;
                     int round = 0;
-                    for (int i = 0; i < equationPair.Value.Count; i++)
+                    for (int i = 0; i < contentPoints.Value.Count; i++)
                     {
-                        pointSum += equationPair.Value[i];
+                        pointSum += contentPoints.Value[i];
                     }
 
                     // The cast truncates rather than rounds, so attempts scoring 70 and 75 average
                     // 72.5 and show 72.
-                    round = (int)(pointSum / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / (float)contentPoints.Value.Count);
 
-                    roundPoint.Add(equationPair.Key, round);
+                    roundPoint.Add(contentPoints.Key, round);
                 }
 
                 foreach (KeyValuePair<string, float> pair in roundPoint)
@@ -291,20 +291,20 @@ public class PanelLessonReport : MonoBehaviour
 
                 Dictionary<string, float> roundPoint = new Dictionary<string, float>();
                
-                        foreach (KeyValuePair<string, List<float>> equationPair in countPointSpeak)
+                        foreach (KeyValuePair<string, List<float>> contentPoints in countPointSpeak)
                 {
                     
 
                     float pointSum = 0;
                     int round = 0;
-                    for (int i = 0; i < equationPair.Value.Count; i++)
+                    for (int i = 0; i < contentPoints.Value.Count; i++)
                     {
-                        pointSum += equationPair.Value[i];
+                        pointSum += contentPoints.Value[i];
                     }
 
-                    round = (int)(pointSum / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / (float)contentPoints.Value.Count);
 
-                    roundPoint.Add(equationPair.Key, round);
+                    roundPoint.Add(contentPoints.Key, round);
                 }
 
                 int i1 = 0;
@@ -398,18 +398,18 @@ public class PanelLessonReport : MonoBehaviour
 
                 Dictionary<string, float> roundPoint = new Dictionary<string, float>();
 
-                foreach (KeyValuePair<string, List<float>> equationPair in countPointRead)
+                foreach (KeyValuePair<string, List<float>> contentPoints in countPointRead)
                 {
                     float pointSum = 0;
                     int round = 0;
-                    for (int i = 0; i < equationPair.Value.Count; i++)
+                    for (int i = 0; i < contentPoints.Value.Count; i++)
                     {
-                        pointSum += equationPair.Value[i];
+                        pointSum += contentPoints.Value[i];
                     }
 
-                    round = (int)(pointSum / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / (float)contentPoints.Value.Count);
 
-                    roundPoint.Add(equationPair.Key, round);
+                    roundPoint.Add(contentPoints.Key, round);
                 }
 
                 foreach (KeyValuePair<string, float> pair in roundPoint)
@@ -491,18 +491,18 @@ public class PanelLessonReport : MonoBehaviour
 
                 Dictionary<string, float> roundPoint = new Dictionary<string, float>();
 
-                foreach (KeyValuePair<string, List<float>> equationPair in countPointWrite)
+                foreach (KeyValuePair<string, List<float>> contentPoints in countPointWrite)
                 {
                     float pointSum = 0;
                     int round = 0;
-                    for (int i = 0; i < equationPair.Value.Count; i++)
+                    for (int i = 0; i < contentPoints.Value.Count; i++)
                     {
-                        pointSum += equationPair.Value[i];
+                        pointSum += contentPoints.Value[i];
                     }
 
-                    round = (int)(pointSum / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / (float)contentPoints.Value.Count);
 
-                    roundPoint.Add(equationPair.Key, round);
+                    roundPoint.Add(contentPoints.Key, round);
                 }
 
                 foreach (KeyValuePair<string, float> pair in roundPoint)
