@@ -416,11 +416,11 @@ public class PanelLessonReport : MonoBehaviour
                 {
                     // Reading and writing reuse the listening line prefab, so those rows have no
                     // audio button.
-                    GameObject itemSpeak = Instantiate(LineListenReport, ReadParent.transform);
+                    GameObject itemRead = Instantiate(LineListenReport, ReadParent.transform);
                     Debug.Log("AA" + pointChildRead);
                     pointChildRead = pointChildRead + (pair.Value);
-                    itemSpeak.transform.GetChild(0).GetComponent<Text>().text = pair.Key;
-                    itemSpeak.transform.GetChild(1).GetComponent<Text>().text = pair.Value.ToString();
+                    itemRead.transform.GetChild(0).GetComponent<Text>().text = pair.Key;
+                    itemRead.transform.GetChild(1).GetComponent<Text>().text = pair.Value.ToString();
                 }
 
                 LayoutRebuilder.ForceRebuildLayoutImmediate(ReadParent.GetComponent<RectTransform>());
@@ -507,11 +507,11 @@ public class PanelLessonReport : MonoBehaviour
 
                 foreach (KeyValuePair<string, float> pair in roundPoint)
                 {
-                    GameObject itemSpeak = Instantiate(LineListenReport, WriteParent.transform);
+                    GameObject itemWrite = Instantiate(LineListenReport, WriteParent.transform);
                     Debug.Log("AA" + pointChildWrite);
                     pointChildWrite = pointChildWrite + (pair.Value);
-                    itemSpeak.transform.GetChild(0).GetComponent<Text>().text = pair.Key;
-                    itemSpeak.transform.GetChild(1).GetComponent<Text>().text = pair.Value.ToString();
+                    itemWrite.transform.GetChild(0).GetComponent<Text>().text = pair.Key;
+                    itemWrite.transform.GetChild(1).GetComponent<Text>().text = pair.Value.ToString();
                 }
 
                 LayoutRebuilder.ForceRebuildLayoutImmediate(WriteParent.GetComponent<RectTransform>());
