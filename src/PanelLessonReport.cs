@@ -307,8 +307,8 @@ public class PanelLessonReport : MonoBehaviour
                     roundPoint.Add(contentPoints.Key, round);
                 }
 
-                int i1 = 0;
-                // roundPoint keeps the order of countPointSpeak, so counter i1 picks the URL of
+                int audioIndex = 0;
+                // roundPoint keeps the order of countPointSpeak, so counter audioIndex picks the URL of
                 // the first attempt for each content from listUrlAudio.
                 foreach (KeyValuePair<string, float> pair in roundPoint)
                 {
@@ -327,8 +327,8 @@ public class PanelLessonReport : MonoBehaviour
 
                     // Child 3 of the speaking line prefab must hold a ButtonPhatAmChuan, or this
                     // throws.
-                    itemSpeak.transform.GetChild(3).GetComponent<ButtonPhatAmChuan>().urlAudio = listUrlAudio[i1];
-                    i1++;
+                    itemSpeak.transform.GetChild(3).GetComponent<ButtonPhatAmChuan>().urlAudio = listUrlAudio[audioIndex];
+                    audioIndex++;
                 }
 
                 LayoutRebuilder.ForceRebuildLayoutImmediate(Speaking.GetComponent<RectTransform>());
