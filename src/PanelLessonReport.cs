@@ -152,7 +152,7 @@ public class PanelLessonReport : MonoBehaviour
              APIRequest.instance.dataHome.data[indexAPI].vocabulary + " " +  LeanLocalization.GetTranslationText("lessonReport/haveLearned_end") ;
             // Fill ratio is words learned over the level vocabulary, so 120 of 400 gives 0.3; a
             // vocabulary of "0" divides by zero and anything above 1 leaves the bar full.
-            float percent = (float)HomeManager.instance.totalWordLearned / (float.Parse(APIRequest.instance.dataHome.data[indexAPI].vocabulary));
+            float percent = HomeManager.instance.totalWordLearned / (float.Parse(APIRequest.instance.dataHome.data[indexAPI].vocabulary));
             Debug.Log(percent);
             sliderHoc.transform.GetChild(0).GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().fillAmount = percent;
             textLevel.text = "Level " + HomeManager.instance.TextLevel.text;
@@ -201,7 +201,7 @@ public class PanelLessonReport : MonoBehaviour
 
                     // The cast truncates rather than rounds, so attempts scoring 70 and 75 average
                     // 72.5 and show 72.
-                    round = (int)(pointSum / (float)contentPoints.Value.Count);
+                    round = (int)(pointSum / contentPoints.Value.Count);
 
                     roundPoint.Add(contentPoints.Key, round);
                 }
@@ -219,7 +219,7 @@ public class PanelLessonReport : MonoBehaviour
 
                 // Each distinct content counts equally here however many attempts it had, so
                 // contents averaging 80 and 40 give 60.
-                float averageListenPoint = pointChild / (float)(roundPoint.Count);
+                float averageListenPoint = pointChild / roundPoint.Count;
 
                 HomeManager.instance.pointListen = HomeManager.instance.pointListen + averageListenPoint;
                 Debug.Log("Point listen :" + averageListenPoint);
@@ -302,7 +302,7 @@ public class PanelLessonReport : MonoBehaviour
                         pointSum += contentPoints.Value[i];
                     }
 
-                    round = (int)(pointSum / (float)contentPoints.Value.Count);
+                    round = (int)(pointSum / contentPoints.Value.Count);
 
                     roundPoint.Add(contentPoints.Key, round);
                 }
@@ -333,7 +333,7 @@ public class PanelLessonReport : MonoBehaviour
 
                 LayoutRebuilder.ForceRebuildLayoutImmediate(Speaking.GetComponent<RectTransform>());
 
-                float averageSpeakPoint = pointChildSpeak / (float)(roundPoint.Count);
+                float averageSpeakPoint = pointChildSpeak / roundPoint.Count;
 
                 HomeManager.instance.pointSpeak = HomeManager.instance.pointSpeak + averageSpeakPoint;
 
@@ -407,7 +407,7 @@ public class PanelLessonReport : MonoBehaviour
                         pointSum += contentPoints.Value[i];
                     }
 
-                    round = (int)(pointSum / (float)contentPoints.Value.Count);
+                    round = (int)(pointSum / contentPoints.Value.Count);
 
                     roundPoint.Add(contentPoints.Key, round);
                 }
@@ -425,7 +425,7 @@ public class PanelLessonReport : MonoBehaviour
 
                 LayoutRebuilder.ForceRebuildLayoutImmediate(ReadParent.GetComponent<RectTransform>());
 
-                float averageReadPoint = pointChildRead / (float)(roundPoint.Count);
+                float averageReadPoint = pointChildRead / roundPoint.Count;
 
                 HomeManager.instance.pointReads = HomeManager.instance.pointReads + averageReadPoint;
 
@@ -500,7 +500,7 @@ public class PanelLessonReport : MonoBehaviour
                         pointSum += contentPoints.Value[i];
                     }
 
-                    round = (int)(pointSum / (float)contentPoints.Value.Count);
+                    round = (int)(pointSum / contentPoints.Value.Count);
 
                     roundPoint.Add(contentPoints.Key, round);
                 }
@@ -516,7 +516,7 @@ public class PanelLessonReport : MonoBehaviour
 
                 LayoutRebuilder.ForceRebuildLayoutImmediate(WriteParent.GetComponent<RectTransform>());
 
-                float averageWritePoint = pointChildWrite / (float)(roundPoint.Count);
+                float averageWritePoint = pointChildWrite / roundPoint.Count;
 
                 HomeManager.instance.pointWrite = HomeManager.instance.pointWrite + averageWritePoint;
 
