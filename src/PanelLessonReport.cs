@@ -60,7 +60,7 @@ public class PanelLessonReport : MonoBehaviour
         DateTime theDate = Convert.ToDateTime(APIRequest.instance.userInfo.users[0].created_at);
         // Day count comes from local time minus created_at as parsed with the current culture, so
         // a date string in another format can throw or shift the result.
-        System.TimeSpan day = Convert.ToDateTime(DateTime.Now) - theDate;
+        System.TimeSpan day = DateTime.Now - theDate;
 
         int songay = day.Days;
 
