@@ -638,24 +638,24 @@ public class PanelLessonReport : MonoBehaviour
     /// <summary>
     /// Relative avatar paths get LocalPathUtils.domain prepended; a null URL throws at Contains.
     /// </summary>
-    IEnumerator LoadImage(string urlImg, GameObject pItemNotify)
+    IEnumerator LoadImage(string urlImg, GameObject imageObject)
     {
         if (!urlImg.Contains(@"https://"))
             urlImg = LocalPathUtils.domain + urlImg;
 
-        using (WWW wwwVideo = new WWW(urlImg))
+        using (WWW wwwImage = new WWW(urlImg))
         {
-            yield return wwwVideo;
+            yield return wwwImage;
 
             // The 1x1 texture is resized by LoadImageIntoTexture; if the download fails the sprite
             // is still built from whatever the texture holds.
             Texture2D texTmp = new Texture2D(1, 1);
 
-            wwwVideo.LoadImageIntoTexture(texTmp);
+            wwwImage.LoadImageIntoTexture(texTmp);
             Debug.Log(urlImg);
 
             var sp = Sprite.Create(texTmp, new Rect(0, 0, texTmp.width, texTmp.height), Vector2.one / 2);
-            pItemNotify.GetComponent<Image>().sprite = sp;
+            imageObject.GetComponent<Image>().sprite = sp;
             sp = null;
             texTmp = null;
         }
