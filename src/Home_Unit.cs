@@ -78,14 +78,14 @@ public class Home_Unit : MonoBehaviour
         return tranListLessions;
     }
 
-    private void ResizeCar(int sizeLesssion)
+    private void ResizeCar(int sizeLession)
     {
         // Each lesson beyond 5 widens the car by 260. The card is the car width plus 160, with a
         // fixed height of 750. With 7 lessons and a 1000-wide car, the car becomes 1520 and the
         // card 1680. Five or fewer lessons leave both sizes unchanged.
-        if (sizeLesssion > 5)
+        if (sizeLession > 5)
         {
-            int a = sizeLesssion - 5;
+            int a = sizeLession - 5;
             RectTransform r = mCarImage.GetComponent<RectTransform>();
             Vector2 v2 = r.sizeDelta;
             float tmpx = v2.x + a * 260;
