@@ -85,13 +85,13 @@ public class Home_Unit : MonoBehaviour
         // card 1680. Five or fewer lessons leave both sizes unchanged.
         if (sizeLession > 5)
         {
-            int a = sizeLession - 5;
+            int extraLessons = sizeLession - 5;
             RectTransform r = mCarImage.GetComponent<RectTransform>();
             Vector2 v2 = r.sizeDelta;
-            float tmpx = v2.x + a * 260;
-            r.sizeDelta = new Vector2(tmpx, v2.y);
+            float carWidth = v2.x + extraLessons * 260;
+            r.sizeDelta = new Vector2(carWidth, v2.y);
 
-            GetComponent<RectTransform>().sizeDelta = new Vector2(tmpx + 160, 750);
+            GetComponent<RectTransform>().sizeDelta = new Vector2(carWidth + 160, 750);
         }
     }
 }
