@@ -25,17 +25,17 @@ public class CircleFingerAnimation : MonoBehaviour
         yield return new WaitForSeconds(0.4f);
         transform.GetChild(0).gameObject.SetActive(true);
         // SetLoops(-1) repeats forever; each loop restarts the tween from its start value.
-        transform.GetChild(0).DOScale(new Vector3(1f, 1f, 1f), 1.375f).SetLoops(-1);
+        transform.GetChild(0).DOScale(Vector3.one, 1.375f).SetLoops(-1);
         transform.GetChild(0).GetComponent<ProceduralImage>().DOFade(0f, 1.375f).SetLoops(-1);
 
         yield return new WaitForSeconds(0.2f);
         transform.GetChild(1).gameObject.SetActive(true);
-        transform.GetChild(1).DOScale(new Vector3(1f, 1f, 1f), 1.375f).SetLoops(-1);
+        transform.GetChild(1).DOScale(Vector3.one, 1.375f).SetLoops(-1);
         transform.GetChild(1).GetComponent<ProceduralImage>().DOFade(0f, 1.375f).SetLoops(-1);
 
         yield return new WaitForSeconds(0.2f);
         transform.GetChild(2).gameObject.SetActive(true);
-        transform.GetChild(2).DOScale(new Vector3(1f, 1f, 1f), 1.375f).SetLoops(-1);
+        transform.GetChild(2).DOScale(Vector3.one, 1.375f).SetLoops(-1);
         transform.GetChild(2).GetComponent<ProceduralImage>().DOFade(0f, 1.375f).SetLoops(-1);
     }
 }
