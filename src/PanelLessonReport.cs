@@ -60,7 +60,7 @@ public class PanelLessonReport : MonoBehaviour
         DateTime theDate = Convert.ToDateTime(APIRequest.instance.userInfo.users[0].created_at);
         // Day count comes from local time minus created_at as parsed with the current culture, so
         // a date string in another format can throw or shift the result.
-        System.TimeSpan day = Convert.ToDateTime(DateTime.Now) - theDate;
+        System.TimeSpan day = DateTime.Now - theDate;
 
         int songay = day.Days;
 
@@ -152,7 +152,7 @@ public class PanelLessonReport : MonoBehaviour
              APIRequest.instance.dataHome.data[indexAPI].vocabulary + " " +  LeanLocalization.GetTranslationText("lessonReport/haveLearned_end") ;
             // Fill ratio is words learned over the level vocabulary, so 120 of 400 gives 0.3; a
             // vocabulary of "0" divides by zero and anything above 1 leaves the bar full.
-            float percent = (float)HomeManager.instance.totalWordLearned / (float.Parse(APIRequest.instance.dataHome.data[indexAPI].vocabulary));
+            float percent = HomeManager.instance.totalWordLearned / (float.Parse(APIRequest.instance.dataHome.data[indexAPI].vocabulary));
             Debug.Log(percent);
             sliderHoc.transform.GetChild(0).GetComponent<UnityEngine.UI.ProceduralImage.ProceduralImage>().fillAmount = percent;
             textLevel.text = "Level " + HomeManager.instance.TextLevel.text;
@@ -166,44 +166,44 @@ public class PanelLessonReport : MonoBehaviour
             {
                 Listen.SetActive(true);
                 float pointChild = 0;
-                Dictionary<string, List<float>> test = new Dictionary<string, List<float>>();
+                Dictionary<string, List<float>> countPointListen = new Dictionary<string, List<float>>();
 
                 for (int i = 0; i < APIRequest.instance.lessonReport.data.listens.Count; i++)
                 {
                     List<float> countPoint = new List<float>();
                     // Repeated attempts at the same content share one key, so a word tried three
                     // times gives a single line, not three.
-                    if (test.ContainsKey(APIRequest.instance.lessonReport.data.listens[i].content))
+                    if (countPointListen.ContainsKey(APIRequest.instance.lessonReport.data.listens[i].content))
                     {
-                        countPoint = test[APIRequest.instance.lessonReport.data.listens[i].content];
+                        countPoint = countPointListen[APIRequest.instance.lessonReport.data.listens[i].content];
                         countPoint.Add(APIRequest.instance.lessonReport.data.listens[i].point);
-                        test[APIRequest.instance.lessonReport.data.listens[i].content] = countPoint;
+                        countPointListen[APIRequest.instance.lessonReport.data.listens[i].content] = countPoint;
                     }
                     else
                     {
                         countPoint = new List<float>();
                         countPoint.Add(APIRequest.instance.lessonReport.data.listens[i].point);
-                        test.Add(APIRequest.instance.lessonReport.data.listens[i].content, countPoint);
+                        countPointListen.Add(APIRequest.instance.lessonReport.data.listens[i].content, countPoint);
 
                     }
                 }
 
                 Dictionary<string, float> roundPoint = new Dictionary<string, float>();
 
-                foreach (KeyValuePair<string, List<float>> equationPair in test)
+                foreach (KeyValuePair<string, List<float>> contentPoints in countPointListen)
                 {
-                    float sume = 0;
+                    float pointSum = 0;
                     int round = 0;
-                    for (int i = 0; i < equationPair.Value.Count; i++)
+                    for (int i = 0; i < contentPoints.Value.Count; i++)
                     {
-                        sume += equationPair.Value[i];
+                        pointSum += contentPoints.Value[i];
                     }
 
                     // The cast truncates rather than rounds, so attempts scoring 70 and 75 average
                     // 72.5 and show 72.
-                    round = (int)(sume / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / contentPoints.Value.Count);
 
-                    roundPoint.Add(equationPair.Key, round);
+                    roundPoint.Add(contentPoints.Key, round);
                 }
 
                 foreach (KeyValuePair<string, float> pair in roundPoint)
@@ -219,7 +219,7 @@ public class PanelLessonReport : MonoBehaviour
 
                 // Each distinct content counts equally here however many attempts it had, so
                 // contents averaging 80 and 40 give 60.
-                float averageListenPoint = pointChild / (float)(roundPoint.Count);
+                float averageListenPoint = pointChild / roundPoint.Count;
 
                 HomeManager.instance.pointListen = HomeManager.instance.pointListen + averageListenPoint;
                 Debug.Log("Point listen :" + averageListenPoint);
@@ -291,24 +291,24 @@ public class PanelLessonReport : MonoBehaviour
 
                 Dictionary<string, float> roundPoint = new Dictionary<string, float>();
                
-                        foreach (KeyValuePair<string, List<float>> equationPair in countPointSpeak)
+                        foreach (KeyValuePair<string, List<float>> contentPoints in countPointSpeak)
                 {
                     
 
-                    float sume = 0;
+                    float pointSum = 0;
                     int round = 0;
-                    for (int i = 0; i < equationPair.Value.Count; i++)
+                    for (int i = 0; i < contentPoints.Value.Count; i++)
                     {
-                        sume += equationPair.Value[i];
+                        pointSum += contentPoints.Value[i];
                     }
 
-                    round = (int)(sume / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / contentPoints.Value.Count);
 
-                    roundPoint.Add(equationPair.Key, round);
+                    roundPoint.Add(contentPoints.Key, round);
                 }
 
-                int i1 = 0;
-                // roundPoint keeps the order of countPointSpeak, so counter i1 picks the URL of
+                int audioIndex = 0;
+                // roundPoint keeps the order of countPointSpeak, so counter audioIndex picks the URL of
                 // the first attempt for each content from listUrlAudio.
                 foreach (KeyValuePair<string, float> pair in roundPoint)
                 {
@@ -327,13 +327,13 @@ public class PanelLessonReport : MonoBehaviour
 
                     // Child 3 of the speaking line prefab must hold a ButtonPhatAmChuan, or this
                     // throws.
-                    itemSpeak.transform.GetChild(3).GetComponent<ButtonPhatAmChuan>().urlAudio = listUrlAudio[i1];
-                    i1++;
+                    itemSpeak.transform.GetChild(3).GetComponent<ButtonPhatAmChuan>().urlAudio = listUrlAudio[audioIndex];
+                    audioIndex++;
                 }
 
                 LayoutRebuilder.ForceRebuildLayoutImmediate(Speaking.GetComponent<RectTransform>());
 
-                float averageSpeakPoint = pointChildSpeak / (float)(roundPoint.Count);
+                float averageSpeakPoint = pointChildSpeak / roundPoint.Count;
 
                 HomeManager.instance.pointSpeak = HomeManager.instance.pointSpeak + averageSpeakPoint;
 
@@ -398,34 +398,34 @@ public class PanelLessonReport : MonoBehaviour
 
                 Dictionary<string, float> roundPoint = new Dictionary<string, float>();
 
-                foreach (KeyValuePair<string, List<float>> equationPair in countPointRead)
+                foreach (KeyValuePair<string, List<float>> contentPoints in countPointRead)
                 {
-                    float sume = 0;
+                    float pointSum = 0;
                     int round = 0;
-                    for (int i = 0; i < equationPair.Value.Count; i++)
+                    for (int i = 0; i < contentPoints.Value.Count; i++)
                     {
-                        sume += equationPair.Value[i];
+                        pointSum += contentPoints.Value[i];
                     }
 
-                    round = (int)(sume / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / contentPoints.Value.Count);
 
-                    roundPoint.Add(equationPair.Key, round);
+                    roundPoint.Add(contentPoints.Key, round);
                 }
 
                 foreach (KeyValuePair<string, float> pair in roundPoint)
                 {
                     // Reading and writing reuse the listening line prefab, so those rows have no
                     // audio button.
-                    GameObject itemSpeak = Instantiate(LineListenReport, ReadParent.transform);
+                    GameObject itemRead = Instantiate(LineListenReport, ReadParent.transform);
                     Debug.Log("AA" + pointChildRead);
                     pointChildRead = pointChildRead + (pair.Value);
-                    itemSpeak.transform.GetChild(0).GetComponent<Text>().text = pair.Key;
-                    itemSpeak.transform.GetChild(1).GetComponent<Text>().text = pair.Value.ToString();
+                    itemRead.transform.GetChild(0).GetComponent<Text>().text = pair.Key;
+                    itemRead.transform.GetChild(1).GetComponent<Text>().text = pair.Value.ToString();
                 }
 
                 LayoutRebuilder.ForceRebuildLayoutImmediate(ReadParent.GetComponent<RectTransform>());
 
-                float averageReadPoint = pointChildRead / (float)(roundPoint.Count);
+                float averageReadPoint = pointChildRead / roundPoint.Count;
 
                 HomeManager.instance.pointReads = HomeManager.instance.pointReads + averageReadPoint;
 
@@ -491,32 +491,32 @@ public class PanelLessonReport : MonoBehaviour
 
                 Dictionary<string, float> roundPoint = new Dictionary<string, float>();
 
-                foreach (KeyValuePair<string, List<float>> equationPair in countPointWrite)
+                foreach (KeyValuePair<string, List<float>> contentPoints in countPointWrite)
                 {
-                    float sume = 0;
+                    float pointSum = 0;
                     int round = 0;
-                    for (int i = 0; i < equationPair.Value.Count; i++)
+                    for (int i = 0; i < contentPoints.Value.Count; i++)
                     {
-                        sume += equationPair.Value[i];
+                        pointSum += contentPoints.Value[i];
                     }
 
-                    round = (int)(sume / (float)equationPair.Value.Count);
+                    round = (int)(pointSum / contentPoints.Value.Count);
 
-                    roundPoint.Add(equationPair.Key, round);
+                    roundPoint.Add(contentPoints.Key, round);
                 }
 
                 foreach (KeyValuePair<string, float> pair in roundPoint)
                 {
-                    GameObject itemSpeak = Instantiate(LineListenReport, WriteParent.transform);
+                    GameObject itemWrite = Instantiate(LineListenReport, WriteParent.transform);
                     Debug.Log("AA" + pointChildWrite);
                     pointChildWrite = pointChildWrite + (pair.Value);
-                    itemSpeak.transform.GetChild(0).GetComponent<Text>().text = pair.Key;
-                    itemSpeak.transform.GetChild(1).GetComponent<Text>().text = pair.Value.ToString();
+                    itemWrite.transform.GetChild(0).GetComponent<Text>().text = pair.Key;
+                    itemWrite.transform.GetChild(1).GetComponent<Text>().text = pair.Value.ToString();
                 }
 
                 LayoutRebuilder.ForceRebuildLayoutImmediate(WriteParent.GetComponent<RectTransform>());
 
-                float averageWritePoint = pointChildWrite / (float)(roundPoint.Count);
+                float averageWritePoint = pointChildWrite / roundPoint.Count;
 
                 HomeManager.instance.pointWrite = HomeManager.instance.pointWrite + averageWritePoint;
 
@@ -638,24 +638,24 @@ public class PanelLessonReport : MonoBehaviour
     /// <summary>
     /// Relative avatar paths get LocalPathUtils.domain prepended; a null URL throws at Contains.
     /// </summary>
-    IEnumerator LoadImage(string urlImg, GameObject pItemNotify)
+    IEnumerator LoadImage(string urlImg, GameObject imageObject)
     {
         if (!urlImg.Contains(@"https://"))
             urlImg = LocalPathUtils.domain + urlImg;
 
-        using (WWW wwwVideo = new WWW(urlImg))
+        using (WWW wwwImage = new WWW(urlImg))
         {
-            yield return wwwVideo;
+            yield return wwwImage;
 
             // The 1x1 texture is resized by LoadImageIntoTexture; if the download fails the sprite
             // is still built from whatever the texture holds.
             Texture2D texTmp = new Texture2D(1, 1);
 
-            wwwVideo.LoadImageIntoTexture(texTmp);
+            wwwImage.LoadImageIntoTexture(texTmp);
             Debug.Log(urlImg);
 
             var sp = Sprite.Create(texTmp, new Rect(0, 0, texTmp.width, texTmp.height), Vector2.one / 2);
-            pItemNotify.GetComponent<Image>().sprite = sp;
+            imageObject.GetComponent<Image>().sprite = sp;
             sp = null;
             texTmp = null;
         }
