@@ -99,7 +99,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
                 yield return StartCoroutine(LoadExtraGame((eGamePlatform)platformCode, categoryId, bundlePath, gameRoot));
                 // Platform 100 keeps the placeholder and hides the default camera. Other extra
                 // games hide the placeholder instead.
-                if (platformCode == 100)
+                if (platformCode == (int)eGamePlatform.G_PLATFORM_EXTRA_RACING)
                 {
                     mDefaultCamera.SetActive(false);
                 }
@@ -108,7 +108,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
                     mGamePlaceholder.SetActive(false);
                 }
             }
-            else if (platformCode == 101)
+            else if (platformCode == (int)eGamePlatform.G_PLATFORM_STORY_LVL3)
             {
                 LoadStoryLvl3Game((eGamePlatform)(platformCode), categoryId, bundlePath, gameRoot);
             }
@@ -134,7 +134,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
         else
         {
             GameObject tempGameType = null;
-            if (platformCode == 6)
+            if (platformCode == (int)eGamePlatform.G_PLATFORM_NUMBER_DRAG_N_DROP)
             {
                 var objPrefab = Resources.Load<GameObject>("GameVietChuNew_Resource");
                 tempGameType = Instantiate(objPrefab, gameRoot);
@@ -147,7 +147,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
             }
             switch (platformCode)
             {
-                case 7:
+                case (int)eGamePlatform.G_PLATFORM_VIDEO:
                     tempGameType.GetComponent<VideoGame>().gameId = categoryId;
                     tempGameType.GetComponent<VideoGame>().typeVideo = 1;
 
@@ -170,7 +170,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
 
         // Platform 100 does not activate or intro the first child of gameRoot. Every other
         // platform expects one child to be there.
-        if (platformCode != 100)
+        if (platformCode != (int)eGamePlatform.G_PLATFORM_EXTRA_RACING)
         {
             var gameObject = gameRoot.GetChild(0);
             gameObject.gameObject.SetActive(true);
@@ -200,7 +200,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
         APIRequest.instance.upPoint.steps = new Dictionary<string, StepInfo>();
         var stepInfo = new StepInfo();
         // Video steps (platform 7) preset 100 points; other steps start at the default.
-        if (int.Parse(APIRequest.instance.dicData[APIRequest.instance.CategoryExerciseID.ToString()].platform_code.Split('.')[0]) == 7)
+        if (int.Parse(APIRequest.instance.dicData[APIRequest.instance.CategoryExerciseID.ToString()].platform_code.Split('.')[0]) == (int)eGamePlatform.G_PLATFORM_VIDEO)
         {
             stepInfo.point = 100;
         }
@@ -361,7 +361,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
             else
             {
                 var gameType = int.Parse(dataGameResources.platform_code.Split('.')[0]);
-                if (gameType == 7)
+                if (gameType == (int)eGamePlatform.G_PLATFORM_VIDEO)
                 {
                     GetDataGameVideo(keyName);
                 }
