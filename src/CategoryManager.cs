@@ -145,9 +145,9 @@ public class CategoryManager : MonoBehaviour
             HomeManager.idLevel.ToString(), categoryid.ToString(), categoryType, categoryGame, CallbackGetListDetailMainCategory));
     }
 
-    private void CallbackGetListDetailMainCategory(bool param1, int param2, string param3)
+    private void CallbackGetListDetailMainCategory(bool result, int categoryType, string categoryName)
     {
-        detailList.InitItem(param2, param3, 1);
+        detailList.InitItem(categoryType, categoryName, 1);
     }
 
 	public void StartCallAPIListGameUnit(int unitID, string unitName)
@@ -156,11 +156,11 @@ public class CategoryManager : MonoBehaviour
 			unitID, unitName, CallbackGetListGameInUnit));
 	}
 
-	private void CallbackGetListGameInUnit(bool param1, int param2, string param3)
+	private void CallbackGetListGameInUnit(bool result, int unitId, string unitName)
 	{
 		// Stored in a static field, so it persists across scene loads until set again.
-		PanelCategoryListGameUnitController.unitID = param2;
-		listGameUnit.InitItem(param3);
+		PanelCategoryListGameUnitController.unitID = unitId;
+		listGameUnit.InitItem(unitName);
 	}
 
 	/// <summary>

@@ -20,9 +20,9 @@ public class LoadCategoryItem : MonoBehaviour
         }
     }
 
-    private void CallbackApiGetGameInfo(bool callback, int exerciseID, string url)
+    private void CallbackApiGetGameInfo(bool result, int exerciseID, string url)
     {
-        if (callback)
+        if (result)
         {
             // The dicData indexer must find the id as a string key; only a non-empty URL opens the
             // item.
