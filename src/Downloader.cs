@@ -13,7 +13,7 @@ public class Downloader
 
     public delegate void DownloadTextureCallback(bool result, Texture2D texture, int assetId);
 
-    public delegate void DownloadAudioCallback(bool result, AudioClip texture, int assetId);
+    public delegate void DownloadAudioCallback(bool result, AudioClip clip, int assetId);
 
     private Downloader() { }
 
