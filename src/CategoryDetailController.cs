@@ -172,12 +172,12 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
         // platform expects one child to be there.
         if (platformCode != (int)eGamePlatform.G_PLATFORM_EXTRA_RACING)
         {
-            var gameObject = gameRoot.GetChild(0);
-            gameObject.gameObject.SetActive(true);
-            var eduMiniGames = gameObject.GetComponent<EduMiniGame>();
-            if (eduMiniGames)
+            var firstChild = gameRoot.GetChild(0);
+            firstChild.gameObject.SetActive(true);
+            var eduMiniGame = firstChild.GetComponent<EduMiniGame>();
+            if (eduMiniGame)
             {
-                eduMiniGames.StartIntro();
+                eduMiniGame.StartIntro();
             }
         }
 
