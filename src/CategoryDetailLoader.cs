@@ -133,7 +133,6 @@ public class CategoryDetailLoader : LoadingPanelController
         {
             if (DetailController != null)
             {
-                var value = DetailController._StartInstantiateGames;
                 Debug.Log("[test3]29");
                 DetailController._StartInstantiateGames = true;
                 Debug.Log("[test3]30");
