@@ -103,12 +103,12 @@ public class CategoryDetailLoader : LoadingPanelController
         var strSaveAs = LocalPathUtils.GetCategoryDetailItemData(exerciseID.ToString());
         var cancelToken = DetailController.CancellationTokenSource;
         var retry = 0;
-        var csData = APIRequest.instance.dicData[exerciseID.ToString()];
-        if (string.IsNullOrEmpty(csData.pack_file_window))
+        var gameInfo = APIRequest.instance.dicData[exerciseID.ToString()];
+        if (string.IsNullOrEmpty(gameInfo.pack_file_window))
         {
             // Downloads without a packed game are videos, so an .mp4 suffix is added to match
             // GetDataGameVideo.
-            strSaveAs += string.IsNullOrEmpty(csData.pack_file_window) ? ".mp4" : "";
+            strSaveAs += string.IsNullOrEmpty(gameInfo.pack_file_window) ? ".mp4" : "";
         }
 
         Downloader.Instance.DownloadFile((LocalPathUtils.domain + url), strSaveAs, cancelToken, FinishedDownloading, retry).Forget();
@@ -151,15 +151,15 @@ public class CategoryDetailLoader : LoadingPanelController
         // (the PopupRoot, hidden while the detail runs) is shown again to hold the popup.
         DetailController.UnloadCategoryDetail();
 
-        GameObject Popup = Instantiate(HomeManager.instance.PanelPopUpPanelThongBao, GameObject.FindGameObjectWithTag("PopupRoot").transform);
-        Popup.transform.SetAsLastSibling();
-        Popup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-        Popup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text = LeanLocalization.GetTranslationText("message/networkDisconnected");
+        GameObject popup = Instantiate(HomeManager.instance.PanelPopUpPanelThongBao, GameObject.FindGameObjectWithTag("PopupRoot").transform);
+        popup.transform.SetAsLastSibling();
+        popup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+        popup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text = LeanLocalization.GetTranslationText("message/networkDisconnected");
 
         // If the translation is missing, the text falls back to a fixed English message.
-        if (Popup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text.Trim().Equals(string.Empty))
+        if (popup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text.Trim().Equals(string.Empty))
         {
-            Popup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text = "Download failed.";
+            popup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text = "Download failed.";
         }
     }
 
