@@ -95,13 +95,12 @@ public class PanelCategoryDetailListController : MonoBehaviour
         }
 
         List<CategoryChildItem> ls = FilterByUnitCompleted();
-        List<int> indexs = new List<int>() { 0 };
-        // Refers to the same list as indexs, not a copy; index 0 is always marked.
-        List<int> listNumRanDom = indexs;
+        // Index 0 is always marked.
+        List<int> listIndexRandom = new List<int>() { 0 };
         // Lists of three or fewer items mark only the first item.
         if (ls.Count > 3)
         {
-            listNumRanDom.AddRange(GetListIndexRandom(1, ls.Count));
+            listIndexRandom.AddRange(GetListIndexRandom(1, ls.Count));
         }
 
         for (int i = 0; i < ls.Count; i++)
@@ -118,7 +117,7 @@ public class PanelCategoryDetailListController : MonoBehaviour
 
 
             CategoryItem item = itemTemp.GetComponent<CategoryItem>();
-            if(listNumRanDom.IndexOf(i) != -1)
+            if(listIndexRandom.IndexOf(i) != -1)
             {
                 item.isUsingPresentImage = true;
             }
@@ -185,11 +184,10 @@ public class PanelCategoryDetailListController : MonoBehaviour
                 // Filtering and paging also set the arrows and page label, so this must follow
                 // CleanItems, which hides them.
                 List<CategoryChildItem> ls = FilterByUnitCompleted();
-                List<int> indexs = new List<int>() { 0 };
-                List<int> listNumRanDom = indexs;
+                List<int> listIndexRandom = new List<int>() { 0 };
                 if (ls.Count > 3)
                 {
-                    listNumRanDom.AddRange(GetListIndexRandom(1, ls.Count));
+                    listIndexRandom.AddRange(GetListIndexRandom(1, ls.Count));
                 }
 
                 for (int i = 0; i < ls.Count; i++)
@@ -206,7 +204,7 @@ public class PanelCategoryDetailListController : MonoBehaviour
 
 
                     CategoryItem item = itemTemp.GetComponent<CategoryItem>();
-                    if(listNumRanDom.IndexOf(i) != -1)
+                    if(listIndexRandom.IndexOf(i) != -1)
                     {
                         item.isUsingPresentImage = true;
                     }
