@@ -94,16 +94,16 @@ public class PanelCategoryDetailListController : MonoBehaviour
             scrollViewGame.content.GetComponent<ContentSizeFitter>().enabled = false;
         }
 
-        List<CategoryChildItem> ls = FilterByUnitCompleted();
+        List<CategoryChildItem> pageItems = FilterByUnitCompleted();
         // Index 0 is always marked.
         List<int> listIndexRandom = new List<int>() { 0 };
         // Lists of three or fewer items mark only the first item.
-        if (ls.Count > 3)
+        if (pageItems.Count > 3)
         {
-            listIndexRandom.AddRange(GetListIndexRandom(1, ls.Count));
+            listIndexRandom.AddRange(GetListIndexRandom(1, pageItems.Count));
         }
 
-        for (int i = 0; i < ls.Count; i++)
+        for (int i = 0; i < pageItems.Count; i++)
         {
             GameObject itemTemp;
             if (type == 3)
@@ -121,14 +121,14 @@ public class PanelCategoryDetailListController : MonoBehaviour
             {
                 item.isUsingPresentImage = true;
             }
-            item.id = ls[i].id;
-            item.urlImg = ls[i].thumbnailPath;
-            item.itemName = ls[i].name;
-            item.ctgType = ls[i].categoryType;
-            item.ctgStatus = ls[i].status;
+            item.id = pageItems[i].id;
+            item.urlImg = pageItems[i].thumbnailPath;
+            item.itemName = pageItems[i].name;
+            item.ctgType = pageItems[i].categoryType;
+            item.ctgStatus = pageItems[i].status;
             if (type == 1)
             {
-                item.duration = ls[i].duration;
+                item.duration = pageItems[i].duration;
             }
         }
 
@@ -183,14 +183,14 @@ public class PanelCategoryDetailListController : MonoBehaviour
 
                 // Filtering and paging also set the arrows and page label, so this must follow
                 // CleanItems, which hides them.
-                List<CategoryChildItem> ls = FilterByUnitCompleted();
+                List<CategoryChildItem> pageItems = FilterByUnitCompleted();
                 List<int> listIndexRandom = new List<int>() { 0 };
-                if (ls.Count > 3)
+                if (pageItems.Count > 3)
                 {
-                    listIndexRandom.AddRange(GetListIndexRandom(1, ls.Count));
+                    listIndexRandom.AddRange(GetListIndexRandom(1, pageItems.Count));
                 }
 
-                for (int i = 0; i < ls.Count; i++)
+                for (int i = 0; i < pageItems.Count; i++)
                 {
                     GameObject itemTemp;
                     if (type == 3)
@@ -208,14 +208,14 @@ public class PanelCategoryDetailListController : MonoBehaviour
                     {
                         item.isUsingPresentImage = true;
                     }
-                    item.id = ls[i].id;
-                    item.urlImg = ls[i].thumbnailPath; 
-                    item.itemName = ls[i].name;
-                    item.ctgType = ls[i].categoryType;
-                    item.ctgStatus = ls[i].status;
+                    item.id = pageItems[i].id;
+                    item.urlImg = pageItems[i].thumbnailPath; 
+                    item.itemName = pageItems[i].name;
+                    item.ctgType = pageItems[i].categoryType;
+                    item.ctgStatus = pageItems[i].status;
                     if (type == 1)
                     {
-                        item.duration = ls[i].duration;
+                        item.duration = pageItems[i].duration;
                     }
                 }
   

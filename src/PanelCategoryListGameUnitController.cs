@@ -51,13 +51,13 @@ public class PanelCategoryListGameUnitController : MonoBehaviour
             {
                 gameObject.SetActive(true);
                 loading.SetActive(true);
-                List<CategoryGameItem> ls = APIRequest.instance.categoryListGame.data;
+                List<CategoryGameItem> games = APIRequest.instance.categoryListGame.data;
 
-                for (int i = 0; i < ls.Count; i++)
+                for (int i = 0; i < games.Count; i++)
                 {
                     CategoryItemGameUnit item = Instantiate(itemGame, scrollViewGame.content.transform).GetComponent<CategoryItemGameUnit>();
-                    item.id = ls[i].id;
-                    item.urlImg = ls[i].thumbnailPath;
+                    item.id = games[i].id;
+                    item.urlImg = games[i].thumbnailPath;
                 }
                 
                 categoryManager.panelState = CategoryManager.categoryPanelState.showPanelListUnitGames;
