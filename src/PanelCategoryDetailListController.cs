@@ -379,7 +379,7 @@ public class PanelCategoryDetailListController : MonoBehaviour
 
     private void SetTextPagesToLabel(List<CategoryChildItem> inputList) {
         // Float division rounded up: 41 items give 3 pages.
-        int totalPage = Mathf.CeilToInt((float)inputList.Count / (float)pageSize);
+        int totalPage = Mathf.CeilToInt((float)inputList.Count / pageSize);
         if (categoryType == 3)
         {
             if (totalPage > 1)
