@@ -144,11 +144,10 @@ public class CategoryControllerByType : MonoBehaviour
         var rnd = new System.Random();
 
         // Two distinct values in min..max-1.
-        var randoList = Enumerable.Range(min, max - min)
+        return Enumerable.Range(min, max - min)
            .OrderBy(x => rnd.Next())
            .Take(2)
            .ToList();
-        return randoList;
     }
 
     void ClearOldItems()
