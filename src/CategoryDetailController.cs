@@ -227,7 +227,7 @@ public class CategoryDetailController : StatusManagerWhilePlayingGame
         string steps_point = "";
         try
         {
-            steps_point = APIRequest.instance.upPoint.steps[stepId.ToString()].point.ToString();
+            steps_point = APIRequest.instance.upPoint.steps[stepId].point.ToString();
         }
         catch
         {
