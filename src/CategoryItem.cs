@@ -124,13 +124,13 @@ public class CategoryItem : MonoBehaviour
     {
         if (File.Exists(localPath))
         {
-            byte[] getData = File.ReadAllBytes(localPath);
-            if (getData.Length > 0)
+            byte[] imageData = File.ReadAllBytes(localPath);
+            if (imageData.Length > 0)
             {
                 // The 8x8 size is a placeholder; LoadImage resizes the texture to the decoded
                 // image.
                 Texture2D tex = new Texture2D(8, 8);
-                tex.LoadImage(getData);
+                tex.LoadImage(imageData);
 
                 // Pivot at bottom-left and 1 pixel per unit; the Image component scales the sprite
                 // to the tile.

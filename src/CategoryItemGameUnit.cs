@@ -66,11 +66,11 @@ public class CategoryItemGameUnit : MonoBehaviour
     {
         if (File.Exists(localPath))
         {
-            byte[] getData = File.ReadAllBytes(localPath);
-            if (getData.Length > 0)
+            byte[] imageData = File.ReadAllBytes(localPath);
+            if (imageData.Length > 0)
             {
                 Texture2D tex = new Texture2D(8, 8);
-                tex.LoadImage(getData);
+                tex.LoadImage(imageData);
 
                 Sprite newSp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero, 1f);
                 GetComponent<Image>().sprite = newSp;
