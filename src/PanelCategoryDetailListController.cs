@@ -94,17 +94,16 @@ public class PanelCategoryDetailListController : MonoBehaviour
             scrollViewGame.content.GetComponent<ContentSizeFitter>().enabled = false;
         }
 
-        List<CategoryChildItem> ls = FilterByUnitCompleted();
-        List<int> indexs = new List<int>() { 0 };
-        // Refers to the same list as indexs, not a copy; index 0 is always marked.
-        List<int> listNumRanDom = indexs;
+        List<CategoryChildItem> pageItems = FilterByUnitCompleted();
+        // Index 0 is always marked.
+        List<int> listIndexRandom = new List<int>() { 0 };
         // Lists of three or fewer items mark only the first item.
-        if (ls.Count > 3)
+        if (pageItems.Count > 3)
         {
-            listNumRanDom.AddRange(GetListIndexRandom(1, ls.Count));
+            listIndexRandom.AddRange(GetListIndexRandom(1, pageItems.Count));
         }
 
-        for (int i = 0; i < ls.Count; i++)
+        for (int i = 0; i < pageItems.Count; i++)
         {
             GameObject itemTemp;
             if (type == 3)
@@ -118,18 +117,18 @@ public class PanelCategoryDetailListController : MonoBehaviour
 
 
             CategoryItem item = itemTemp.GetComponent<CategoryItem>();
-            if(listNumRanDom.IndexOf(i) != -1)
+            if(listIndexRandom.IndexOf(i) != -1)
             {
                 item.isUsingPresentImage = true;
             }
-            item.id = ls[i].id;
-            item.urlImg = ls[i].thumbnailPath;
-            item.itemName = ls[i].name;
-            item.ctgType = ls[i].categoryType;
-            item.ctgStatus = ls[i].status;
+            item.id = pageItems[i].id;
+            item.urlImg = pageItems[i].thumbnailPath;
+            item.itemName = pageItems[i].name;
+            item.ctgType = pageItems[i].categoryType;
+            item.ctgStatus = pageItems[i].status;
             if (type == 1)
             {
-                item.duration = ls[i].duration;
+                item.duration = pageItems[i].duration;
             }
         }
 
@@ -184,15 +183,14 @@ public class PanelCategoryDetailListController : MonoBehaviour
 
                 // Filtering and paging also set the arrows and page label, so this must follow
                 // CleanItems, which hides them.
-                List<CategoryChildItem> ls = FilterByUnitCompleted();
-                List<int> indexs = new List<int>() { 0 };
-                List<int> listNumRanDom = indexs;
-                if (ls.Count > 3)
+                List<CategoryChildItem> pageItems = FilterByUnitCompleted();
+                List<int> listIndexRandom = new List<int>() { 0 };
+                if (pageItems.Count > 3)
                 {
-                    listNumRanDom.AddRange(GetListIndexRandom(1, ls.Count));
+                    listIndexRandom.AddRange(GetListIndexRandom(1, pageItems.Count));
                 }
 
-                for (int i = 0; i < ls.Count; i++)
+                for (int i = 0; i < pageItems.Count; i++)
                 {
                     GameObject itemTemp;
                     if (type == 3)
@@ -206,18 +204,18 @@ public class PanelCategoryDetailListController : MonoBehaviour
 
 
                     CategoryItem item = itemTemp.GetComponent<CategoryItem>();
-                    if(listNumRanDom.IndexOf(i) != -1)
+                    if(listIndexRandom.IndexOf(i) != -1)
                     {
                         item.isUsingPresentImage = true;
                     }
-                    item.id = ls[i].id;
-                    item.urlImg = ls[i].thumbnailPath; 
-                    item.itemName = ls[i].name;
-                    item.ctgType = ls[i].categoryType;
-                    item.ctgStatus = ls[i].status;
+                    item.id = pageItems[i].id;
+                    item.urlImg = pageItems[i].thumbnailPath; 
+                    item.itemName = pageItems[i].name;
+                    item.ctgType = pageItems[i].categoryType;
+                    item.ctgStatus = pageItems[i].status;
                     if (type == 1)
                     {
-                        item.duration = ls[i].duration;
+                        item.duration = pageItems[i].duration;
                     }
                 }
   
@@ -381,7 +379,7 @@ public class PanelCategoryDetailListController : MonoBehaviour
 
     private void SetTextPagesToLabel(List<CategoryChildItem> inputList) {
         // Float division rounded up: 41 items give 3 pages.
-        int totalPage = Mathf.CeilToInt((float)inputList.Count / (float)pageSize);
+        int totalPage = Mathf.CeilToInt((float)inputList.Count / pageSize);
         if (categoryType == 3)
         {
             if (totalPage > 1)
