@@ -78,16 +78,16 @@ public class GlobalSignUpPass : MonoBehaviour
     }
 
     /// <summary>
-    /// result 0 shows res2 as the error text and 1 goes Home; any other value only hides the
+    /// result 0 shows message as the error text and 1 goes Home; any other value only hides the
     /// spinner.
     /// </summary>
-    private void LoginGlobalSuccess(int result, string res2, string name)
+    private void LoginGlobalSuccess(int result, string message, string name)
     {
         switch (result)
         {
             case 0:
                 // error
-                error.text = res2;
+                error.text = message;
                 error.gameObject.SetActive(true);
                 imgError.SetActive(true);
                 break;
