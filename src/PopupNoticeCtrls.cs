@@ -13,7 +13,7 @@ public class PopupNoticeCtrls : MonoBehaviour
     [SerializeField] private Animator animator = default;
     List<string> listUserNameFake = new List<string>() { "Kiran Bale", "Oren Tasky", "Mila Fenwick", "Ezra Quill", "Sola Redmark", "Ivo Brandt", "Lena Ostrow", "Taro Wilde", "Nadia Crell" };
 
-    private int indexRandomTime, indexRandomUserName;
+    private int minutesAgo, indexRandomUserName;
 
     /// <summary>
     /// Restarts the cycle every time the object is enabled. Unity stops coroutines when the object
@@ -35,10 +35,10 @@ public class PopupNoticeCtrls : MonoBehaviour
     IEnumerator OpenNotice()
     {
         // 0 to 9 minutes, because the upper bound is exclusive.
-        indexRandomTime = Random.Range(0, 10);
+        minutesAgo = Random.Range(0, 10);
         indexRandomUserName = Random.Range(0, listUserNameFake.Count);
 
-        txtTime.text = indexRandomTime + " " + LeanLocalization.GetTranslationText("optimizeIAP/minutesAgo");
+        txtTime.text = minutesAgo + " " + LeanLocalization.GetTranslationText("optimizeIAP/minutesAgo");
         txtName.text = listUserNameFake[indexRandomUserName];
         txtAlert.text = LeanLocalization.GetTranslationText("optimizeIAP/registered");
         animator.Play("open");
