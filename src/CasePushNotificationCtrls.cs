@@ -124,7 +124,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
         PlayerPrefs.SetString(condition.ToString(), DataInfo.YES);
     }
 
-    public void SendNotification(IGameNotification notification, NotificationDetails notificationDetails, string title, string data, int countNotify, string group, int id, TYPE_NOTIFICATION type, DateTime dateTime, bool isFirst)
+    public void SendNotification(IGameNotification notification, NotificationDetails notificationDetails, string title, string data, int countNotify, string group, int id, TYPE_NOTIFICATION type, DateTime timeSent, bool isFirst)
     {
         notification.Group = group;
         // The scheduled id is the series base id plus the day index, so for a base id of 100 a
@@ -135,7 +135,6 @@ public class CasePushNotificationCtrls : MonoBehaviour
         notification.Subtitle = notificationDetails.subTitle;
         notification.Body = notificationDetails.content;
 
-        DateTime timeSent = dateTime;
         notification.DeliveryTime = timeSent;
         notification.ShouldAutoCancel = true;
 
