@@ -232,7 +232,6 @@ public class CasePushNotificationCtrls : MonoBehaviour
         {
             if (PlayerPrefs.GetString(CONDITION_PUSH.REGITERED_LOGIN.ToString(), DataInfo.NO).Equals(DataInfo.YES))
             {
-                int countNotificationFirebase2 = userNotificationAll.userNotifications[1].id;
                 {
                     if (userNotificationAll.userNotifications[1].isSendFirst)
                     {
@@ -248,7 +247,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                         return;
                                     }
                                     SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[1])
-                                    , "2 - Require learn p1 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "learn_part1_lession1_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), countNotificationFirebase2, LocalChannel_US2,
+                                    , "2 - Require learn p1 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "learn_part1_lession1_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification2, LocalChannel_US2,
                                     userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_2, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                                 }
                             }
@@ -266,7 +265,6 @@ public class CasePushNotificationCtrls : MonoBehaviour
         {
             if (PlayerPrefs.GetString(CONDITION_PUSH.COMPLETE_PART_1.ToString(), DataInfo.NO).Equals(DataInfo.NO))
             {
-                int countNotificationFirebase3 = userNotificationAll.userNotifications[2].id;
                 {
                     if (userNotificationAll.userNotifications[2].isSendFirst)
                     {
@@ -282,7 +280,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                         return;
                                     }
                                     SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[2])
-                                    , "3 - Require complete p1 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part1_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), countNotificationFirebase3, LocalChannel_US3,
+                                    , "3 - Require complete p1 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part1_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification3, LocalChannel_US3,
                                     userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_3, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                                 }
                             }
@@ -300,7 +298,6 @@ public class CasePushNotificationCtrls : MonoBehaviour
         {
             if (PlayerPrefs.GetString(CONDITION_PUSH.COMPLETE_PART_2.ToString(), DataInfo.NO).Equals(DataInfo.NO))
             {
-                int countNotificationFirebase4 = userNotificationAll.userNotifications[3].id;
                 {
                     if (userNotificationAll.userNotifications[3].isSendFirst)
                     {
@@ -316,7 +313,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                         return;
                                     }
                                     SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[3])
-                                    , "4 - Require complete p2 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part2_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), countNotificationFirebase4, LocalChannel_US4,
+                                    , "4 - Require complete p2 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part2_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification4, LocalChannel_US4,
                                    userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_4, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                                 }
                             }
@@ -334,7 +331,6 @@ public class CasePushNotificationCtrls : MonoBehaviour
         {
             if (PlayerPrefs.GetString(CONDITION_PUSH.COMPLETE_PART_3.ToString(), DataInfo.NO).Equals(DataInfo.NO))
             {
-                int countNotificationFirebase5 = userNotificationAll.userNotifications[4].id;
                 {
                     if (userNotificationAll.userNotifications[4].isSendFirst)
                     {
@@ -350,7 +346,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                         return;
                                     }
                                     SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[4])
-                                    , "5 - Require complete p3 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part3_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), countNotificationFirebase5, LocalChannel_US5,
+                                    , "5 - Require complete p3 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part3_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification5, LocalChannel_US5,
                                     userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_5, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                                 }
                             }
@@ -366,7 +362,6 @@ public class CasePushNotificationCtrls : MonoBehaviour
         // Series 6 runs until the VIP registration flag is set.
         if (PlayerPrefs.GetString(CONDITION_PUSH.REGISTER_VIP_MHBL.ToString(), DataInfo.NO).Equals(DataInfo.NO))
         {
-            int countNotificationFirebase6 = userNotificationAll.userNotifications[5].id;
             {
                 if (userNotificationAll.userNotifications[5].isSendFirst)
                 {
@@ -382,7 +377,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                     return;
                                 }
                                 SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[5])
-                                , "6 - Require register Vip Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "register_vip_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), countNotificationFirebase6, LocalChannel_US6,
+                                , "6 - Require register Vip Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "register_vip_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification6, LocalChannel_US6,
                                 userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_6, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                             }
                         }
