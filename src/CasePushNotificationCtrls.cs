@@ -124,12 +124,12 @@ public class CasePushNotificationCtrls : MonoBehaviour
         PlayerPrefs.SetString(condition.ToString(), DataInfo.YES);
     }
 
-    public void SendNotification(IGameNotification notification, NotificationDetails notificationDetails, string title, string data, int countNotify, string group, int id, TYPE_NOTIFICATION type, DateTime timeSent, bool isFirst)
+    public void SendNotification(IGameNotification notification, NotificationDetails notificationDetails, string title, string data, int baseId, string group, int dayIndex, TYPE_NOTIFICATION type, DateTime timeSent, bool isFirst)
     {
         notification.Group = group;
         // The scheduled id is the series base id plus the day index, so for a base id of 100 a
         // seven-day series uses ids 100 to 106.
-        notification.Id = countNotify + id;
+        notification.Id = baseId + dayIndex;
         notification.Data = data;
         notification.Title = notificationDetails.title;
         notification.Subtitle = notificationDetails.subTitle;
@@ -142,9 +142,9 @@ public class CasePushNotificationCtrls : MonoBehaviour
         // rescheduled notification.
         if (isFirst)
         {
-            Debug.Log("Send time: " + title + " " + timeSent + "---id: " + id);
+            Debug.Log("Send time: " + title + " " + timeSent + "---id: " + dayIndex);
         }
-        else Debug.Log("Cancel time: " + title + " " + timeSent + "---id: " + id);
+        else Debug.Log("Cancel time: " + title + " " + timeSent + "---id: " + dayIndex);
 
         // Reschedule is set on the pending entry the manager returns, so it can treat this
         // notification as one to reschedule.
@@ -153,12 +153,12 @@ public class CasePushNotificationCtrls : MonoBehaviour
 
         //Save Info
         UserNotificationSent userNotificationSent = new UserNotificationSent();
-        // The stored id is the scheduled one (countNotify + id); the cancel methods pass it to
+        // The stored id is the scheduled one (baseId + dayIndex); the cancel methods pass it to
         // CancelNotification, so both formulas must stay the same.
-        userNotificationSent.id = countNotify + id;
+        userNotificationSent.id = baseId + dayIndex;
         // idInList keeps the day index so a reschedule can rebuild the same title, event name and
         // id offset.
-        userNotificationSent.idInList = id;
+        userNotificationSent.idInList = dayIndex;
         userNotificationSent.title = title;
         userNotificationSent.content = notificationDetails.content;
         // The delivery time is stored as text from DateTime.ToString and read back with
@@ -197,7 +197,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
     {
         // The seven series are indexed 0 to 6 in userNotifications, so this method expects the
         // loaded list to hold at least seven entries.
-        int firebaseCountNotification = userNotificationAll.userNotifications[0].id;
+        int baseId = userNotificationAll.userNotifications[0].id;
         if (PlayerPrefs.GetString(CONDITION_PUSH.REGITERED_LOGIN.ToString(), DataInfo.NO).Equals(DataInfo.NO) && userNotificationAll.userNotifications[0].isSendFirst)
         {
             for (int i = 0; i < userNotificationAllSent.userNotificationSents.Count; i++)
@@ -218,14 +218,14 @@ public class CasePushNotificationCtrls : MonoBehaviour
                             return;
                         }
                         SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[0])
-                        , "1 - Login/Register Day :" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "register_login_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification, LocalChannel_US1,
+                        , "1 - Login/Register Day :" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "register_login_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), baseId, LocalChannel_US1,
                           userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_1, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                     }
                 }
             }
         }
 
-        int firebaseCountNotification2 = userNotificationAll.userNotifications[1].id;
+        int baseId2 = userNotificationAll.userNotifications[1].id;
         // Series 2 runs only while the first lesson of part 1 is not started and the user has
         // registered or logged in.
         if (PlayerPrefs.GetString(CONDITION_PUSH.LEARN_PART_1_LESSION_1.ToString(), DataInfo.NO).Equals(DataInfo.NO))
@@ -247,7 +247,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                         return;
                                     }
                                     SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[1])
-                                    , "2 - Require learn p1 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "learn_part1_lession1_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification2, LocalChannel_US2,
+                                    , "2 - Require learn p1 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "learn_part1_lession1_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), baseId2, LocalChannel_US2,
                                     userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_2, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                                 }
                             }
@@ -258,7 +258,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
         }
 
 
-        int firebaseCountNotification3 = userNotificationAll.userNotifications[2].id;
+        int baseId3 = userNotificationAll.userNotifications[2].id;
         // Series 3 runs only after the first lesson of part 1 has started and while part 1 is not
         // complete.
         if (PlayerPrefs.GetString(CONDITION_PUSH.LEARN_PART_1_LESSION_1.ToString(), DataInfo.NO).Equals(DataInfo.YES))
@@ -280,7 +280,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                         return;
                                     }
                                     SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[2])
-                                    , "3 - Require complete p1 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part1_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification3, LocalChannel_US3,
+                                    , "3 - Require complete p1 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part1_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), baseId3, LocalChannel_US3,
                                     userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_3, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                                 }
                             }
@@ -291,7 +291,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
         }
 
 
-        int firebaseCountNotification4 = userNotificationAll.userNotifications[3].id;
+        int baseId4 = userNotificationAll.userNotifications[3].id;
         // Series 4 runs only after the first lesson of part 2 has started and while part 2 is not
         // complete.
         if (PlayerPrefs.GetString(CONDITION_PUSH.LEARN_PART_2_LESSION_1.ToString(), DataInfo.NO).Equals(DataInfo.YES))
@@ -313,7 +313,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                         return;
                                     }
                                     SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[3])
-                                    , "4 - Require complete p2 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part2_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification4, LocalChannel_US4,
+                                    , "4 - Require complete p2 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part2_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), baseId4, LocalChannel_US4,
                                    userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_4, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                                 }
                             }
@@ -324,7 +324,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
             }
         }
 
-        int firebaseCountNotification5 = userNotificationAll.userNotifications[4].id;
+        int baseId5 = userNotificationAll.userNotifications[4].id;
         // Series 5 runs only after the first lesson of part 3 has started and while part 3 is not
         // complete.
         if (PlayerPrefs.GetString(CONDITION_PUSH.LEARN_PART_3_LESSION_1.ToString(), DataInfo.NO).Equals(DataInfo.YES))
@@ -346,7 +346,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                         return;
                                     }
                                     SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[4])
-                                    , "5 - Require complete p3 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part3_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification5, LocalChannel_US5,
+                                    , "5 - Require complete p3 Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "require_complete_part3_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), baseId5, LocalChannel_US5,
                                     userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_5, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                                 }
                             }
@@ -358,7 +358,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
         }
 
 
-        int firebaseCountNotification6 = userNotificationAll.userNotifications[5].id;
+        int baseId6 = userNotificationAll.userNotifications[5].id;
         // Series 6 runs until the VIP registration flag is set.
         if (PlayerPrefs.GetString(CONDITION_PUSH.REGISTER_VIP_MHBL.ToString(), DataInfo.NO).Equals(DataInfo.NO))
         {
@@ -377,7 +377,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                     return;
                                 }
                                 SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[5])
-                                , "6 - Require register Vip Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "register_vip_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), firebaseCountNotification6, LocalChannel_US6,
+                                , "6 - Require register Vip Day: " + (userNotificationAllSent.userNotificationSents[i].idInList + 1), "register_vip_day_" + (userNotificationAllSent.userNotificationSents[i].idInList + 1), baseId6, LocalChannel_US6,
                                 userNotificationAllSent.userNotificationSents[i].idInList, TYPE_NOTIFICATION.US_6, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                             }
                         }
@@ -388,7 +388,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
 
         if (PlayerPrefs.GetString(CONDITION_PUSH.BECAME_VIP_MHBL.ToString(), DataInfo.NO).Equals(DataInfo.NO))
         {
-            int countNotificationFirebase7 = userNotificationAll.userNotifications[6].id;
+            int baseId7 = userNotificationAll.userNotifications[6].id;
             {
                 if (userNotificationAll.userNotifications[6].isSendFirst)
                 {
@@ -404,7 +404,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                                     return;
                                 }
                                 SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[6])
-                                , "7 - Became Vip !", "became_vip", countNotificationFirebase7, LocalChannel_US7, userNotificationAllSent.userNotificationSents[i].idInList,
+                                , "7 - Became Vip !", "became_vip", baseId7, LocalChannel_US7, userNotificationAllSent.userNotificationSents[i].idInList,
                                  TYPE_NOTIFICATION.US_7, DateTime.Parse(userNotificationAllSent.userNotificationSents[i].timeSent), false);
                             }
                         }
@@ -420,7 +420,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
     /// </summary>
     public void SendNotification_RegisterLogin()
     {
-        int firebaseCountNotification = userNotificationAll.userNotifications[0].id;
+        int baseId = userNotificationAll.userNotifications[0].id;
         if (PlayerPrefs.GetString(CONDITION_PUSH.REGITERED_LOGIN.ToString(), DataInfo.NO).Equals(DataInfo.NO))
         {
             if (!userNotificationAll.userNotifications[0].isSendFirst)
@@ -439,7 +439,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                     }
 
                     SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[0])
-                    , "1 - Login/Register Day :" + (i + 1), "register_login_day_" + (i + 1), firebaseCountNotification, LocalChannel_US1, i, TYPE_NOTIFICATION.US_1, DateTime.Now.ToLocalTime().AddMinutes(i + 1), true);
+                    , "1 - Login/Register Day :" + (i + 1), "register_login_day_" + (i + 1), baseId, LocalChannel_US1, i, TYPE_NOTIFICATION.US_1, DateTime.Now.ToLocalTime().AddMinutes(i + 1), true);
                 }
 
                 // Both stores are saved only after the loop; saving isSendFirst makes the series
@@ -483,7 +483,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
         {
             if (PlayerPrefs.GetString(CONDITION_PUSH.REGITERED_LOGIN.ToString(), DataInfo.NO).Equals(DataInfo.YES))
             {
-                int firebaseCountNotification = userNotificationAll.userNotifications[1].id;
+                int baseId = userNotificationAll.userNotifications[1].id;
                 if (!userNotificationAll.userNotifications[1].isSendFirst)
                 {
 
@@ -497,7 +497,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                         }
 
                         SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[1])
-                        , "2 - Require learn p1 Day: " + (i + 1), "learn_part1_lession1_day_" + (i + 1), firebaseCountNotification, LocalChannel_US2,
+                        , "2 - Require learn p1 Day: " + (i + 1), "learn_part1_lession1_day_" + (i + 1), baseId, LocalChannel_US2,
                          i, TYPE_NOTIFICATION.US_2, DateTime.Now.ToLocalTime().AddMinutes(i + 1), true);
                     }
                     SaveInfoNotification();
@@ -535,7 +535,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
         {
             if (PlayerPrefs.GetString(CONDITION_PUSH.COMPLETE_PART_1.ToString(), DataInfo.NO).Equals(DataInfo.NO))
             {
-                int firebaseCountNotification = userNotificationAll.userNotifications[2].id;
+                int baseId = userNotificationAll.userNotifications[2].id;
                 if (!userNotificationAll.userNotifications[2].isSendFirst)
                 {
 
@@ -549,7 +549,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                         }
 
                         SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[2])
-                        , "3 - Require complete p1 Day: " + (i + 1), "require_complete_part1_day_" + (i + 1), firebaseCountNotification, LocalChannel_US3, i,
+                        , "3 - Require complete p1 Day: " + (i + 1), "require_complete_part1_day_" + (i + 1), baseId, LocalChannel_US3, i,
                          TYPE_NOTIFICATION.US_3, DateTime.Now.ToLocalTime().AddMinutes((i + 1) * 5), true);
                     }
                     SaveInfoNotification();
@@ -582,7 +582,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
         {
             if (PlayerPrefs.GetString(CONDITION_PUSH.COMPLETE_PART_2.ToString(), DataInfo.NO).Equals(DataInfo.NO))
             {
-                int firebaseCountNotification = userNotificationAll.userNotifications[3].id;
+                int baseId = userNotificationAll.userNotifications[3].id;
                 if (!userNotificationAll.userNotifications[3].isSendFirst)
                 {
                     userNotificationAll.userNotifications[3].isSendFirst = true;
@@ -595,7 +595,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                         }
 
                         SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[3])
-                        , "4 - Require complete p2 Day: " + (i + 1), "require_complete_part2_day_" + (i + 1), firebaseCountNotification, LocalChannel_US4, i,
+                        , "4 - Require complete p2 Day: " + (i + 1), "require_complete_part2_day_" + (i + 1), baseId, LocalChannel_US4, i,
                          TYPE_NOTIFICATION.US_4, DateTime.Now.ToLocalTime().AddMinutes((i + 1) * 5), true);
                     }
                     SaveInfoNotification();
@@ -627,7 +627,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
         {
             if (PlayerPrefs.GetString(CONDITION_PUSH.COMPLETE_PART_3.ToString(), DataInfo.NO).Equals(DataInfo.NO))
             {
-                int firebaseCountNotification = userNotificationAll.userNotifications[4].id;
+                int baseId = userNotificationAll.userNotifications[4].id;
                 if (!userNotificationAll.userNotifications[4].isSendFirst)
                 {
                     userNotificationAll.userNotifications[4].isSendFirst = true;
@@ -640,7 +640,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                         }
 
                         SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[4])
-                        , "5 - Require complete p3 Day: " + (i + 1), "require_complete_part3_day_" + (i + 1), firebaseCountNotification, LocalChannel_US5, i,
+                        , "5 - Require complete p3 Day: " + (i + 1), "require_complete_part3_day_" + (i + 1), baseId, LocalChannel_US5, i,
                          TYPE_NOTIFICATION.US_5, DateTime.Now.ToLocalTime().AddMinutes((i + 1) * 5), true);
                     }
                     SaveInfoNotification();
@@ -670,7 +670,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
     {
         if (PlayerPrefs.GetString(CONDITION_PUSH.REGISTER_VIP_MHBL.ToString(), DataInfo.NO).Equals(DataInfo.NO))
         {
-            int firebaseCountNotification = userNotificationAll.userNotifications[5].id;
+            int baseId = userNotificationAll.userNotifications[5].id;
             if (!userNotificationAll.userNotifications[5].isSendFirst)
             {
                 userNotificationAll.userNotifications[5].isSendFirst = true;
@@ -683,7 +683,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                     }
 
                     SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[5])
-                    , "6 - Require register Vip Day: " + (i + 1), "register_vip_day_" + (i + 1), firebaseCountNotification, LocalChannel_US6, i,
+                    , "6 - Require register Vip Day: " + (i + 1), "register_vip_day_" + (i + 1), baseId, LocalChannel_US6, i,
                      TYPE_NOTIFICATION.US_6, DateTime.Now.ToLocalTime().AddMinutes(i + 1), true);
                 }
                 SaveInfoNotification();
@@ -713,7 +713,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
         if (PlayerPrefs.GetString(CONDITION_PUSH.BECAME_VIP_MHBL.ToString(), DataInfo.NO).Equals(DataInfo.NO))
         {
             PlayerPrefs.SetString(CONDITION_PUSH.BECAME_VIP_MHBL.ToString(), DataInfo.YES);
-            int firebaseCountNotification = userNotificationAll.userNotifications[6].id;
+            int baseId = userNotificationAll.userNotifications[6].id;
             if (!userNotificationAll.userNotifications[6].isSendFirst)
             {
                 userNotificationAll.userNotifications[6].isSendFirst = true;
@@ -723,7 +723,7 @@ public class CasePushNotificationCtrls : MonoBehaviour
                     return;
                 }
                 SendNotification(notification, getNotificationDetails(userNotificationAll.userNotifications[6])
-                , "7 - Became Vip !", "became_vip", firebaseCountNotification, LocalChannel_US7, 0,
+                , "7 - Became Vip !", "became_vip", baseId, LocalChannel_US7, 0,
                  TYPE_NOTIFICATION.US_7, DateTime.Now.ToLocalTime().AddMinutes(1), true);
                 SaveInfoNotification();
                 SaveInfoNotificationSent();
