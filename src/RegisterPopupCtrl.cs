@@ -38,8 +38,7 @@ public class RegisterPopupCtrl : MonoBehaviour
     private void Start()
     {
         // The phone field is prefilled from the stored user profile; name and address start empty.
-        var name = APIRequest.instance.userInfo.info.phone;
-        mInputPhone.text = name;
+        mInputPhone.text = APIRequest.instance.userInfo.info.phone;
 
         var childCount = mErrorText.transform.childCount;
         for (var i = 0; i < childCount; i++) mErrorText.transform.GetChild(i).gameObject.SetActive(false);
@@ -72,8 +71,7 @@ public class RegisterPopupCtrl : MonoBehaviour
         gameObject.SetActive(true);
         var childCount = mErrorText.transform.childCount;
         for (var i = 0; i < childCount; i++) mErrorText.transform.GetChild(i).gameObject.SetActive(false);
-        var name = APIRequest.instance.userInfo.info.phone;
-        mInputPhone.text = name;
+        mInputPhone.text = APIRequest.instance.userInfo.info.phone;
         mInputName.text = "";
         mInputAddress.text = "";
     }
