@@ -47,12 +47,12 @@ namespace MiniGameFrameWork
         {
             // Clamp keeps the index valid if the list shrank; an empty list still fails.
             mTriggerIndex = Mathf.Clamp(mTriggerIndex, 0, mListTrigger.Count-1);
-            var a = mListTrigger[mTriggerIndex];
+            var trigger = mListTrigger[mTriggerIndex];
             // Triggers are returned in order and wrap round to the first.
             mTriggerIndex++;
             if (mTriggerIndex >= mListTrigger.Count)
                 mTriggerIndex = 0;
-            return a;
+            return trigger;
         }
     }
 
@@ -88,9 +88,9 @@ namespace MiniGameFrameWork
             // Only objects tagged "MGame_GP_Object" that carry an EventTrigger are switched on or
             // off by IsActive.
             triggerList = GameObject.FindGameObjectsWithTag("MGame_GP_Object").Where(x => x.GetComponent<EventTrigger>() != null).ToList();
-            foreach (var active in triggerList)
+            foreach (var triggerObj in triggerList)
             {
-                active.GetComponent<EventTrigger>().enabled = IsActive;
+                triggerObj.GetComponent<EventTrigger>().enabled = IsActive;
             }
         }
     }
