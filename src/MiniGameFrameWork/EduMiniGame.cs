@@ -100,11 +100,11 @@ namespace MiniGameFrameWork
             mListUpPointHandler.Add(h);
         }
 
-        private void DeliverPoint(int turn, string turnContext, int score)
+        private void DeliverPoint(int turn, string turnContent, int score)
         {
             foreach (var handler in mListUpPointHandler)
             {
-                handler(mGameId, turn, turnContext, score);
+                handler(mGameId, turn, turnContent, score);
             }
         }
 
@@ -361,7 +361,7 @@ namespace MiniGameFrameWork
                 return;
             
             // Action when move to next turn
-            System.Action f = () =>
+            System.Action advanceTurn = () =>
             {
                 if (mBlockInputTime > 0)
                 {
@@ -386,7 +386,7 @@ namespace MiniGameFrameWork
 
             // Scoring runs before the turn advance below because HandleScore reads
             // mListTurnContents[mCurrentTurn] for the turn being answered. With mOneChoose, a
-            // wrong answer already advances the turn inside HandleScore, so f() does not advance it
+            // wrong answer already advances the turn inside HandleScore, so advanceTurn() does not advance it
             // again.
             HandleScore(isCorrect);
             // When wrong answers are not allowed, a wrong non-iSpeak answer keeps the player on
@@ -396,7 +396,7 @@ namespace MiniGameFrameWork
             {
                 if (isiSpeak)
                 {
-                    f();
+                    advanceTurn();
                 }
                 else
                 {
@@ -418,7 +418,7 @@ namespace MiniGameFrameWork
             }
             else
             {
-                f();
+                advanceTurn();
             }
 
             // Choose and pairing games end when the turn count reaches mTotalTurn. All other rules
@@ -975,7 +975,7 @@ namespace MiniGameFrameWork
                         return;
                     }
 
-                    var chracterObjs = GameObject.FindGameObjectsWithTag("MGame_GP_Object");
+                    var gpObjs = GameObject.FindGameObjectsWithTag("MGame_GP_Object");
                     GameObject tragetObjCorrect = null;
 
                     // Multiple drag picks the first visible correct object among all
@@ -983,9 +983,9 @@ namespace MiniGameFrameWork
                     // active.
                     if (mGuildingRule == eGuildingRuleType.GULDING_MULTIPLEDRAG)
                     {
-                        foreach (var chracterObj in chracterObjs)
+                        foreach (var gpObj in gpObjs)
                         {
-                            var dragInteraction = chracterObj.GetComponent<DragInteraction>();
+                            var dragInteraction = gpObj.GetComponent<DragInteraction>();
                             if (dragInteraction != null)
                             {
                                 foreach (var match in dragInteraction.CorrectObjects)
@@ -1014,9 +1014,9 @@ namespace MiniGameFrameWork
                     }
                     else
                     {
-                        foreach (var chracterObj in chracterObjs)
+                        foreach (var gpObj in gpObjs)
                         {
-                            var actionSequences = chracterObj.GetComponents<ActionSequence>();
+                            var actionSequences = gpObj.GetComponents<ActionSequence>();
                             foreach (var actionSq in actionSequences)
                             {
                                 if (actionSq.IsContainCorrectAction() && !actionSq.IsFinished() && actionSq.gameObject.activeSelf)
