@@ -926,10 +926,9 @@ namespace MiniGameFrameWork
                 var actionSequences = character.GetComponents<ActionSequence>();
                 foreach (var actionSq in actionSequences)
                 {
-                    var pairingComp = actionSq.IsHasPairingComponent();
                     // Only active pairing nodes with a local Y rotation of 0 are candidates; any
                     // non-zero Y rotation excludes a node.
-                    if (pairingComp && actionSq.gameObject.activeSelf && actionSq.GetComponent<RectTransform>() != null
+                    if (actionSq.IsHasPairingComponent() && actionSq.gameObject.activeSelf && actionSq.GetComponent<RectTransform>() != null
                     && actionSq.GetComponent<RectTransform>().localEulerAngles.y == 0)
                     {
                         posiableObjects.Add(actionSq.gameObject);
