@@ -185,8 +185,8 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
   Debug.Log("[download] start1DownloadNgam:" + idLession);
   try {
    Debug.Log("[download] start1:" + lstIdPart);
-   foreach (int i in lstIdPart) {
-    Debug.Log("[download] start1DownloadNgam:" + "idLession: " + idLession + "ipPart:" + i);
+   foreach (int idPart in lstIdPart) {
+    Debug.Log("[download] start1DownloadNgam:" + "idLession: " + idLession + "ipPart:" + idPart);
    }
   } catch (Exception) {
   }
@@ -212,8 +212,8 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
  /// Only the first part of the next lesson is fetched, and it is flagged as not belonging to the
  /// part being played.
  /// </summary>
- void callbackDownloadNext(int idLesson, bool callack) {
-  if (callack && LessonAndPartIdentity.partIdentityNgam.Count > 0) {
+ void callbackDownloadNext(int idLesson, bool success) {
+  if (success && LessonAndPartIdentity.partIdentityNgam.Count > 0) {
    int firstpart = LessonAndPartIdentity.partIdentityNgam[0].partIdentity;
    Debug.Log("[download] firstpartnext:" + firstpart);
    List<int> lstIdPart = new List<int>();
@@ -266,9 +266,9 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
   var assetLoadRequest = myLoadedAssetBundle.LoadAssetAsync<GameObject>("MiniGame");
   
   yield return assetLoadRequest;
-  var gameLoader = assetLoadRequest.asset as GameObject;
-  if (gameLoader != null) {
-   mGamePlaceholder = Instantiate(gameLoader, parent.transform);
+  var gamePrefab = assetLoadRequest.asset as GameObject;
+  if (gamePrefab != null) {
+   mGamePlaceholder = Instantiate(gamePrefab, parent.transform);
    mGamePlaceholder.gameObject.name = "MiniGame";
    mGamePlaceholder.gameObject.SetActive(false);
    // Unload(false) frees the bundle but keeps the assets already instantiated from it.
@@ -298,10 +298,10 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
 
      var assetLoadRequest = myLoadedAssetBundle.LoadAssetAsync<GameObject>("GameExtra");
      yield return assetLoadRequest;
-     var gameLoader = assetLoadRequest.asset as GameObject;
+     var gamePrefab = assetLoadRequest.asset as GameObject;
 
-     if (gameLoader != null) {
-      mGamePlaceholder = Instantiate(gameLoader, mExtraPlaceholder.transform);
+     if (gamePrefab != null) {
+      mGamePlaceholder = Instantiate(gamePrefab, mExtraPlaceholder.transform);
       mGamePlaceholder.GetComponent<RacingGame.GameManager>().SetBundleData(myLoadedAssetBundle);
       mGamePlaceholder.GetComponent<RacingGame.GameManager>().SetGameID(gameID);
       mGamePlaceholder.GetComponent<RacingGame.GameManager>().RegisterEndgame(OnExtraGameDone);
@@ -323,10 +323,10 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
 
      var assetLoadRequest = myLoadedAssetBundle.LoadAssetAsync<GameObject>("TracingGame");
      yield return assetLoadRequest;
-     var gameLoader = assetLoadRequest.asset as GameObject;
+     var gamePrefab = assetLoadRequest.asset as GameObject;
 
-     if (gameLoader != null) {
-      mGamePlaceholder = Instantiate(gameLoader, parent.transform);
+     if (gamePrefab != null) {
+      mGamePlaceholder = Instantiate(gamePrefab, parent.transform);
       mGamePlaceholder.GetComponent<TracingGame.GameManager>().SetBundleData(myLoadedAssetBundle);
       mGamePlaceholder.GetComponent<TracingGame.GameManager>().SetGameID(gameID);
       mGamePlaceholder.GetComponent<TracingGame.GameManager>().RegisterEndgame(NextStep);
@@ -345,9 +345,9 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
   yield return op;
  }
 
- protected bool IsExtraGame(eGamePlatform flatform) {
-  return flatform == eGamePlatform.G_PLATFORM_EXTRA_RACING ||
-                flatform == eGamePlatform.G_PLATFORM_EXTRA_TRACING;
+ protected bool IsExtraGame(eGamePlatform platform) {
+  return platform == eGamePlatform.G_PLATFORM_EXTRA_RACING ||
+                platform == eGamePlatform.G_PLATFORM_EXTRA_TRACING;
  }
 
  /// <summary>
@@ -365,10 +365,10 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
    return null;
   }
 
-  var gameLoader = assetbundle.LoadAsset<GameObject>("StoryGameCtrl");
+  var gamePrefab = assetbundle.LoadAsset<GameObject>("StoryGameCtrl");
 
-  if (gameLoader != null) {
-   GameObject go = Instantiate(gameLoader, parent);
+  if (gamePrefab != null) {
+   GameObject go = Instantiate(gamePrefab, parent);
    go.SetActive(false);
 
    go.GetComponent<StoryGame.StoryCtrl>().AssignBundle(assetbundle);
@@ -393,16 +393,16 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
   yield return new WaitForSeconds(0.2f);
   _isLiveClass = LessonAndPartIdentity.partIdentity.Find(a => a.partIdentity == HomeManager.idPart).isLiveClass;
   // chỗ này đang load từng game của part
-  PartResourcesStatus mPartInfor = LessonAndPartIdentity.partIdentity.Find(x => x.partIdentity == HomeManager.idPart);
+  PartResourcesStatus partInfo = LessonAndPartIdentity.partIdentity.Find(x => x.partIdentity == HomeManager.idPart);
 
-  for (int index = 0; index < mPartInfor.listStepsId.Count; index++) {
+  for (int index = 0; index < partInfo.listStepsId.Count; index++) {
    // The platform id is the integer before the first '.' of platform_code, so "6.2" gives 6. The
    // same parse is repeated in PrepareUpPointObj.
-   int platformGameId = int.Parse(APIRequest.instance.dicData[mPartInfor.listStepsId[index].ToString()].platform_code.Split('.')[0]);
-   string bundlePathData = GameDataPool.resources[mPartInfor.listStepsId[index].ToString()].mBundleDataPath;
+   int platformGameId = int.Parse(APIRequest.instance.dicData[partInfo.listStepsId[index].ToString()].platform_code.Split('.')[0]);
+   string bundlePathData = GameDataPool.resources[partInfo.listStepsId[index].ToString()].mBundleDataPath;
    if (bundlePathData != null && !bundlePathData.Equals("")) {
     if (IsExtraGame((eGamePlatform)platformGameId)) {
-     yield return StartCoroutine(LoadExtraGame((eGamePlatform)platformGameId, mPartInfor.listStepsId[index],
+     yield return StartCoroutine(LoadExtraGame((eGamePlatform)platformGameId, partInfo.listStepsId[index],
                                                                                     bundlePathData, gameRoot));
      // Racing is never added to listGame. It hides the default camera and canvas, and OnPartEnded
      // turns them back on.
@@ -417,7 +417,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
      }
     }
     else if (platformGameId == (int)eGamePlatform.G_PLATFORM_STORY_LVL3) {
-     GameObject go = LoadStoryLvl3Game((eGamePlatform)platformGameId, mPartInfor.listStepsId[index], bundlePathData, gameRoot);
+     GameObject go = LoadStoryLvl3Game((eGamePlatform)platformGameId, partInfo.listStepsId[index], bundlePathData, gameRoot);
      if (go != null) {
       listGame.Add(go);
      }
@@ -428,7 +428,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
      if (mGamePlaceholder != null) {
       MiniGameFrameWork.EduMiniGame miniGame = mGamePlaceholder.GetComponent<MiniGameFrameWork.EduMiniGame>();
       if (miniGame != null) {
-       miniGame.SetGameId(mPartInfor.listStepsId[index]);
+       miniGame.SetGameId(partInfo.listStepsId[index]);
        if (!_isLiveClass) {
         // In a live class, mini-games get no end callback. Steps are then driven from the
         // live-class panel.
@@ -460,16 +460,16 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
 
     switch (platformGameId) {
      case (int)eGamePlatform.G_PLATFORM_PART_RATING: {
-       go.GetComponent<Game_1_Demo.BindingDatasGame1>().gameID = mPartInfor.listStepsId[index]; break;
+       go.GetComponent<Game_1_Demo.BindingDatasGame1>().gameID = partInfo.listStepsId[index]; break;
       }
      case (int)eGamePlatform.G_PLATFORM_SPEECH: {
-       go.GetComponent<Game_2.BindingDatasGame2>().gameID = mPartInfor.listStepsId[index]; break;
+       go.GetComponent<Game_2.BindingDatasGame2>().gameID = partInfo.listStepsId[index]; break;
       }
      case (int)eGamePlatform.G_PLATFORM_FREE: {
-       go.GetComponent<Game_4.BindingDatasGame4>().gameID = mPartInfor.listStepsId[index]; break;
+       go.GetComponent<Game_4.BindingDatasGame4>().gameID = partInfo.listStepsId[index]; break;
       }
      case (int)eGamePlatform.G_PLATFORM_DRAG_N_DROP: {
-       go.GetComponent<GameKeoThaController>().gameId = mPartInfor.listStepsId[index]; break;
+       go.GetComponent<GameKeoThaController>().gameId = partInfo.listStepsId[index]; break;
       }
      case (int)eGamePlatform.G_PLATFORM_ISPEAK: {
        if (LeanLocalization.CurrentLanguage.Equals("Vietnamese")) {
@@ -480,22 +480,22 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
          PlayerPrefs.SetInt("isShowGuidingISpeak", dem + 1);
          go.GetComponent<GameISpeakManager>().isShowGuide = true;
         }
-        go.GetComponentInChildren<GameSpeechController>(true).gameId = mPartInfor.listStepsId[index];
+        go.GetComponentInChildren<GameSpeechController>(true).gameId = partInfo.listStepsId[index];
         go.GetComponentInChildren<GameSpeechController>(true).ISpeakLoai1 = true;
        }
        else {
-        go.GetComponentInChildren<GameSpeechController>(true).gameId = mPartInfor.listStepsId[index];
+        go.GetComponentInChildren<GameSpeechController>(true).gameId = partInfo.listStepsId[index];
         go.GetComponentInChildren<GameSpeechController>(true).ISpeakLoai1 = true;
        }
        break;
       }
      case (int)eGamePlatform.G_PLATFORM_ISPEAK_LOAI2: {
-       go.GetComponentInChildren<GameSpeechController>(true).gameId = mPartInfor.listStepsId[index];
+       go.GetComponentInChildren<GameSpeechController>(true).gameId = partInfo.listStepsId[index];
        go.GetComponentInChildren<GameSpeechController>(true).ISpeakLoai1 = false;
        break;
       }
      case (int)eGamePlatform.G_PLATFORM_VIDEO: {
-       go.GetComponent<VideoGame>().gameId = mPartInfor.listStepsId[index];
+       go.GetComponent<VideoGame>().gameId = partInfo.listStepsId[index];
        go.GetComponent<VideoGame>().typeVideo = 1;
        // This value is fixed, so the check below always runs. Only that one part code gets
        // typeVideo 0; every other video gets 1.
@@ -508,22 +508,22 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
        break;
       }
      case (int)eGamePlatform.G_PLATFORM_NUMBER_DRAG_N_DROP: {
-       go.GetComponent<NumberController>().gameId = mPartInfor.listStepsId[index]; break;
+       go.GetComponent<NumberController>().gameId = partInfo.listStepsId[index]; break;
       }
      case (int)eGamePlatform.G_PLATFORM_TRACING: {
-       go.GetComponent<Game2NewController>().gameId = mPartInfor.listStepsId[index]; break;
+       go.GetComponent<Game2NewController>().gameId = partInfo.listStepsId[index]; break;
       }
      case (int)eGamePlatform.G_PLATFORM_SELECT: {
-       go.GetComponent<BindingDatasGame12>().gameID = mPartInfor.listStepsId[index]; break;
+       go.GetComponent<BindingDatasGame12>().gameID = partInfo.listStepsId[index]; break;
       }
      case (int)eGamePlatform.G_PLATFORM_FLASH_CARD: {
-       go.GetComponent<GameFlashCardManager>().gameID = mPartInfor.listStepsId[index]; break;
+       go.GetComponent<GameFlashCardManager>().gameID = partInfo.listStepsId[index]; break;
       }
      case (int)eGamePlatform.G_PLATFORM_DISCOVERY: {
-       go.GetComponent<GameThuyetTrinhManager>().gameID = mPartInfor.listStepsId[index]; break;
+       go.GetComponent<GameThuyetTrinhManager>().gameID = partInfo.listStepsId[index]; break;
       }
      case (int)eGamePlatform.G_PLATFORM_STORY: {
-       go.GetComponent<VideoGame>().gameId = mPartInfor.listStepsId[index];
+       go.GetComponent<VideoGame>().gameId = partInfo.listStepsId[index];
        go.GetComponent<VideoGame>().typeVideo = 2;
        break;
       }
@@ -555,7 +555,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
    Debug.Log("Total times load a game part: " + AgeCalculator.end.Subtract(AgeCalculator.begin).TotalSeconds);
    // Step timing starts from the first step id, even when the first game did not load into
    // listGame.
-   HomeManager.idStep = mPartInfor.listStepsId[0];
+   HomeManager.idStep = partInfo.listStepsId[0];
    HomeManager.instance.timeStartStep = System.DateTime.Now;
    loadingPanelController = null;
   }
@@ -584,17 +584,17 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
   APIRequest.instance.upPoint = new UpPoint();
   APIRequest.instance.upPoint.steps = new Dictionary<string, StepInfo>();
 
-  PartResourcesStatus mPartInfor = LessonAndPartIdentity.partIdentity.Find(x => x.partIdentity == HomeManager.idPart);
-  for (int index = 0; index < mPartInfor.listStepsId.Count; index++) {
+  PartResourcesStatus partInfo = LessonAndPartIdentity.partIdentity.Find(x => x.partIdentity == HomeManager.idPart);
+  for (int index = 0; index < partInfo.listStepsId.Count; index++) {
    StepInfo newStep = new StepInfo();
    //Neu la Game Video. set diem luon la 100. -.-
-   if (int.Parse(APIRequest.instance.dicData[mPartInfor.listStepsId[index].ToString()].platform_code.Split('.')[0]) == (int)eGamePlatform.G_PLATFORM_VIDEO) {
+   if (int.Parse(APIRequest.instance.dicData[partInfo.listStepsId[index].ToString()].platform_code.Split('.')[0]) == (int)eGamePlatform.G_PLATFORM_VIDEO) {
     newStep.point = 100;
    }
-   if (!APIRequest.instance.upPoint.steps.ContainsKey(mPartInfor.listStepsId[index].ToString())) {
-    APIRequest.instance.upPoint.steps.Add(mPartInfor.listStepsId[index].ToString(), newStep);
+   if (!APIRequest.instance.upPoint.steps.ContainsKey(partInfo.listStepsId[index].ToString())) {
+    APIRequest.instance.upPoint.steps.Add(partInfo.listStepsId[index].ToString(), newStep);
    }
-   APIRequest.instance.upPoint.steps[mPartInfor.listStepsId[index].ToString()].result = new Dictionary<string, InfoPerRound>();
+   APIRequest.instance.upPoint.steps[partInfo.listStepsId[index].ToString()].result = new Dictionary<string, InfoPerRound>();
   }
  }
 
@@ -658,17 +658,17 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
  /// Part lists are fetched one after another, but each download is started without waiting, so
  /// downloads can overlap.
  /// </summary>
- public async UniTaskVoid downloadNgamGameByPartId(int idLession, List<int> lstId, bool downForCurrentLevel) {
-  foreach (int idStep in lstId) {
-   Debug.Log("[download] start2:" + idStep);
-   bool r = await APIRequest.instance.TaskGetListGameNgam(idStep, APIRequest.instance.userInfo.users[0].gender.ToString(),
+ public async UniTaskVoid downloadNgamGameByPartId(int idLession, List<int> lstIdPart, bool downForCurrentLevel) {
+  foreach (int idPart in lstIdPart) {
+   Debug.Log("[download] start2:" + idPart);
+   bool listFetched = await APIRequest.instance.TaskGetListGameNgam(idPart, APIRequest.instance.userInfo.users[0].gender.ToString(),
              PlayerPrefs.GetString("Sub_UnSub", "0"), Application.platform.ToString(),
                HomeManager.deviceId, HomeManager.userId);
-   Debug.Log("[download] result234:" + r + ", idLession: " + idLession + ", partid : " + idStep);
-   if (r) {
+   Debug.Log("[download] result234:" + listFetched + ", idLession: " + idLession + ", partid : " + idPart);
+   if (listFetched) {
     DataGameMapper mapper = new DataGameMapper();
     mapper.RegisterDownloadError(OnDownloadError);
-    mapper.StartNewDataNgam(idLession,idStep, downForCurrentLevel).Forget();
+    mapper.StartNewDataNgam(idLession,idPart, downForCurrentLevel).Forget();
    }
 
   }
@@ -679,10 +679,10 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
  /// redirected.
  /// </summary>
  public void ClearOutRenderTexture(RenderTexture renderTexture) {
-  RenderTexture rt = RenderTexture.active;
+  RenderTexture previousActive = RenderTexture.active;
   RenderTexture.active = renderTexture;
   GL.Clear(true, true, Color.clear);
-  RenderTexture.active = rt;
+  RenderTexture.active = previousActive;
  }
 
  /// <param name="idGame">Id game</param>
