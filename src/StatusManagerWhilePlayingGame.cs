@@ -166,10 +166,8 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
   if (unit != null) {
    for (int i = 0; i < unit.lessons.Count; i++) {
     if (unit.lessons[i].id == HomeManager.idLesson) {
-     int indexCurrentLesson = i;
-     if (indexCurrentLesson < unit.lessons.Count - 1) {
-      int indexNextLesson = indexCurrentLesson + 1;
-      result = unit.lessons[indexNextLesson].id;
+     if (i < unit.lessons.Count - 1) {
+      result = unit.lessons[i + 1].id;
       return result;
      }
     }
@@ -907,9 +905,8 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
    else {
     segment = "90+";
    }
-   string partId = HomeManager.idPart.ToString();
    Dictionary<string, string> eventContent = new Dictionary<string, string>();
-   eventContent["PartId"] = partId;
+   eventContent["PartId"] = HomeManager.idPart.ToString();
    eventContent["DownloadTime"] = segment;
    UsingFirebaseAnalytic.instance.TriggerEvents("CancelDownloadPart", eventContent);
   }
@@ -927,9 +924,8 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
    userAction = "WaitMore";
   }
   string errorCheck = mIsDownloadSesionHasError ? "ErrorDetected" : "NoError";
-  string partId = HomeManager.idPart.ToString();
   Dictionary<string, string> eventContent = new Dictionary<string, string>();
-  eventContent["PartId"] = partId;
+  eventContent["PartId"] = HomeManager.idPart.ToString();
   eventContent["UserAction"] = userAction;
   eventContent["DownloadTime"] = timeout.ToString();
   eventContent["ErrorCheck"] = errorCheck;
@@ -950,9 +946,8 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour {
   if (_isLiveClass) return;
 
   int timeout = (int)downloadTime;
-  string partId = HomeManager.idPart.ToString();
   Dictionary<string, string> eventContent = new Dictionary<string, string>();
-  eventContent["PartId"] = partId;
+  eventContent["PartId"] = HomeManager.idPart.ToString();
   eventContent["DownloadTime"] = timeout.ToString();
   UsingFirebaseAnalytic.instance.TriggerEvents("DownloadFailNoInternet", eventContent);
  }
