@@ -243,15 +243,13 @@ namespace StoryGame
                 mScore = 100;
                 // Waits for the narration plus 2 seconds before finishing, e.g. a 4 s clip ends
                 // the page at 6 s.
-                float l1 = audioLength + 2f;
-                Invoke("PageDone", l1);
+                Invoke("PageDone", audioLength + 2f);
             }
             else
             {
                 // Reading starts 1.5 seconds after the narration ends, e.g. at 5.5 s for a 4 s
                 // clip.
-                float l = audioLength+1.5f;
-                Invoke("StartReadingPart", l);
+                Invoke("StartReadingPart", audioLength+1.5f);
             }
         }
 
@@ -401,11 +399,10 @@ namespace StoryGame
         IEnumerator RetryTurn()
         {
             yield return new WaitForSeconds(1.05f);
-            float l = mRetryAudio.length;  
             mAudioPlayer.PlayOneShot(mRetryAudio);
 
             // Waits for the retry voice to finish plus 0.75 s before listening again.
-            yield return new WaitForSeconds(l+0.75f);
+            yield return new WaitForSeconds(mRetryAudio.length+0.75f);
 
             /// Start play again
             mTextFocusCtrl.ClearFocus();
@@ -593,8 +590,7 @@ namespace StoryGame
             isReceivedResult = false;
             mReceivedPoint = false;
             // Listening is stopped after 7 seconds if no result has arrived.
-            float l1 = 7f;
-            Invoke("StopSpeaking", l1);
+            Invoke("StopSpeaking", 7f);
         }
         #endregion
 
