@@ -100,9 +100,9 @@ namespace StoryGame
             }
         }
 
-        public void AssignTeacher(LorrorixSmartTeacherCtrl t)
+        public void AssignTeacher(LorrorixSmartTeacherCtrl teacher)
         {
-            mSmartTeacher = t;
+            mSmartTeacher = teacher;
             // Registered here and again at each StartReadingPart, so this handler may be added
             // more than once.
             mSmartTeacher.RegisterReceiveResult(new LorrorixSmartTeacherCtrl.DelegateResult(OnReceiveFinalResult));
@@ -168,12 +168,12 @@ namespace StoryGame
             {
                 // Falls back to one second when there is no narration clip, so the focus timing
                 // still has a nonzero length.
-                float l = 1f;
+                float audioLength = 1f;
                 if (mAudio)
                 {
-                    l = mAudio.length;
+                    audioLength = mAudio.length;
                 }
-                mTextFocusCtrl.Init(mStoryText, mFocusConfigString,l);
+                mTextFocusCtrl.Init(mStoryText, mFocusConfigString,audioLength);
             }
             switch (mCurrentStage)
             {
@@ -299,7 +299,7 @@ namespace StoryGame
         int mScore;
         bool isReceivedResult;
         #region LorrorixCallback  
-        public void OnReceiveFinalResult(int totalScore, Dictionary<string, int> mListWordScore)
+        public void OnReceiveFinalResult(int totalScore, Dictionary<string, int> wordScores)
         {
             mScore = totalScore;
             Debug.Log(" Page OnReceiveFinalResult: " + totalScore);
@@ -354,32 +354,32 @@ namespace StoryGame
             }
 
             // Stars: 75 and up gives 3, 50 to 74 gives 2, 1 to 49 gives 1, 0 gives 0.
-            int mStars = 0;
+            int stars = 0;
             if (mScore >= 50)
             {
                 if (mScore >= 75)
                 {
                     // 3 sao
                     ShowStarEffect(3);
-                    mStars = 3;
+                    stars = 3;
                 }
                 else
                 {
                     ShowStarEffect(2);
-                    mStars = 2;
+                    stars = 2;
                 }
-                StartCoroutine(EndReadingPart(mStars));
+                StartCoroutine(EndReadingPart(stars));
             }
             else
             {
                 if (mScore>0)
                 {
-                    mStars = 1;
+                    stars = 1;
                     ShowStarEffect(1);
                 }
                 else
                 {
-                    mStars = 0;
+                    stars = 0;
                     ShowStarEffect(0);
                 }
                 
@@ -391,7 +391,7 @@ namespace StoryGame
                 }
                 else
                 {
-                    StartCoroutine(EndReadingPart(mStars));
+                    StartCoroutine(EndReadingPart(stars));
                 }
             }
         }
@@ -495,12 +495,12 @@ namespace StoryGame
             }
             if (mTextFocusCtrl)
             {
-                float l = 1f;
+                float audioLength = 1f;
                 if (mAudio)
                 {
-                    l = mAudio.length;
+                    audioLength = mAudio.length;
                 }
-                mTextFocusCtrl.Init(mStoryText, mFocusConfigString, l);
+                mTextFocusCtrl.Init(mStoryText, mFocusConfigString, audioLength);
             }
         }
 
