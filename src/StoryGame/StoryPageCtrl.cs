@@ -260,7 +260,7 @@ namespace StoryGame
         public TextMeshProUGUI mAuthor;
 
         private bool mReceivedPoint;
-        Coroutine mCaculatePointSlave;
+        Coroutine mCaculateResultCoroutine;
         public GameObject ParticleStarPrefab;
         public GameObject _pointStarObj;
         /// <summary>
@@ -289,7 +289,7 @@ namespace StoryGame
             // whichever path arrives first.
             if (gameObject.activeSelf && !mReceivedPoint)
             {
-                mCaculatePointSlave = StartCoroutine(CaculateResult());
+                mCaculateResultCoroutine = StartCoroutine(CaculateResult());
                 mReceivedPoint = true;
             }
 
@@ -620,10 +620,10 @@ namespace StoryGame
 
             // Only the scoring coroutine is tracked; RetryTurn and EndReadingPart are not stopped
             // here.
-            if (mCaculatePointSlave != null)
+            if (mCaculateResultCoroutine != null)
             {
-                StopCoroutine(mCaculatePointSlave);
-                mCaculatePointSlave = null;
+                StopCoroutine(mCaculateResultCoroutine);
+                mCaculateResultCoroutine = null;
             }
         }
         #region navigation
