@@ -95,7 +95,7 @@ namespace StoryGame
                 {  
                     // Word i starts at i/l of 80% of the clip, e.g. 10 words over 5 s puts word 2
                     // at 0.8 s.
-                    a.mPlayTime = ((float)i / (float)l) * audioLengh*0.8f;
+                    a.mPlayTime = ((float)i / l) * audioLengh*0.8f;
                 }
                 else
                 {//Parser failed
