@@ -29,7 +29,7 @@ namespace StoryGame
         List<TextFocusAttribute> mListAttribute = new List<TextFocusAttribute>();
         TextFocusData mFocusData;
 
-        bool mIsStated = false;
+        bool mIsStarted = false;
         float mTimer = 0;
         int mAutoFocusIndex = 0;
 
@@ -45,7 +45,7 @@ namespace StoryGame
         public void ClearFocus()
         {
             mTextObj.text = mSentence;
-            mIsStated = false;
+            mIsStarted = false;
             mTimer = 0;
             mAutoFocusIndex = 0;
         }
@@ -111,20 +111,20 @@ namespace StoryGame
             if(listFocus.Count == mListAttribute.Count)
             {
                 
-                string mNewText = "";
+                string newText = "";
                 int l = mListAttribute.Count;
                 for (int i = 0; i < l; i++)
                 {
                     if (!listFocus[i])
                     {
-                        mNewText += mListAttribute[i].mWord + " ";
+                        newText += mListAttribute[i].mWord + " ";
                     }
                     else
                     {
-                        mNewText += "<color=#13c6f8>" + mListAttribute[i].mWord + "</color> ";
+                        newText += "<color=#13c6f8>" + mListAttribute[i].mWord + "</color> ";
                     }
                 }
-                mTextObj.text = mNewText;
+                mTextObj.text = newText;
             }
             else
             {
@@ -136,38 +136,38 @@ namespace StoryGame
         {
             int i = mSentence.IndexOf(text);
 
-            string mNewText = "";
+            string newText = "";
             int l = mListAttribute.Count;
             for (int i1 = 0; i1 < l; i1++)
             {
                 if (i1 == index)
                 {
-                    mNewText += "<color=#13c6f8>" + mListAttribute[i1].mWord + "</color> ";
+                    newText += "<color=#13c6f8>" + mListAttribute[i1].mWord + "</color> ";
                 }
                 else
                 {
                     // Every word is followed by a space, so the text ends with a trailing space.
-                    mNewText += mListAttribute[i1].mWord + " ";
+                    newText += mListAttribute[i1].mWord + " ";
                 }
             }
-            mTextObj.text = mNewText;
+            mTextObj.text = newText;
         }
 
         #region auto_focus
         public void StartPlayAutoFocus()
         {
-            mIsStated = true;
+            mIsStarted = true;
         }
 
         public void Update()
         {
-            if (mIsStated)
+            if (mIsStarted)
             {
                 mTimer += Time.deltaTime;
                 // After the last word the highlight stays 1.3 s, then the plain sentence returns.
                 if (mAutoFocusIndex >= mListAttribute.Count)
                 {
-                    mIsStated = false;
+                    mIsStarted = false;
                     mTimer = 0;
                     mAutoFocusIndex = 0;
                     Invoke("ClearFocus", 1.3f);
