@@ -85,17 +85,17 @@ namespace StoryGame
             
 
             // Parse Data into diction
-            int l = mListWords.Count;
+            int wordCount = mListWords.Count;
             
-            for (int i = 0; i < l; i++)
+            for (int i = 0; i < wordCount; i++)
             {
                 TextFocusAttribute a = new TextFocusAttribute();
                 a.mWord = mListWords[i];
                 if (isParseable)
                 {  
-                    // Word i starts at i/l of 80% of the clip, e.g. 10 words over 5 s puts word 2
+                    // Word i starts at i/wordCount of 80% of the clip, e.g. 10 words over 5 s puts word 2
                     // at 0.8 s.
-                    a.mPlayTime = ((float)i / l) * audioLengh*0.8f;
+                    a.mPlayTime = ((float)i / wordCount) * audioLengh*0.8f;
                 }
                 else
                 {//Parser failed
@@ -112,8 +112,8 @@ namespace StoryGame
             {
                 
                 string newText = "";
-                int l = mListAttribute.Count;
-                for (int i = 0; i < l; i++)
+                int wordCount = mListAttribute.Count;
+                for (int i = 0; i < wordCount; i++)
                 {
                     if (!listFocus[i])
                     {
@@ -137,8 +137,8 @@ namespace StoryGame
             int i = mSentence.IndexOf(text);
 
             string newText = "";
-            int l = mListAttribute.Count;
-            for (int i1 = 0; i1 < l; i1++)
+            int wordCount = mListAttribute.Count;
+            for (int i1 = 0; i1 < wordCount; i1++)
             {
                 if (i1 == index)
                 {
