@@ -73,7 +73,7 @@ namespace StoryGame
             // second, word i starting at i seconds.
             if (timelineData.Equals("Empty"))
             {
-                isParseable = false; ;
+                isParseable = false;
             }
 
             if (isParseable)
