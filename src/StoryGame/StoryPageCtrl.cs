@@ -100,9 +100,9 @@ namespace StoryGame
             }
         }
 
-        public void AssignTeacher(LorrorixSmartTeacherCtrl t)
+        public void AssignTeacher(LorrorixSmartTeacherCtrl teacher)
         {
-            mSmartTeacher = t;
+            mSmartTeacher = teacher;
             // Registered here and again at each StartReadingPart, so this handler may be added
             // more than once.
             mSmartTeacher.RegisterReceiveResult(new LorrorixSmartTeacherCtrl.DelegateResult(OnReceiveFinalResult));
@@ -168,12 +168,12 @@ namespace StoryGame
             {
                 // Falls back to one second when there is no narration clip, so the focus timing
                 // still has a nonzero length.
-                float l = 1f;
+                float audioLength = 1f;
                 if (mAudio)
                 {
-                    l = mAudio.length;
+                    audioLength = mAudio.length;
                 }
-                mTextFocusCtrl.Init(mStoryText, mFocusConfigString,l);
+                mTextFocusCtrl.Init(mStoryText, mFocusConfigString,audioLength);
             }
             switch (mCurrentStage)
             {
@@ -243,15 +243,13 @@ namespace StoryGame
                 mScore = 100;
                 // Waits for the narration plus 2 seconds before finishing, e.g. a 4 s clip ends
                 // the page at 6 s.
-                float l1 = audioLength + 2f;
-                Invoke("PageDone", l1);
+                Invoke("PageDone", audioLength + 2f);
             }
             else
             {
                 // Reading starts 1.5 seconds after the narration ends, e.g. at 5.5 s for a 4 s
                 // clip.
-                float l = audioLength+1.5f;
-                Invoke("StartReadingPart", l);
+                Invoke("StartReadingPart", audioLength+1.5f);
             }
         }
 
@@ -262,7 +260,7 @@ namespace StoryGame
         public TextMeshProUGUI mAuthor;
 
         private bool mReceivedPoint;
-        Coroutine mCaculatePointSlave;
+        Coroutine mCaculateResultCoroutine;
         public GameObject ParticleStarPrefab;
         public GameObject _pointStarObj;
         /// <summary>
@@ -291,7 +289,7 @@ namespace StoryGame
             // whichever path arrives first.
             if (gameObject.activeSelf && !mReceivedPoint)
             {
-                mCaculatePointSlave = StartCoroutine(CaculateResult());
+                mCaculateResultCoroutine = StartCoroutine(CaculateResult());
                 mReceivedPoint = true;
             }
 
@@ -301,7 +299,7 @@ namespace StoryGame
         int mScore;
         bool isReceivedResult;
         #region LorrorixCallback  
-        public void OnReceiveFinalResult(int totalScore, Dictionary<string, int> mListWordScore)
+        public void OnReceiveFinalResult(int totalScore, Dictionary<string, int> wordScores)
         {
             mScore = totalScore;
             Debug.Log(" Page OnReceiveFinalResult: " + totalScore);
@@ -356,32 +354,32 @@ namespace StoryGame
             }
 
             // Stars: 75 and up gives 3, 50 to 74 gives 2, 1 to 49 gives 1, 0 gives 0.
-            int mStars = 0;
+            int stars = 0;
             if (mScore >= 50)
             {
                 if (mScore >= 75)
                 {
                     // 3 sao
                     ShowStarEffect(3);
-                    mStars = 3;
+                    stars = 3;
                 }
                 else
                 {
                     ShowStarEffect(2);
-                    mStars = 2;
+                    stars = 2;
                 }
-                StartCoroutine(EndReadingPart(mStars));
+                StartCoroutine(EndReadingPart(stars));
             }
             else
             {
                 if (mScore>0)
                 {
-                    mStars = 1;
+                    stars = 1;
                     ShowStarEffect(1);
                 }
                 else
                 {
-                    mStars = 0;
+                    stars = 0;
                     ShowStarEffect(0);
                 }
                 
@@ -393,7 +391,7 @@ namespace StoryGame
                 }
                 else
                 {
-                    StartCoroutine(EndReadingPart(mStars));
+                    StartCoroutine(EndReadingPart(stars));
                 }
             }
         }
@@ -401,11 +399,10 @@ namespace StoryGame
         IEnumerator RetryTurn()
         {
             yield return new WaitForSeconds(1.05f);
-            float l = mRetryAudio.length;  
             mAudioPlayer.PlayOneShot(mRetryAudio);
 
             // Waits for the retry voice to finish plus 0.75 s before listening again.
-            yield return new WaitForSeconds(l+0.75f);
+            yield return new WaitForSeconds(mRetryAudio.length+0.75f);
 
             /// Start play again
             mTextFocusCtrl.ClearFocus();
@@ -498,12 +495,12 @@ namespace StoryGame
             }
             if (mTextFocusCtrl)
             {
-                float l = 1f;
+                float audioLength = 1f;
                 if (mAudio)
                 {
-                    l = mAudio.length;
+                    audioLength = mAudio.length;
                 }
-                mTextFocusCtrl.Init(mStoryText, mFocusConfigString, l);
+                mTextFocusCtrl.Init(mStoryText, mFocusConfigString, audioLength);
             }
         }
 
@@ -593,8 +590,7 @@ namespace StoryGame
             isReceivedResult = false;
             mReceivedPoint = false;
             // Listening is stopped after 7 seconds if no result has arrived.
-            float l1 = 7f;
-            Invoke("StopSpeaking", l1);
+            Invoke("StopSpeaking", 7f);
         }
         #endregion
 
@@ -624,10 +620,10 @@ namespace StoryGame
 
             // Only the scoring coroutine is tracked; RetryTurn and EndReadingPart are not stopped
             // here.
-            if (mCaculatePointSlave != null)
+            if (mCaculateResultCoroutine != null)
             {
-                StopCoroutine(mCaculatePointSlave);
-                mCaculatePointSlave = null;
+                StopCoroutine(mCaculateResultCoroutine);
+                mCaculateResultCoroutine = null;
             }
         }
         #region navigation

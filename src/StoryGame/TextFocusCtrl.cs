@@ -29,7 +29,7 @@ namespace StoryGame
         List<TextFocusAttribute> mListAttribute = new List<TextFocusAttribute>();
         TextFocusData mFocusData;
 
-        bool mIsStated = false;
+        bool mIsStarted = false;
         float mTimer = 0;
         int mAutoFocusIndex = 0;
 
@@ -45,7 +45,7 @@ namespace StoryGame
         public void ClearFocus()
         {
             mTextObj.text = mSentence;
-            mIsStated = false;
+            mIsStarted = false;
             mTimer = 0;
             mAutoFocusIndex = 0;
         }
@@ -73,7 +73,7 @@ namespace StoryGame
             // second, word i starting at i seconds.
             if (timelineData.Equals("Empty"))
             {
-                isParseable = false; ;
+                isParseable = false;
             }
 
             if (isParseable)
@@ -85,17 +85,17 @@ namespace StoryGame
             
 
             // Parse Data into diction
-            int l = mListWords.Count;
+            int wordCount = mListWords.Count;
             
-            for (int i = 0; i < l; i++)
+            for (int i = 0; i < wordCount; i++)
             {
                 TextFocusAttribute a = new TextFocusAttribute();
                 a.mWord = mListWords[i];
                 if (isParseable)
                 {  
-                    // Word i starts at i/l of 80% of the clip, e.g. 10 words over 5 s puts word 2
+                    // Word i starts at i/wordCount of 80% of the clip, e.g. 10 words over 5 s puts word 2
                     // at 0.8 s.
-                    a.mPlayTime = ((float)i / (float)l) * audioLengh*0.8f;
+                    a.mPlayTime = ((float)i / wordCount) * audioLengh*0.8f;
                 }
                 else
                 {//Parser failed
@@ -111,20 +111,20 @@ namespace StoryGame
             if(listFocus.Count == mListAttribute.Count)
             {
                 
-                string mNewText = "";
-                int l = mListAttribute.Count;
-                for (int i = 0; i < l; i++)
+                string newText = "";
+                int wordCount = mListAttribute.Count;
+                for (int i = 0; i < wordCount; i++)
                 {
                     if (!listFocus[i])
                     {
-                        mNewText += mListAttribute[i].mWord + " ";
+                        newText += mListAttribute[i].mWord + " ";
                     }
                     else
                     {
-                        mNewText += "<color=#13c6f8>" + mListAttribute[i].mWord + "</color> ";
+                        newText += "<color=#13c6f8>" + mListAttribute[i].mWord + "</color> ";
                     }
                 }
-                mTextObj.text = mNewText;
+                mTextObj.text = newText;
             }
             else
             {
@@ -136,38 +136,38 @@ namespace StoryGame
         {
             int i = mSentence.IndexOf(text);
 
-            string mNewText = "";
-            int l = mListAttribute.Count;
-            for (int i1 = 0; i1 < l; i1++)
+            string newText = "";
+            int wordCount = mListAttribute.Count;
+            for (int i1 = 0; i1 < wordCount; i1++)
             {
                 if (i1 == index)
                 {
-                    mNewText += "<color=#13c6f8>" + mListAttribute[i1].mWord + "</color> ";
+                    newText += "<color=#13c6f8>" + mListAttribute[i1].mWord + "</color> ";
                 }
                 else
                 {
                     // Every word is followed by a space, so the text ends with a trailing space.
-                    mNewText += mListAttribute[i1].mWord + " ";
+                    newText += mListAttribute[i1].mWord + " ";
                 }
             }
-            mTextObj.text = mNewText;
+            mTextObj.text = newText;
         }
 
         #region auto_focus
         public void StartPlayAutoFocus()
         {
-            mIsStated = true;
+            mIsStarted = true;
         }
 
         public void Update()
         {
-            if (mIsStated)
+            if (mIsStarted)
             {
                 mTimer += Time.deltaTime;
                 // After the last word the highlight stays 1.3 s, then the plain sentence returns.
                 if (mAutoFocusIndex >= mListAttribute.Count)
                 {
-                    mIsStated = false;
+                    mIsStarted = false;
                     mTimer = 0;
                     mAutoFocusIndex = 0;
                     Invoke("ClearFocus", 1.3f);
