@@ -2487,7 +2487,7 @@ public class HomeManager : MonoBehaviour
         else
         {
             // click event
-            UsingFirebaseAnalytic.instance.EnterStickerList(); //Add event 1.8
+            UsingFirebaseAnalytic.instance.EnterStickerList();
             if (vipDay <= 0)
             {
                 SoundManager.instance.PauseIsPlayMusicBackGround(true);
@@ -2570,7 +2570,7 @@ public class HomeManager : MonoBehaviour
         BGRepeat.SetActive(true);
         canvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceOverlay;
         PanelInfoParent.SetActive(true);
-        UsingFirebaseAnalytic.instance.ParentScreenView(); //Add event 1.7
+        UsingFirebaseAnalytic.instance.ParentScreenView();
         if (indexShowChild == 1)
         {
             PanelInfoParent.GetComponent<PanelAccountDetail>()
@@ -2814,7 +2814,7 @@ public class HomeManager : MonoBehaviour
                     // The lesson score is the mean of all part scores, including the one just
                     // finished.
                     double pointEnd = soDiemCongLesson / listPart.Count;
-                    UsingFirebaseAnalytic.instance.CompletedLesson(APIRequest.instance.dataPart.info.lessonCode, pointEnd); // Add event 1.5
+                    UsingFirebaseAnalytic.instance.CompletedLesson(APIRequest.instance.dataPart.info.lessonCode, pointEnd);
                     if (!dicTotalLesson.ContainsKey(keyLesson))
                     {
                         dicTotalLesson.Add(keyLesson, pointEnd.ToString());
@@ -2847,7 +2847,7 @@ public class HomeManager : MonoBehaviour
                                                 listLesson[y].transform.parent.parent.parent.GetChild(1)
                                                     .GetComponent<Text>().text;
                                             Debug.Log(unit);
-                                            UsingFirebaseAnalytic.instance.CompletedUnit(unit, lesson_Code); // Add event 1.6
+                                            UsingFirebaseAnalytic.instance.CompletedUnit(unit, lesson_Code);
                                         }
                                     }
 
@@ -2991,7 +2991,7 @@ public class HomeManager : MonoBehaviour
                                             listLesson[y].transform.parent.parent.parent.GetChild(1)
                                                 .GetComponent<Text>().text;
                                         Debug.Log(unit);
-                                        UsingFirebaseAnalytic.instance.CompletedUnit(unit, lesson_Code); // Add event 1.6
+                                        UsingFirebaseAnalytic.instance.CompletedUnit(unit, lesson_Code);
                                     }
                                 }
 
@@ -4006,7 +4006,7 @@ public class HomeManager : MonoBehaviour
     {
         Loadding1.SetActive(true);
         PanelUnit.SetActive(false);
-        UsingFirebaseAnalytic.instance.BabilalaCategoryListDefault();// Add event 1.11
+        UsingFirebaseAnalytic.instance.BabilalaCategoryListDefault();
         StartCoroutine(APIRequest.instance.ApiGetListMainCategory(idLevel.ToString(), APIRequest.instance.userInfo.users[0].id.ToString(), CallbackGetListMainCategory));
     }
 
