@@ -2101,9 +2101,8 @@ public class HomeManager : MonoBehaviour
 
     private int RandomNum(int min, int max)
     {
-        // The float overload returns a value in [1, 3), so the cast gives 1 or 2, never 3.
-        int n = (int) UnityEngine.Random.Range(min, max);
-        return n;
+        // The int overload excludes max, so RandomNum(1, 3) gives 1 or 2, never 3.
+        return UnityEngine.Random.Range(min, max);
     }
 
     public void LoadImage(string urlImg, GameObject pItemNotify)
