@@ -675,7 +675,7 @@ public class HomeManager : MonoBehaviour
                 }
                 else
                 {
-                    GameObject panelQuit = Instantiate(this.panelQuit, canvas2.transform);
+                    Instantiate(panelQuit, canvas2.transform);
                     if (GameObject.FindGameObjectWithTag("Video") != null && GameObject.FindGameObjectWithTag("Video").activeSelf)
                     {
                         GameObject.FindGameObjectWithTag("Video").transform.GetChild(0).GetComponent<VideoPlayer>().Pause();
@@ -2095,8 +2095,7 @@ public class HomeManager : MonoBehaviour
         }
 
         string[] words = url.Split('/');
-        string name = words[words.Length - 1].Replace(".png", "");
-        return name;
+        return words[words.Length - 1].Replace(".png", "");
     }
 
     private int RandomNum(int min, int max)
@@ -2250,8 +2249,7 @@ public class HomeManager : MonoBehaviour
         if (isShowWarrning)
         {
             isBackPart = true;
-            GameObject itemPart =
-                Instantiate(PanelPopupWarrningKQHTPrefab, PanelPart.transform);
+            Instantiate(PanelPopupWarrningKQHTPrefab, PanelPart.transform);
 
             SoundManager.instance.PlayFxSound(SoundManager.instance.CON_HOAN_THANH_3_BH);
         }
@@ -2888,8 +2886,7 @@ public class HomeManager : MonoBehaviour
                                                 PlayerPrefs.GetString(endName, "") == "" &&
                                                 PlayerPrefs.GetString(startName, "") != "")
                                             {
-                                                DateTime dateTime = DateTime.Now;
-                                                DateTime today = dateTime.Date;
+                                                DateTime today = DateTime.Now.Date;
                                                 Debug.Log("SET TIMEEND" + today);
                                                 PlayerPrefs.SetString(endName, today.ToString());
                                             }
@@ -2897,8 +2894,7 @@ public class HomeManager : MonoBehaviour
                                                      !listLesson[y].GetComponent<Home_Lesson>().isLessonCompleted &&
                                                      PlayerPrefs.GetString(startName, "") == "")
                                             {
-                                                DateTime dateTime = DateTime.Now;
-                                                DateTime today = dateTime.Date;
+                                                DateTime today = DateTime.Now.Date;
                                                 Debug.Log("SET TIMESTART" + today);
                                                 PlayerPrefs.SetString(startName, today.ToString());
                                             }
@@ -2912,8 +2908,7 @@ public class HomeManager : MonoBehaviour
                                                 PlayerPrefs.GetString(startName, "") !=
                                                 "") // FIX MỒM neu k o level 1
                                             {
-                                                DateTime dateTime = DateTime.Now;
-                                                DateTime today = dateTime.Date;
+                                                DateTime today = DateTime.Now.Date;
                                                 Debug.Log("SET TIMEEND" + today);
                                                 PlayerPrefs.SetString(endName, today.ToString());
                                             }
@@ -2922,8 +2917,7 @@ public class HomeManager : MonoBehaviour
                                                      !listLesson[y].GetComponent<Home_Lesson>().isLessonCompleted &&
                                                      PlayerPrefs.GetString(startName, "") == "")
                                             {
-                                                DateTime dateTime = DateTime.Now;
-                                                DateTime today = dateTime.Date;
+                                                DateTime today = DateTime.Now.Date;
                                                 Debug.Log("SET TIMESTART" + today);
                                                 PlayerPrefs.SetString(startName, today.ToString());
                                             }
@@ -2964,9 +2958,7 @@ public class HomeManager : MonoBehaviour
 
                                 PlayerPrefs.SetInt(prefindexmax, indexmax);
 
-                                DateTime dateTime = DateTime.Now;
-
-                                DateTime today = dateTime.Date;
+                                DateTime today = DateTime.Now.Date;
 
                                 string prefkey = "TimeUnlockPart" + idLevel;
 
@@ -3047,8 +3039,7 @@ public class HomeManager : MonoBehaviour
                                             PlayerPrefs.GetString(endName, "") == "" &&
                                             PlayerPrefs.GetString(startName, "") != "")
                                         {
-                                            DateTime dateTime = DateTime.Now;
-                                            DateTime today = dateTime.Date;
+                                            DateTime today = DateTime.Now.Date;
                                             Debug.Log("SET TIMEEND" + today);
                                             PlayerPrefs.SetString(endName, today.ToString());
                                         }
@@ -3056,8 +3047,7 @@ public class HomeManager : MonoBehaviour
                                                  !listLesson[y].GetComponent<Home_Lesson>().isLessonCompleted &&
                                                  PlayerPrefs.GetString(startName, "") == "")
                                         {
-                                            DateTime dateTime = DateTime.Now;
-                                            DateTime today = dateTime.Date;
+                                            DateTime today = DateTime.Now.Date;
                                             Debug.Log("SET TIMESTART" + today);
                                             PlayerPrefs.SetString(startName, today.ToString());
                                         }
@@ -3070,8 +3060,7 @@ public class HomeManager : MonoBehaviour
                                             PlayerPrefs.GetString(endName, "") == "" &&
                                             PlayerPrefs.GetString(startName, "") != "") // FIX MỒM neu k o level 1
                                         {
-                                            DateTime dateTime = DateTime.Now;
-                                            DateTime today = dateTime.Date;
+                                            DateTime today = DateTime.Now.Date;
                                             Debug.Log("SET TIMEEND" + today);
                                             PlayerPrefs.SetString(endName, today.ToString());
                                         }
@@ -3080,8 +3069,7 @@ public class HomeManager : MonoBehaviour
                                                  !listLesson[y].GetComponent<Home_Lesson>().isLessonCompleted &&
                                                  PlayerPrefs.GetString(startName, "") == "")
                                         {
-                                            DateTime dateTime = DateTime.Now;
-                                            DateTime today = dateTime.Date;
+                                            DateTime today = DateTime.Now.Date;
                                             Debug.Log("SET TIMESTART" + today);
                                             PlayerPrefs.SetString(startName, today.ToString());
                                         }
@@ -3156,8 +3144,7 @@ public class HomeManager : MonoBehaviour
                                 int indexmax = PlayerPrefs.GetInt(prefindexmax, 0);
                                 indexmax++;
                                 PlayerPrefs.SetInt(prefindexmax, indexmax);
-                                DateTime dateTime = DateTime.Now;
-                                DateTime today = dateTime.Date;
+                                DateTime today = DateTime.Now.Date;
                                 PlayerPrefs.SetString("TimeUnlockPart" + idLevel,
                                     today.ToString());
                             }
@@ -3490,8 +3477,7 @@ public class HomeManager : MonoBehaviour
             string prefToTalDayUnLock = "TongSoNgayUnLock" + idLevel;
             PlayerPrefs.SetInt(prefToTalDayUnLock, totalDay);
             int day = -1;
-            DateTime dateTime = DateTime.Now;
-            DateTime test = dateTime.Date;
+            DateTime today = DateTime.Now.Date;
             if (PlayerPrefs.GetString("Monday") != "")
             {
                 DateTime monday =
@@ -3499,7 +3485,7 @@ public class HomeManager : MonoBehaviour
                         "Monday")); // ngày thứ 2 cho 1 tuần
                 // day stays -1 when no Monday is stored, so that branch alone never clears the
                 // window.
-                day = (test - monday).Days;
+                day = (today - monday).Days;
             }
 
             Debug.Log("TONG SO NGAY MONDAY" + day);
@@ -3653,8 +3639,7 @@ public class HomeManager : MonoBehaviour
         if ((PlayerPrefs.GetString(timeEndName, "") != ""))
         {
             DateTime timeEndConvert = Convert.ToDateTime(PlayerPrefs.GetString(timeEndName, ""));
-            DateTime dateTimeToday = DateTime.Now;
-            DateTime today = dateTimeToday.Date;
+            DateTime today = DateTime.Now.Date;
             TimeSpan distantCurrentToEnd = today - timeEndConvert;
             int totalDay = distantCurrentToEnd.Days;
             Debug.Log(totalDay);
