@@ -890,62 +890,62 @@ public class HomeManager : MonoBehaviour
                         for (int a = 0; a < APIRequest.instance.dataUnit.data[i].lessons.Count; a++)
                         {
                             indexNumber = indexNumber + 1;
-                            GameObject gameObject = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
-                            gameObject.transform.SetParent(parent);
-                            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                            GameObject lessonItem = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
+                            lessonItem.transform.SetParent(parent);
+                            lessonItem.transform.localScale = new Vector3(1f, 1f, 1f);
                             if (LeanLocalization.CurrentLanguage != "Vietnamese")
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.gameObject
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.gameObject
                                     .SetActive(false);
                             }
                             else
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.text =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.text =
                                     APIRequest.instance.dataUnit.data[i].lessons[a].nameVi;
                             }
 
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().DesLesson.text =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().DesLesson.text =
                                 APIRequest.instance.dataUnit.data[i].lessons[a].name;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idLesson =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idLesson =
                                 APIRequest.instance.dataUnit.data[i].lessons[a].id;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().mTypeLesson =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().mTypeLesson =
                                 APIRequest.instance.dataUnit.data[i].lessons[a].type;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idLevel =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idLevel =
                                 APIRequest.instance.dataUnit.data[i].info.levelId;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idUnit =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idUnit =
                                 APIRequest.instance.dataUnit.data[i].info.id;
                             if (APIRequest.instance.dataUnit.data[i].lessons[a].sticker != null)
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().urlSticker =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().urlSticker =
                                     APIRequest.instance.dataUnit.data[i].lessons[a].sticker.filePath;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idTopic =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idTopic =
                                     APIRequest.instance.dataUnit.data[i].lessons[a].sticker.topicId;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().mStickerId =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().mStickerId =
                                     APIRequest.instance.dataUnit.data[i].lessons[a].sticker.id;
                             }
 
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().indexLesson = indexNumber;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().FillStar();
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().indexLesson = indexNumber;
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().FillStar();
                             // The hand hint is created only for lessons of the first unit and
                             // starts hidden. UnlockLesson turns it on for the next playable
                             // lesson.
                             if (i == 0)
                             {
-                                GameObject banTay = Instantiate(bantayHuongDan, gameObject.transform.GetChild(2));
+                                GameObject banTay = Instantiate(bantayHuongDan, lessonItem.transform.GetChild(2));
                                 banTay.transform.position = new Vector3(
-                                    gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.x +
+                                    lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.x +
                                     0.8f,
-                                    gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.y -
+                                    lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.y -
                                     1.0f, 0);
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan = banTay;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan.SetActive(
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan = banTay;
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan.SetActive(
                                     false);
                             }
 
-                            listLesson.Add(gameObject.transform.GetChild(2).gameObject);
+                            listLesson.Add(lessonItem.transform.GetChild(2).gameObject);
 
                             LoadImageLesson(APIRequest.instance.dataUnit.data[i].lessons[a].imgLearned,
-                                gameObject.transform.GetChild(2).gameObject);
+                                lessonItem.transform.GetChild(2).gameObject);
                             // The lesson loading counter must reach this total before Update hides
                             // the loading screen. Every created lesson and activity adds one here,
                             // and LoadImageLesson adds one to the done count.
@@ -958,36 +958,36 @@ public class HomeManager : MonoBehaviour
                             itemObjActivity.GetComponent<Home_Unit>().typeOfCar = 2;
                             for (int b = 0; b < APIRequest.instance.dataUnit.data[i].activities.Count; b++)
                             {
-                                GameObject gameObject = Instantiate(LessonActivityPrefab, itemObjActivity.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
+                                GameObject activityItem = Instantiate(LessonActivityPrefab, itemObjActivity.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
 
-                                gameObject.transform.SetParent(itemObjActivity.transform.GetChild(0).GetChild(2)
+                                activityItem.transform.SetParent(itemObjActivity.transform.GetChild(0).GetChild(2)
                                     .transform);
-                                gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                                activityItem.transform.localScale = new Vector3(1f, 1f, 1f);
                                 if (LeanLocalization.CurrentLanguage != "Vietnamese")
                                 {
-                                    gameObject.GetComponent<Home_Lesson>().nameLesson.gameObject.SetActive(false);
+                                    activityItem.GetComponent<Home_Lesson>().nameLesson.gameObject.SetActive(false);
                                 }
                                 else
                                 {
-                                    gameObject.GetComponent<Home_Lesson>().nameLesson.text =
+                                    activityItem.GetComponent<Home_Lesson>().nameLesson.text =
                                         APIRequest.instance.dataUnit.data[i].activities[b].nameVi;
                                 }
 
-                                gameObject.GetComponent<Home_Lesson>().DesLesson.text =
+                                activityItem.GetComponent<Home_Lesson>().DesLesson.text =
                                     APIRequest.instance.dataUnit.data[i].activities[b].name;
-                                gameObject.GetComponent<Home_Lesson>().idLesson =
+                                activityItem.GetComponent<Home_Lesson>().idLesson =
                                     APIRequest.instance.dataUnit.data[i].activities[b].id;
-                                gameObject.GetComponent<Home_Lesson>().idUnit =
+                                activityItem.GetComponent<Home_Lesson>().idUnit =
                                     APIRequest.instance.dataUnit.data[i].activities[b].unitId;
-                                gameObject.GetComponent<Home_Lesson>().idLevel =
+                                activityItem.GetComponent<Home_Lesson>().idLevel =
                                     APIRequest.instance.dataUnit.data[i].info.levelId;
-                                gameObject.GetComponent<Home_Lesson>().mTypeLesson =
+                                activityItem.GetComponent<Home_Lesson>().mTypeLesson =
                                     APIRequest.instance.dataUnit.data[i].activities[b].type;
-                                gameObject.GetComponent<Home_Lesson>().nameActivity = "Activity";
-                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[b].imgLearned, gameObject.transform.gameObject);
+                                activityItem.GetComponent<Home_Lesson>().nameActivity = "Activity";
+                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[b].imgLearned, activityItem.transform.gameObject);
                                 indexLoaddingLessonTotal++;
                                 
-                                listActivity.Add(gameObject);
+                                listActivity.Add(activityItem);
                             }
                         }
                     }
@@ -1004,59 +1004,59 @@ public class HomeManager : MonoBehaviour
                         for (int b = 0; b < APIRequest.instance.dataUnit.data[i].lessons.Count; b++)
                         {
                             indexNumber = indexNumber + 1;
-                            GameObject gameObject = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
-                            gameObject.transform.SetParent(parent);
-                            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                            GameObject lessonItem = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
+                            lessonItem.transform.SetParent(parent);
+                            lessonItem.transform.localScale = new Vector3(1f, 1f, 1f);
                             if (LeanLocalization.CurrentLanguage != "Vietnamese")
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.gameObject
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.gameObject
                                     .SetActive(false);
                             }
                             else
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.text =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.text =
                                     APIRequest.instance.dataUnit.data[i].lessons[b].nameVi;
                             }
 
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().DesLesson.text =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().DesLesson.text =
                                 APIRequest.instance.dataUnit.data[i].lessons[b].name;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idLesson =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idLesson =
                                 APIRequest.instance.dataUnit.data[i].lessons[b].id;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().mTypeLesson =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().mTypeLesson =
                                 APIRequest.instance.dataUnit.data[i].lessons[b].type;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idLevel =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idLevel =
                                 APIRequest.instance.dataUnit.data[i].info.levelId;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idUnit =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idUnit =
                                 APIRequest.instance.dataUnit.data[i].info.id;
                             if (APIRequest.instance.dataUnit.data[i].lessons[b].sticker != null)
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().urlSticker =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().urlSticker =
                                     APIRequest.instance.dataUnit.data[i].lessons[b].sticker.filePath;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idTopic =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idTopic =
                                     APIRequest.instance.dataUnit.data[i].lessons[b].sticker.topicId;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().mStickerId =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().mStickerId =
                                     APIRequest.instance.dataUnit.data[i].lessons[b].sticker.id;
                             }
 
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().indexLesson = indexNumber;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().FillStar();
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().indexLesson = indexNumber;
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().FillStar();
                             if (i == 0)
                             {
-                                GameObject banTay = Instantiate(bantayHuongDan, gameObject.transform.GetChild(2));
+                                GameObject banTay = Instantiate(bantayHuongDan, lessonItem.transform.GetChild(2));
                                 banTay.transform.position = new Vector3(
-                                    gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.x +
+                                    lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.x +
                                     0.8f,
-                                    gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.y -
+                                    lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.y -
                                     1.0f, 0);
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan = banTay;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan.SetActive(
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan = banTay;
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan.SetActive(
                                     false);
                             }
 
-                            listLesson.Add(gameObject.transform.GetChild(2).gameObject);
+                            listLesson.Add(lessonItem.transform.GetChild(2).gameObject);
 
                             LoadImageLesson(APIRequest.instance.dataUnit.data[i].lessons[b].imgLearned,
-                                gameObject.transform.GetChild(2).gameObject);
+                                lessonItem.transform.GetChild(2).gameObject);
                             indexLoaddingLessonTotal++;
                         }
 
@@ -1066,36 +1066,36 @@ public class HomeManager : MonoBehaviour
                             itemObjAct.GetComponent<Home_Unit>().typeOfCar = 2;
                             for (int z = 0; z < APIRequest.instance.dataUnit.data[i].activities.Count; z++)
                             {
-                                GameObject gameObject = Instantiate(LessonActivityPrefab, itemObjAct.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
+                                GameObject activityItem = Instantiate(LessonActivityPrefab, itemObjAct.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
 
-                                gameObject.transform.SetParent(itemObjAct.transform.GetChild(0).GetChild(2)
+                                activityItem.transform.SetParent(itemObjAct.transform.GetChild(0).GetChild(2)
                                     .transform);
-                                gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                                activityItem.transform.localScale = new Vector3(1f, 1f, 1f);
                                 if (LeanLocalization.CurrentLanguage != "Vietnamese")
                                 {
-                                    gameObject.GetComponent<Home_Lesson>().nameLesson.gameObject.SetActive(false);
+                                    activityItem.GetComponent<Home_Lesson>().nameLesson.gameObject.SetActive(false);
                                 }
                                 else
                                 {
-                                    gameObject.GetComponent<Home_Lesson>().nameLesson.text =
+                                    activityItem.GetComponent<Home_Lesson>().nameLesson.text =
                                         APIRequest.instance.dataUnit.data[i].activities[z].nameVi;
                                 }
 
-                                gameObject.GetComponent<Home_Lesson>().DesLesson.text =
+                                activityItem.GetComponent<Home_Lesson>().DesLesson.text =
                                     APIRequest.instance.dataUnit.data[i].activities[z].name;
-                                gameObject.GetComponent<Home_Lesson>().idLesson =
+                                activityItem.GetComponent<Home_Lesson>().idLesson =
                                     APIRequest.instance.dataUnit.data[i].activities[z].id;
-                                gameObject.GetComponent<Home_Lesson>().idUnit =
+                                activityItem.GetComponent<Home_Lesson>().idUnit =
                                     APIRequest.instance.dataUnit.data[i].activities[z].unitId;
-                                gameObject.GetComponent<Home_Lesson>().idLevel =
+                                activityItem.GetComponent<Home_Lesson>().idLevel =
                                     APIRequest.instance.dataUnit.data[i].info.levelId;
-                                gameObject.GetComponent<Home_Lesson>().mTypeLesson =
+                                activityItem.GetComponent<Home_Lesson>().mTypeLesson =
                                     APIRequest.instance.dataUnit.data[i].activities[z].type;
-                                gameObject.GetComponent<Home_Lesson>().nameActivity = "Activity";
-                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[z].imgLearned, gameObject.transform.gameObject);
+                                activityItem.GetComponent<Home_Lesson>().nameActivity = "Activity";
+                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[z].imgLearned, activityItem.transform.gameObject);
                                 indexLoaddingLessonTotal++;
                                 
-                                listActivity.Add(gameObject);
+                                listActivity.Add(activityItem);
                             }
                         }
                     }
@@ -1114,10 +1114,10 @@ public class HomeManager : MonoBehaviour
                         for (int c = 0; c < APIRequest.instance.dataUnit.data[i].lessons.Count; c++)
                         {
                             indexNumber = indexNumber + 1;
-                            GameObject gameObject = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
-                            gameObject.transform.SetParent(parent);
-                            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-                            var lessonChild = gameObject.transform.GetChild(2).GetComponent<Home_Lesson>();
+                            GameObject lessonItem = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
+                            lessonItem.transform.SetParent(parent);
+                            lessonItem.transform.localScale = new Vector3(1f, 1f, 1f);
+                            var lessonChild = lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>();
                             if (LeanLocalization.CurrentLanguage != "Vietnamese")
                             {
                                 lessonChild.nameLesson.gameObject.SetActive(false);
@@ -1145,7 +1145,7 @@ public class HomeManager : MonoBehaviour
                             lessonChild.FillStar();
                             if (i == 0)
                             {
-                                GameObject banTay = Instantiate(bantayHuongDan, gameObject.transform.GetChild(2));
+                                GameObject banTay = Instantiate(bantayHuongDan, lessonItem.transform.GetChild(2));
                                 banTay.transform.position =
                                     new Vector3(lessonChild.transform.position.x + 0.8f,
                                         lessonChild.transform.position.y -
@@ -1154,9 +1154,9 @@ public class HomeManager : MonoBehaviour
                                 lessonChild.banTayHuongDan.SetActive(false);
                             }
 
-                            listLesson.Add(gameObject.transform.GetChild(2).gameObject);
+                            listLesson.Add(lessonItem.transform.GetChild(2).gameObject);
                             LoadImageLesson(APIRequest.instance.dataUnit.data[i].lessons[c].imgLearned,
-                                gameObject.transform.GetChild(2).gameObject);
+                                lessonItem.transform.GetChild(2).gameObject);
                             indexLoaddingLessonTotal++;
                         }
 
@@ -1166,12 +1166,12 @@ public class HomeManager : MonoBehaviour
                             itemObjAct.GetComponent<Home_Unit>().typeOfCar = 2;
                             for (int z = 0; z < APIRequest.instance.dataUnit.data[i].activities.Count; z++)
                             {
-                                GameObject gameObject = Instantiate(LessonActivityPrefab, itemObjAct.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
+                                GameObject activityItem = Instantiate(LessonActivityPrefab, itemObjAct.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
 
-                                gameObject.transform.SetParent(itemObjAct.transform.GetChild(0).GetChild(2)
+                                activityItem.transform.SetParent(itemObjAct.transform.GetChild(0).GetChild(2)
                                     .transform);
-                                gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-                                var lessonActivity = gameObject.GetComponent<Home_Lesson>();
+                                activityItem.transform.localScale = new Vector3(1f, 1f, 1f);
+                                var lessonActivity = activityItem.GetComponent<Home_Lesson>();
                                 if (LeanLocalization.CurrentLanguage != "Vietnamese")
                                 {
                                     lessonActivity.nameLesson.gameObject.SetActive(false);
@@ -1193,10 +1193,10 @@ public class HomeManager : MonoBehaviour
                                     APIRequest.instance.dataUnit.data[i].activities[z].type;
                                 lessonActivity.nameActivity = "Activity";
                                 LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[z].imgLearned,
-                                    gameObject.transform.gameObject);
+                                    activityItem.transform.gameObject);
                                 indexLoaddingLessonTotal++;
                                 
-                                listActivity.Add(gameObject);
+                                listActivity.Add(activityItem);
                             }
                         }
                     }
@@ -1766,19 +1766,19 @@ public class HomeManager : MonoBehaviour
                 {
                     if (mTypeLesson == 0 || mTypeLesson == 2 || mTypeLesson == 1)
                     {
-                        GameObject gameObject = Instantiate(PartPrefab, ListLessonParent.transform);
-                        gameObject.GetComponent<Home_Part>().Name.text = APIRequest.instance.dataPart.parts[i].name;
-                        gameObject.GetComponent<Home_Part>().textNumber.text = (i + 1).ToString();
+                        GameObject partItem = Instantiate(PartPrefab, ListLessonParent.transform);
+                        partItem.GetComponent<Home_Part>().Name.text = APIRequest.instance.dataPart.parts[i].name;
+                        partItem.GetComponent<Home_Part>().textNumber.text = (i + 1).ToString();
                         Debug.Log("[imgPart]" + APIRequest.instance.dataPart.parts[i].imgPart);
                         var imgURL = APIRequest.instance.dataPart.parts[i].imgPart;
                         if(imgURL!=null&&!"".Equals(imgURL))
-                            LoadImagePart(APIRequest.instance.dataPart.parts[i].imgPart, gameObject);
+                            LoadImagePart(APIRequest.instance.dataPart.parts[i].imgPart, partItem);
                         else
                             indexLoadingPart++; // a part without an image has nothing to wait for
                         // The colours repeat after the last one, for a lesson with more parts than colours.
-                        gameObject.GetComponent<Home_Part>().BgPart.color = bgColorPart[i % bgColorPart.Length];
-                        gameObject.GetComponent<Home_Part>().idPart = APIRequest.instance.dataPart.parts[i].id;
-                        gameObject.GetComponent<Home_Part>().partCode = APIRequest.instance.dataPart.parts[i].partCode;
+                        partItem.GetComponent<Home_Part>().BgPart.color = bgColorPart[i % bgColorPart.Length];
+                        partItem.GetComponent<Home_Part>().idPart = APIRequest.instance.dataPart.parts[i].id;
+                        partItem.GetComponent<Home_Part>().partCode = APIRequest.instance.dataPart.parts[i].partCode;
                         if (APIRequest.instance.profileUser.data != null)
                         {
                             if (APIRequest.instance.profileUser.data.levelInfos.ContainsKey(idLevel.ToString()))
@@ -1786,7 +1786,7 @@ public class HomeManager : MonoBehaviour
                                 if (APIRequest.instance.profileUser.data.levelInfos[idLevel.ToString()].partPoints
                                     .ContainsKey(APIRequest.instance.dataPart.parts[i].id.ToString()))
                                 {
-                                    gameObject.GetComponent<Home_Part>().scorePart = APIRequest.instance.profileUser
+                                    partItem.GetComponent<Home_Part>().scorePart = APIRequest.instance.profileUser
                                         .data
                                         .levelInfos[idLevel.ToString()]
                                         .partPoints[APIRequest.instance.dataPart.parts[i].id.ToString()];
@@ -1795,45 +1795,45 @@ public class HomeManager : MonoBehaviour
                         }
 
                         indexTotalLoaddingPart++;
-                        listPart.Add(gameObject);
+                        listPart.Add(partItem);
 
                         // The first part is always playable. Later parts open in UnlockPart from
                         // the scores of earlier parts.
                         if (i == 0) // mở khoá
                         {
-                            gameObject.GetComponent<Home_Part>().imgLevel.color =
+                            partItem.GetComponent<Home_Part>().imgLevel.color =
                                 new Color32(255, 131, 89, 255);
-                            gameObject.GetComponent<Home_Part>().PartVisible.SetActive(false);
-                            gameObject.GetComponent<Home_Part>().transform.GetChild(2)
+                            partItem.GetComponent<Home_Part>().PartVisible.SetActive(false);
+                            partItem.GetComponent<Home_Part>().transform.GetChild(2)
                                 .GetComponent<Button>().interactable = true;
                             isStartParUnlockNew = true;
                         }
                     }
                     else
                     {
-                        GameObject gameObject = Instantiate(PartPrefab, ListLessonParent.transform);
-                        gameObject.GetComponent<Home_Part>().Name.text = APIRequest.instance.dataPart.parts[i].name;
-                        gameObject.GetComponent<Home_Part>().textNumber.text = (i + 1).ToString();
-                        LoadImagePart(APIRequest.instance.dataPart.parts[i].imgPart, gameObject);
-                        gameObject.GetComponent<Home_Part>().BgPart.color = bgColorPart[i % bgColorPart.Length];
-                        gameObject.GetComponent<Home_Part>().idPart = APIRequest.instance.dataPart.parts[i].id;
-                        gameObject.GetComponent<Home_Part>().partCode = APIRequest.instance.dataPart.parts[i].partCode;
-                        gameObject.GetComponent<Home_Part>().Star.SetActive(false);
-                        gameObject.GetComponent<Home_Part>().BgStar.SetActive(false);
-                        gameObject.GetComponent<Home_Part>().btnPart.GetComponent<RectTransform>().sizeDelta = new Vector2(282f, 260f);
+                        GameObject partItem = Instantiate(PartPrefab, ListLessonParent.transform);
+                        partItem.GetComponent<Home_Part>().Name.text = APIRequest.instance.dataPart.parts[i].name;
+                        partItem.GetComponent<Home_Part>().textNumber.text = (i + 1).ToString();
+                        LoadImagePart(APIRequest.instance.dataPart.parts[i].imgPart, partItem);
+                        partItem.GetComponent<Home_Part>().BgPart.color = bgColorPart[i % bgColorPart.Length];
+                        partItem.GetComponent<Home_Part>().idPart = APIRequest.instance.dataPart.parts[i].id;
+                        partItem.GetComponent<Home_Part>().partCode = APIRequest.instance.dataPart.parts[i].partCode;
+                        partItem.GetComponent<Home_Part>().Star.SetActive(false);
+                        partItem.GetComponent<Home_Part>().BgStar.SetActive(false);
+                        partItem.GetComponent<Home_Part>().btnPart.GetComponent<RectTransform>().sizeDelta = new Vector2(282f, 260f);
                         // Parts of the other lesson types count as already scored (100), so each
                         // one unlocks the next.
-                        gameObject.GetComponent<Home_Part>().scorePart = 100;
+                        partItem.GetComponent<Home_Part>().scorePart = 100;
 
                         indexTotalLoaddingPart++;
-                        listPart.Add(gameObject);
+                        listPart.Add(partItem);
 
                         if (i == 0)
                         {
-                            gameObject.GetComponent<Home_Part>().imgLevel.color =
+                            partItem.GetComponent<Home_Part>().imgLevel.color =
                                 new Color32(255, 131, 89, 255);
-                            gameObject.GetComponent<Home_Part>().PartVisible.SetActive(false);
-                            gameObject.GetComponent<Home_Part>().transform.GetChild(2)
+                            partItem.GetComponent<Home_Part>().PartVisible.SetActive(false);
+                            partItem.GetComponent<Home_Part>().transform.GetChild(2)
                                 .GetComponent<Button>().interactable = true;
                             isStartParUnlockNew = true;
                             SoundManager.instance.PlayFxSound(SoundManager.instance.NHO_BM_QUAY_VIDEO);
