@@ -485,13 +485,13 @@ public class HomeManager : MonoBehaviour
                 
                 if (_currentTime <= _timeEndLop1)
                 {
-                    TimeSpan hardCodeLop1 = _timeEndLop1 - _timeStartLop1;
+                    TimeSpan durationLop1 = _timeEndLop1 - _timeStartLop1;
                     TimeSpan distanceCurrentTimeLop1 = _timeEndLop1 - _currentTime;
                     // val is the gap between "now until end" and the class length. A positive val
                     // means the class has not started yet and is val seconds away. A negative val
                     // means the class is already running. For example, a 3600 s class that starts
                     // in 300 s gives 3900 - 3600 = 300.
-                    double valLop1 = distanceCurrentTimeLop1.TotalSeconds - hardCodeLop1.TotalSeconds;
+                    double valLop1 = distanceCurrentTimeLop1.TotalSeconds - durationLop1.TotalSeconds;
                     if (valLop1 == 0)
                     {
                         isShowPopup = true;
@@ -500,7 +500,7 @@ public class HomeManager : MonoBehaviour
                     {
                         // LOP 1 BAT DAU VA KO FULL KE HACH
                         isShowPopup = true;
-                    } else if (valLop1 < 0 && distanceCurrentTimeLop1.TotalSeconds > 60 && Math.Abs(valLop1) < hardCodeLop1.TotalSeconds)
+                    } else if (valLop1 < 0 && distanceCurrentTimeLop1.TotalSeconds > 60 && Math.Abs(valLop1) < durationLop1.TotalSeconds)
                     {
                         // lop 1 da bat dau va chua ket thuc
                         isShowPopup = true;
@@ -511,9 +511,9 @@ public class HomeManager : MonoBehaviour
                 // the popup at a time.
                 if (_currentTime > _timeEndLop1 && _currentTime <= _timeEndLop2)
                 {
-                    TimeSpan hardCodeLop2 = _timeEndLop2 - _timeStartLop2;
+                    TimeSpan durationLop2 = _timeEndLop2 - _timeStartLop2;
                     TimeSpan distanceCurrentTimeLop2 = _timeEndLop2 - _currentTime;
-                    double valLop2 = distanceCurrentTimeLop2.TotalSeconds - hardCodeLop2.TotalSeconds;
+                    double valLop2 = distanceCurrentTimeLop2.TotalSeconds - durationLop2.TotalSeconds;
                     if (valLop2 == 0)
                     {
                         isShowPopup = true;
@@ -522,7 +522,7 @@ public class HomeManager : MonoBehaviour
                     {
                         // LOP 2 BAT DAU VA KO FULL KE HACH
                         isShowPopup = true;
-                    } else if (valLop2 < 0 && distanceCurrentTimeLop2.TotalSeconds > 60 && Math.Abs(valLop2) < hardCodeLop2.TotalSeconds)
+                    } else if (valLop2 < 0 && distanceCurrentTimeLop2.TotalSeconds > 60 && Math.Abs(valLop2) < durationLop2.TotalSeconds)
                     {
                         // lop 2 da bat dau va chua ket thuc
                         isShowPopup = true;
@@ -726,10 +726,10 @@ public class HomeManager : MonoBehaviour
             PlayerPrefs.GetString("Sub_UnSub", "0"), Application.platform.ToString(), callback));
     }
 
-    public void CallbackListLevel(bool callack)
+    public void CallbackListLevel(bool callback)
     {
         Debug.Log("devuser 777");
-        if (callack)
+        if (callback)
         {
             PanelLevel.SetActive(true);
             for (int i = 0; i < APIRequest.instance.dataHome.data.Count; i++)
@@ -801,9 +801,9 @@ public class HomeManager : MonoBehaviour
             deviceId, userId, callback));
     }
 
-    public void CallbackListUnitAndLesson(bool callack, int idLevel)
+    public void CallbackListUnitAndLesson(bool callback, int idLevel)
     {
-        if (callack)
+        if (callback)
         {
             HomeManager.idLevel = idLevel;
             for (int x = 0; x < listLevelDetail.Length; x++)
@@ -1478,19 +1478,19 @@ public class HomeManager : MonoBehaviour
         // The first lesson is opened when the user's starting level reaches this level, or when
         // the stored unlockLevel is at least the current level. Otherwise it stays locked.
         // GetLeveIndexByID returns -1 for an unknown id, which makes the first test true.
-        bool b = APIRequest.instance.userInfo.users[0].starting_level >=
+        bool reachedByStartingLevel = APIRequest.instance.userInfo.users[0].starting_level >=
                  levelReal;
         Debug.Log("UNLOCK_LEVEL " + PlayerPrefs.GetInt("unlockLevel", 1));
-        if (b || PlayerPrefs.GetInt("unlockLevel", 1) >= level)
+        if (reachedByStartingLevel || PlayerPrefs.GetInt("unlockLevel", 1) >= level)
         {
             if (!listLesson[0].GetComponent<Home_Lesson>().isLessonCompleted)
             {
-                var home_component = listLesson[0].GetComponent<Home_Lesson>();
-                home_component.banTayHuongDan.SetActive(true);
+                var firstLesson = listLesson[0].GetComponent<Home_Lesson>();
+                firstLesson.banTayHuongDan.SetActive(true);
                 listLesson[0].transform.parent.GetChild(1).gameObject.SetActive(true);
                 listLesson[0].GetComponent<Home_Lesson>().nameLesson.color = new Color32(0, 160, 212, 255);
                 listLesson[0].GetComponent<Home_Lesson>().DesLesson.color = new Color32(0, 160, 212, 255);
-                home_component.LockAndStar.transform.GetChild(1).gameObject
+                firstLesson.LockAndStar.transform.GetChild(1).gameObject
                     .SetActive(false);
                 if (LocalStickerProfile.Instance.mIsEnterLastLession && !checkParentGate)
                 {
@@ -1747,9 +1747,9 @@ public class HomeManager : MonoBehaviour
             deviceId, userId, callback));
     }
 
-    public void CallbackListPart(bool callack)
+    public void CallbackListPart(bool callback)
     {
-        if (callack)
+        if (callback)
         {
             BtnLiveClass.SetActive(false);
             BtnCategory.SetActive(false);
@@ -2273,9 +2273,9 @@ public class HomeManager : MonoBehaviour
                 FileInfo[] fileInfos = dir.GetFiles();
                 if (fileInfos != null && fileInfos.Length > 0)
                 {
-                    foreach (var item in fileInfos)
+                    foreach (var file in fileInfos)
                     {
-                        item.Delete();
+                        file.Delete();
                     }
                 }
 
@@ -2283,15 +2283,15 @@ public class HomeManager : MonoBehaviour
                 DirectoryInfo[] subDir = dir.GetDirectories();
                 if (subDir != null && subDir.Length > 0)
                 {
-                    foreach (var item1 in subDir)
+                    foreach (var subFolder in subDir)
                     {
-                        Debug.Log("[download] dir.Name:" + item1.Name + ", idLession:" + idLession);
+                        Debug.Log("[download] dir.Name:" + subFolder.Name + ", idLession:" + idLession);
                         // folder is current load
-                        if (!item1.Name.Equals(idLession.ToString()))
+                        if (!subFolder.Name.Equals(idLession.ToString()))
                         {
-                            Debug.Log("[download] Delete:" + item1.Name);
-                            item1.Delete(true);
-                            Debug.Log("[download] Delete Done:" + item1.Name);
+                            Debug.Log("[download] Delete:" + subFolder.Name);
+                            subFolder.Delete(true);
+                            Debug.Log("[download] Delete Done:" + subFolder.Name);
                         }
 
                         Debug.Log("[download] keep folder:" + idLession);
@@ -2440,13 +2440,13 @@ public class HomeManager : MonoBehaviour
 
     private int GetStickerTopicByStickerId(int stickerId)
     {
-        foreach (var data in APIRequest.instance.dataListStickerTopic)
+        foreach (var topic in APIRequest.instance.dataListStickerTopic)
         {
-            foreach (var item in data.stickers)
+            foreach (var sticker in topic.stickers)
             {
-                if (item.id == stickerId)
+                if (sticker.id == stickerId)
                 {
-                    return data.id;
+                    return topic.id;
                 }
             }
         }
@@ -2679,8 +2679,8 @@ public class HomeManager : MonoBehaviour
         }
 
         unitIndex.Sort();
-        RectTransform unitPatentRectransform = ListUnitParent.GetComponent<RectTransform>();
-        int countChild = unitPatentRectransform.childCount;
+        RectTransform unitParentRect = ListUnitParent.GetComponent<RectTransform>();
+        int countChild = unitParentRect.childCount;
         // The index is clamped to the existing units. With no children the clamp yields -1, which
         // the check below skips.
         indexMove = Mathf.Clamp(indexMove, 0, countChild - 1);
@@ -2694,8 +2694,8 @@ public class HomeManager : MonoBehaviour
             // The scroll takes longer for units further along, 0.1 s per step, so index 3 takes
             // 0.4 s.
             float duration = 0.1f + indexMove * 0.1f;
-            float pos = -unitPatentRectransform.GetChild(indexMove).GetComponent<RectTransform>().anchoredPosition.x;
-            unitPatentRectransform.DOAnchorPosX(pos, duration);
+            float pos = -unitParentRect.GetChild(indexMove).GetComponent<RectTransform>().anchoredPosition.x;
+            unitParentRect.DOAnchorPosX(pos, duration);
         }
     }
 
@@ -3175,17 +3175,17 @@ public class HomeManager : MonoBehaviour
         }
     }
 
-    void EndUpPoint(bool result, string res2)
+    void EndUpPoint(bool result, string response)
     {
         if (result)
         {
             Debug.Log("Up point done!!!");
-            Debug.Log(res2);
+            Debug.Log(response);
         }
         else
         {
             Debug.Log("Up point fail!!!");
-            Debug.Log(res2);
+            Debug.Log(response);
         }
     }
 
@@ -3609,8 +3609,8 @@ public class HomeManager : MonoBehaviour
         // window is closed.
         if (ProxySpeechDetectionPlugin.process != null)
         {
-            var ps2 = Process.GetProcessesByName("chrome");
-            foreach (var p in ps2) { p.Kill(); }
+            var chromeProcesses = Process.GetProcessesByName("chrome");
+            foreach (var p in chromeProcesses) { p.Kill(); }
             ProxySpeechDetectionPlugin.process.CloseMainWindow();
         }
     }
@@ -3711,9 +3711,9 @@ public class HomeManager : MonoBehaviour
         }
         // Existing browser processes are killed before the speech page is opened, so only one
         // instance talks to the local proxy.
-        var ps2 = Process.GetProcessesByName("chrome");
-        Debug.Log("Found chrome: " + ps2.Length);
-        foreach (var p in ps2) { p.Kill(); }
+        var chromeProcesses = Process.GetProcessesByName("chrome");
+        Debug.Log("Found chrome: " + chromeProcesses.Length);
+        foreach (var p in chromeProcesses) { p.Kill(); }
         
         _mSpeechDetectionPlugin.ManagementLaunchProxy();
         
@@ -3742,9 +3742,9 @@ public class HomeManager : MonoBehaviour
         yield return new WaitForSeconds(1f);
         // Minimising then maximising the game window brings it back in front of the browser just
         // launched.
-        IntPtr chorme = FindWindow(null, "Babilala");
-        ShowWindow(chorme, SW_SHOWMINIMIZED);
-        ShowWindow(chorme, SW_SHOWMAXIMIZED);
+        IntPtr gameWindow = FindWindow(null, "Babilala");
+        ShowWindow(gameWindow, SW_SHOWMINIMIZED);
+        ShowWindow(gameWindow, SW_SHOWMAXIMIZED);
     }
 
     private void CheckAndChangeStageUserStudy()
@@ -3869,12 +3869,12 @@ public class HomeManager : MonoBehaviour
     }
     
     IEnumerator LoadMusicHome(string urlFile) {
-        WWW www1 = new WWW(urlFile);
-        while (!www1.isDone)
+        WWW www = new WWW(urlFile);
+        while (!www.isDone)
         {
             yield return 0;
         }
-        AudioClip audioClip = NAudioPlayer.FromMp3Data(www1.bytes);
+        AudioClip audioClip = NAudioPlayer.FromMp3Data(www.bytes);
         SoundManager.instance.PlayMusicBackGround(audioClip);
     }
 
