@@ -1265,9 +1265,9 @@ public class HomeManager : MonoBehaviour
             PanelLevel.SetActive(true);
             PanelUnit.SetActive(false);
             PanelLevel.GetComponent<PanelLevel>().OnclickBack();
-            GameObject itemNotHet = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
-            itemNotHet.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-            itemNotHet.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
+            GameObject noticePopup = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
                 LeanLocalization.GetTranslationText("message/networkDisconnected");
         }
 
@@ -1870,9 +1870,9 @@ public class HomeManager : MonoBehaviour
         {
             OnClickBackPart(isShowWarrningKQHT);
             Loadding1.SetActive(false);
-            GameObject itemPart = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
+            GameObject noticePopup = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
                 LeanLocalization.GetTranslationText("message/networkDisconnected");
         }
 
@@ -2034,9 +2034,9 @@ public class HomeManager : MonoBehaviour
         {
             PanelHome.SetActive(true);
             Loadding1.SetActive(false);
-            GameObject itemPart = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
+            GameObject noticePopup = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
                 LeanLocalization.GetTranslationText("message/networkDisconnected");
         }
     }
@@ -3263,9 +3263,9 @@ public class HomeManager : MonoBehaviour
             Destroy(GameObject.FindGameObjectWithTag("PanelGamePlay"));
             PanelHome.SetActive(true);
             Loadding1.SetActive(false);
-            GameObject itemPart = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
+            GameObject noticePopup = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
                 LeanLocalization.GetTranslationText("message/networkDisconnected");
         }
     }
@@ -4004,9 +4004,9 @@ public class HomeManager : MonoBehaviour
         {
             Loadding1.SetActive(false);
             PanelUnit.SetActive(true);
-            GameObject itemPart = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
+            GameObject noticePopup = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
                 LeanLocalization.GetTranslationText("message/networkDisconnected");
         }
     }
