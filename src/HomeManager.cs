@@ -663,7 +663,7 @@ public class HomeManager : MonoBehaviour
             {
                 if (panel.activeSelf && GameObject.FindGameObjectWithTag("PanelQuit") != null)
                 {
-                    Destroy(GameObject.FindGameObjectWithTag("PanelQuit").gameObject);
+                    Destroy(GameObject.FindGameObjectWithTag("PanelQuit"));
                     if (GameObject.FindGameObjectWithTag("Video") != null && GameObject.FindGameObjectWithTag("Video").activeSelf)
                     {
                         GameObject.FindGameObjectWithTag("Video").transform.GetChild(0).GetComponent<VideoPlayer>().Play();
@@ -984,7 +984,7 @@ public class HomeManager : MonoBehaviour
                                 activityItem.GetComponent<Home_Lesson>().mTypeLesson =
                                     APIRequest.instance.dataUnit.data[i].activities[b].type;
                                 activityItem.GetComponent<Home_Lesson>().nameActivity = "Activity";
-                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[b].imgLearned, activityItem.transform.gameObject);
+                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[b].imgLearned, activityItem);
                                 indexLoaddingLessonTotal++;
                                 
                                 listActivity.Add(activityItem);
@@ -1092,7 +1092,7 @@ public class HomeManager : MonoBehaviour
                                 activityItem.GetComponent<Home_Lesson>().mTypeLesson =
                                     APIRequest.instance.dataUnit.data[i].activities[z].type;
                                 activityItem.GetComponent<Home_Lesson>().nameActivity = "Activity";
-                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[z].imgLearned, activityItem.transform.gameObject);
+                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[z].imgLearned, activityItem);
                                 indexLoaddingLessonTotal++;
                                 
                                 listActivity.Add(activityItem);
@@ -1193,7 +1193,7 @@ public class HomeManager : MonoBehaviour
                                     APIRequest.instance.dataUnit.data[i].activities[z].type;
                                 lessonActivity.nameActivity = "Activity";
                                 LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[z].imgLearned,
-                                    activityItem.transform.gameObject);
+                                    activityItem);
                                 indexLoaddingLessonTotal++;
                                 
                                 listActivity.Add(activityItem);
