@@ -879,7 +879,7 @@ public class HomeManager : MonoBehaviour
                     {
                         GameObject itemObj =
                             Instantiate(listCarUnitPrefab[0], ListUnitParent.transform); // xe 4 tem 3 tang
-                        itemObj.transform.localScale = new Vector3(1f, 1f, 1f);
+                        itemObj.transform.localScale = Vector3.one;
                         InfoUnit infoUnit = APIRequest.instance.dataUnit.data[i].info;
                         itemObj.GetComponent<Home_Unit>().InitData(3, infoUnit.name.ToUpper(), infoUnit.nameVi,
                             infoUnit.id.ToString(), APIRequest.instance.dataUnit.data[i].lessons.Count);
@@ -892,7 +892,7 @@ public class HomeManager : MonoBehaviour
                             indexNumber = indexNumber + 1;
                             GameObject lessonItem = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
                             lessonItem.transform.SetParent(parent);
-                            lessonItem.transform.localScale = new Vector3(1f, 1f, 1f);
+                            lessonItem.transform.localScale = Vector3.one;
                             if (LeanLocalization.CurrentLanguage != "Vietnamese")
                             {
                                 lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.gameObject
@@ -962,7 +962,7 @@ public class HomeManager : MonoBehaviour
 
                                 activityItem.transform.SetParent(itemObjActivity.transform.GetChild(0).GetChild(2)
                                     .transform);
-                                activityItem.transform.localScale = new Vector3(1f, 1f, 1f);
+                                activityItem.transform.localScale = Vector3.one;
                                 if (LeanLocalization.CurrentLanguage != "Vietnamese")
                                 {
                                     activityItem.GetComponent<Home_Lesson>().nameLesson.gameObject.SetActive(false);
@@ -995,7 +995,7 @@ public class HomeManager : MonoBehaviour
                     {
                         GameObject itemObj =
                             Instantiate(listCarUnitPrefab[1], ListUnitParent.transform); // xe 5 tem 4 tang
-                        itemObj.transform.localScale = new Vector3(1f, 1f, 1f);
+                        itemObj.transform.localScale = Vector3.one;
                         InfoUnit infoUnit = APIRequest.instance.dataUnit.data[i].info;
                         itemObj.GetComponent<Home_Unit>().InitData(3, infoUnit.name.ToUpper(), infoUnit.nameVi,
                             infoUnit.id.ToString(), APIRequest.instance.dataUnit.data[i].lessons.Count);
@@ -1006,7 +1006,7 @@ public class HomeManager : MonoBehaviour
                             indexNumber = indexNumber + 1;
                             GameObject lessonItem = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
                             lessonItem.transform.SetParent(parent);
-                            lessonItem.transform.localScale = new Vector3(1f, 1f, 1f);
+                            lessonItem.transform.localScale = Vector3.one;
                             if (LeanLocalization.CurrentLanguage != "Vietnamese")
                             {
                                 lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.gameObject
@@ -1070,7 +1070,7 @@ public class HomeManager : MonoBehaviour
 
                                 activityItem.transform.SetParent(itemObjAct.transform.GetChild(0).GetChild(2)
                                     .transform);
-                                activityItem.transform.localScale = new Vector3(1f, 1f, 1f);
+                                activityItem.transform.localScale = Vector3.one;
                                 if (LeanLocalization.CurrentLanguage != "Vietnamese")
                                 {
                                     activityItem.GetComponent<Home_Lesson>().nameLesson.gameObject.SetActive(false);
@@ -1104,7 +1104,7 @@ public class HomeManager : MonoBehaviour
                     {
                         GameObject itemObj =
                             Instantiate(listCarUnitPrefab[2], ListUnitParent.transform); // xe 3 tem 3 tang
-                        itemObj.transform.localScale = new Vector3(1f, 1f, 1f);
+                        itemObj.transform.localScale = Vector3.one;
                         InfoUnit infoUnit = APIRequest.instance.dataUnit.data[i].info;
                         itemObj.GetComponent<Home_Unit>().InitData(3, infoUnit.name.ToUpper(), infoUnit.nameVi,
                             infoUnit.id.ToString(), APIRequest.instance.dataUnit.data[i].lessons.Count);
@@ -1116,7 +1116,7 @@ public class HomeManager : MonoBehaviour
                             indexNumber = indexNumber + 1;
                             GameObject lessonItem = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
                             lessonItem.transform.SetParent(parent);
-                            lessonItem.transform.localScale = new Vector3(1f, 1f, 1f);
+                            lessonItem.transform.localScale = Vector3.one;
                             var lessonChild = lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>();
                             if (LeanLocalization.CurrentLanguage != "Vietnamese")
                             {
@@ -1170,7 +1170,7 @@ public class HomeManager : MonoBehaviour
 
                                 activityItem.transform.SetParent(itemObjAct.transform.GetChild(0).GetChild(2)
                                     .transform);
-                                activityItem.transform.localScale = new Vector3(1f, 1f, 1f);
+                                activityItem.transform.localScale = Vector3.one;
                                 var lessonActivity = activityItem.GetComponent<Home_Lesson>();
                                 if (LeanLocalization.CurrentLanguage != "Vietnamese")
                                 {
@@ -2522,7 +2522,7 @@ public class HomeManager : MonoBehaviour
         SoundManager.instance.StopfxSource();
         if (panelBoMe != null)
         {
-            panelBoMe.transform.GetChild(0).DOScale(new Vector3(0, 0, 0), 0.5f).SetEase(Ease.OutQuad).OnComplete(() =>
+            panelBoMe.transform.GetChild(0).DOScale(Vector3.zero, 0.5f).SetEase(Ease.OutQuad).OnComplete(() =>
             {
                 panelBoMe.GetComponent<Image>().enabled = false;
             });
