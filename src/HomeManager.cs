@@ -485,13 +485,13 @@ public class HomeManager : MonoBehaviour
                 
                 if (_currentTime <= _timeEndLop1)
                 {
-                    TimeSpan hardCodeLop1 = _timeEndLop1 - _timeStartLop1;
+                    TimeSpan durationLop1 = _timeEndLop1 - _timeStartLop1;
                     TimeSpan distanceCurrentTimeLop1 = _timeEndLop1 - _currentTime;
                     // val is the gap between "now until end" and the class length. A positive val
                     // means the class has not started yet and is val seconds away. A negative val
                     // means the class is already running. For example, a 3600 s class that starts
                     // in 300 s gives 3900 - 3600 = 300.
-                    double valLop1 = distanceCurrentTimeLop1.TotalSeconds - hardCodeLop1.TotalSeconds;
+                    double valLop1 = distanceCurrentTimeLop1.TotalSeconds - durationLop1.TotalSeconds;
                     if (valLop1 == 0)
                     {
                         isShowPopup = true;
@@ -500,7 +500,7 @@ public class HomeManager : MonoBehaviour
                     {
                         // LOP 1 BAT DAU VA KO FULL KE HACH
                         isShowPopup = true;
-                    } else if (valLop1 < 0 && distanceCurrentTimeLop1.TotalSeconds > 60 && Math.Abs(valLop1) < hardCodeLop1.TotalSeconds)
+                    } else if (valLop1 < 0 && distanceCurrentTimeLop1.TotalSeconds > 60 && Math.Abs(valLop1) < durationLop1.TotalSeconds)
                     {
                         // lop 1 da bat dau va chua ket thuc
                         isShowPopup = true;
@@ -511,9 +511,9 @@ public class HomeManager : MonoBehaviour
                 // the popup at a time.
                 if (_currentTime > _timeEndLop1 && _currentTime <= _timeEndLop2)
                 {
-                    TimeSpan hardCodeLop2 = _timeEndLop2 - _timeStartLop2;
+                    TimeSpan durationLop2 = _timeEndLop2 - _timeStartLop2;
                     TimeSpan distanceCurrentTimeLop2 = _timeEndLop2 - _currentTime;
-                    double valLop2 = distanceCurrentTimeLop2.TotalSeconds - hardCodeLop2.TotalSeconds;
+                    double valLop2 = distanceCurrentTimeLop2.TotalSeconds - durationLop2.TotalSeconds;
                     if (valLop2 == 0)
                     {
                         isShowPopup = true;
@@ -522,7 +522,7 @@ public class HomeManager : MonoBehaviour
                     {
                         // LOP 2 BAT DAU VA KO FULL KE HACH
                         isShowPopup = true;
-                    } else if (valLop2 < 0 && distanceCurrentTimeLop2.TotalSeconds > 60 && Math.Abs(valLop2) < hardCodeLop2.TotalSeconds)
+                    } else if (valLop2 < 0 && distanceCurrentTimeLop2.TotalSeconds > 60 && Math.Abs(valLop2) < durationLop2.TotalSeconds)
                     {
                         // lop 2 da bat dau va chua ket thuc
                         isShowPopup = true;
@@ -663,7 +663,7 @@ public class HomeManager : MonoBehaviour
             {
                 if (panel.activeSelf && GameObject.FindGameObjectWithTag("PanelQuit") != null)
                 {
-                    Destroy(GameObject.FindGameObjectWithTag("PanelQuit").gameObject);
+                    Destroy(GameObject.FindGameObjectWithTag("PanelQuit"));
                     if (GameObject.FindGameObjectWithTag("Video") != null && GameObject.FindGameObjectWithTag("Video").activeSelf)
                     {
                         GameObject.FindGameObjectWithTag("Video").transform.GetChild(0).GetComponent<VideoPlayer>().Play();
@@ -675,7 +675,7 @@ public class HomeManager : MonoBehaviour
                 }
                 else
                 {
-                    GameObject panelQuit = Instantiate(this.panelQuit, canvas2.transform);
+                    Instantiate(panelQuit, canvas2.transform);
                     if (GameObject.FindGameObjectWithTag("Video") != null && GameObject.FindGameObjectWithTag("Video").activeSelf)
                     {
                         GameObject.FindGameObjectWithTag("Video").transform.GetChild(0).GetComponent<VideoPlayer>().Pause();
@@ -726,10 +726,10 @@ public class HomeManager : MonoBehaviour
             PlayerPrefs.GetString("Sub_UnSub", "0"), Application.platform.ToString(), callback));
     }
 
-    public void CallbackListLevel(bool callack)
+    public void CallbackListLevel(bool callback)
     {
         Debug.Log("devuser 777");
-        if (callack)
+        if (callback)
         {
             PanelLevel.SetActive(true);
             for (int i = 0; i < APIRequest.instance.dataHome.data.Count; i++)
@@ -801,9 +801,9 @@ public class HomeManager : MonoBehaviour
             deviceId, userId, callback));
     }
 
-    public void CallbackListUnitAndLesson(bool callack, int idLevel)
+    public void CallbackListUnitAndLesson(bool callback, int idLevel)
     {
-        if (callack)
+        if (callback)
         {
             HomeManager.idLevel = idLevel;
             for (int x = 0; x < listLevelDetail.Length; x++)
@@ -879,7 +879,7 @@ public class HomeManager : MonoBehaviour
                     {
                         GameObject itemObj =
                             Instantiate(listCarUnitPrefab[0], ListUnitParent.transform); // xe 4 tem 3 tang
-                        itemObj.transform.localScale = new Vector3(1f, 1f, 1f);
+                        itemObj.transform.localScale = Vector3.one;
                         InfoUnit infoUnit = APIRequest.instance.dataUnit.data[i].info;
                         itemObj.GetComponent<Home_Unit>().InitData(3, infoUnit.name.ToUpper(), infoUnit.nameVi,
                             infoUnit.id.ToString(), APIRequest.instance.dataUnit.data[i].lessons.Count);
@@ -890,62 +890,62 @@ public class HomeManager : MonoBehaviour
                         for (int a = 0; a < APIRequest.instance.dataUnit.data[i].lessons.Count; a++)
                         {
                             indexNumber = indexNumber + 1;
-                            GameObject gameObject = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
-                            gameObject.transform.SetParent(parent);
-                            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                            GameObject lessonItem = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
+                            lessonItem.transform.SetParent(parent);
+                            lessonItem.transform.localScale = Vector3.one;
                             if (LeanLocalization.CurrentLanguage != "Vietnamese")
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.gameObject
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.gameObject
                                     .SetActive(false);
                             }
                             else
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.text =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.text =
                                     APIRequest.instance.dataUnit.data[i].lessons[a].nameVi;
                             }
 
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().DesLesson.text =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().DesLesson.text =
                                 APIRequest.instance.dataUnit.data[i].lessons[a].name;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idLesson =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idLesson =
                                 APIRequest.instance.dataUnit.data[i].lessons[a].id;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().mTypeLesson =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().mTypeLesson =
                                 APIRequest.instance.dataUnit.data[i].lessons[a].type;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idLevel =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idLevel =
                                 APIRequest.instance.dataUnit.data[i].info.levelId;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idUnit =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idUnit =
                                 APIRequest.instance.dataUnit.data[i].info.id;
                             if (APIRequest.instance.dataUnit.data[i].lessons[a].sticker != null)
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().urlSticker =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().urlSticker =
                                     APIRequest.instance.dataUnit.data[i].lessons[a].sticker.filePath;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idTopic =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idTopic =
                                     APIRequest.instance.dataUnit.data[i].lessons[a].sticker.topicId;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().mStickerId =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().mStickerId =
                                     APIRequest.instance.dataUnit.data[i].lessons[a].sticker.id;
                             }
 
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().indexLesson = indexNumber;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().FillStar();
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().indexLesson = indexNumber;
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().FillStar();
                             // The hand hint is created only for lessons of the first unit and
                             // starts hidden. UnlockLesson turns it on for the next playable
                             // lesson.
                             if (i == 0)
                             {
-                                GameObject banTay = Instantiate(bantayHuongDan, gameObject.transform.GetChild(2));
+                                GameObject banTay = Instantiate(bantayHuongDan, lessonItem.transform.GetChild(2));
                                 banTay.transform.position = new Vector3(
-                                    gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.x +
+                                    lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.x +
                                     0.8f,
-                                    gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.y -
+                                    lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.y -
                                     1.0f, 0);
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan = banTay;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan.SetActive(
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan = banTay;
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan.SetActive(
                                     false);
                             }
 
-                            listLesson.Add(gameObject.transform.GetChild(2).gameObject);
+                            listLesson.Add(lessonItem.transform.GetChild(2).gameObject);
 
                             LoadImageLesson(APIRequest.instance.dataUnit.data[i].lessons[a].imgLearned,
-                                gameObject.transform.GetChild(2).gameObject);
+                                lessonItem.transform.GetChild(2).gameObject);
                             // The lesson loading counter must reach this total before Update hides
                             // the loading screen. Every created lesson and activity adds one here,
                             // and LoadImageLesson adds one to the done count.
@@ -958,36 +958,36 @@ public class HomeManager : MonoBehaviour
                             itemObjActivity.GetComponent<Home_Unit>().typeOfCar = 2;
                             for (int b = 0; b < APIRequest.instance.dataUnit.data[i].activities.Count; b++)
                             {
-                                GameObject gameObject = Instantiate(LessonActivityPrefab, itemObjActivity.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
+                                GameObject activityItem = Instantiate(LessonActivityPrefab, itemObjActivity.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
 
-                                gameObject.transform.SetParent(itemObjActivity.transform.GetChild(0).GetChild(2)
+                                activityItem.transform.SetParent(itemObjActivity.transform.GetChild(0).GetChild(2)
                                     .transform);
-                                gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                                activityItem.transform.localScale = Vector3.one;
                                 if (LeanLocalization.CurrentLanguage != "Vietnamese")
                                 {
-                                    gameObject.GetComponent<Home_Lesson>().nameLesson.gameObject.SetActive(false);
+                                    activityItem.GetComponent<Home_Lesson>().nameLesson.gameObject.SetActive(false);
                                 }
                                 else
                                 {
-                                    gameObject.GetComponent<Home_Lesson>().nameLesson.text =
+                                    activityItem.GetComponent<Home_Lesson>().nameLesson.text =
                                         APIRequest.instance.dataUnit.data[i].activities[b].nameVi;
                                 }
 
-                                gameObject.GetComponent<Home_Lesson>().DesLesson.text =
+                                activityItem.GetComponent<Home_Lesson>().DesLesson.text =
                                     APIRequest.instance.dataUnit.data[i].activities[b].name;
-                                gameObject.GetComponent<Home_Lesson>().idLesson =
+                                activityItem.GetComponent<Home_Lesson>().idLesson =
                                     APIRequest.instance.dataUnit.data[i].activities[b].id;
-                                gameObject.GetComponent<Home_Lesson>().idUnit =
+                                activityItem.GetComponent<Home_Lesson>().idUnit =
                                     APIRequest.instance.dataUnit.data[i].activities[b].unitId;
-                                gameObject.GetComponent<Home_Lesson>().idLevel =
+                                activityItem.GetComponent<Home_Lesson>().idLevel =
                                     APIRequest.instance.dataUnit.data[i].info.levelId;
-                                gameObject.GetComponent<Home_Lesson>().mTypeLesson =
+                                activityItem.GetComponent<Home_Lesson>().mTypeLesson =
                                     APIRequest.instance.dataUnit.data[i].activities[b].type;
-                                gameObject.GetComponent<Home_Lesson>().nameActivity = "Activity";
-                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[b].imgLearned, gameObject.transform.gameObject);
+                                activityItem.GetComponent<Home_Lesson>().nameActivity = "Activity";
+                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[b].imgLearned, activityItem);
                                 indexLoaddingLessonTotal++;
                                 
-                                listActivity.Add(gameObject);
+                                listActivity.Add(activityItem);
                             }
                         }
                     }
@@ -995,7 +995,7 @@ public class HomeManager : MonoBehaviour
                     {
                         GameObject itemObj =
                             Instantiate(listCarUnitPrefab[1], ListUnitParent.transform); // xe 5 tem 4 tang
-                        itemObj.transform.localScale = new Vector3(1f, 1f, 1f);
+                        itemObj.transform.localScale = Vector3.one;
                         InfoUnit infoUnit = APIRequest.instance.dataUnit.data[i].info;
                         itemObj.GetComponent<Home_Unit>().InitData(3, infoUnit.name.ToUpper(), infoUnit.nameVi,
                             infoUnit.id.ToString(), APIRequest.instance.dataUnit.data[i].lessons.Count);
@@ -1004,59 +1004,59 @@ public class HomeManager : MonoBehaviour
                         for (int b = 0; b < APIRequest.instance.dataUnit.data[i].lessons.Count; b++)
                         {
                             indexNumber = indexNumber + 1;
-                            GameObject gameObject = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
-                            gameObject.transform.SetParent(parent);
-                            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                            GameObject lessonItem = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
+                            lessonItem.transform.SetParent(parent);
+                            lessonItem.transform.localScale = Vector3.one;
                             if (LeanLocalization.CurrentLanguage != "Vietnamese")
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.gameObject
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.gameObject
                                     .SetActive(false);
                             }
                             else
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.text =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().nameLesson.text =
                                     APIRequest.instance.dataUnit.data[i].lessons[b].nameVi;
                             }
 
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().DesLesson.text =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().DesLesson.text =
                                 APIRequest.instance.dataUnit.data[i].lessons[b].name;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idLesson =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idLesson =
                                 APIRequest.instance.dataUnit.data[i].lessons[b].id;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().mTypeLesson =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().mTypeLesson =
                                 APIRequest.instance.dataUnit.data[i].lessons[b].type;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idLevel =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idLevel =
                                 APIRequest.instance.dataUnit.data[i].info.levelId;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idUnit =
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idUnit =
                                 APIRequest.instance.dataUnit.data[i].info.id;
                             if (APIRequest.instance.dataUnit.data[i].lessons[b].sticker != null)
                             {
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().urlSticker =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().urlSticker =
                                     APIRequest.instance.dataUnit.data[i].lessons[b].sticker.filePath;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().idTopic =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().idTopic =
                                     APIRequest.instance.dataUnit.data[i].lessons[b].sticker.topicId;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().mStickerId =
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().mStickerId =
                                     APIRequest.instance.dataUnit.data[i].lessons[b].sticker.id;
                             }
 
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().indexLesson = indexNumber;
-                            gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().FillStar();
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().indexLesson = indexNumber;
+                            lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().FillStar();
                             if (i == 0)
                             {
-                                GameObject banTay = Instantiate(bantayHuongDan, gameObject.transform.GetChild(2));
+                                GameObject banTay = Instantiate(bantayHuongDan, lessonItem.transform.GetChild(2));
                                 banTay.transform.position = new Vector3(
-                                    gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.x +
+                                    lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.x +
                                     0.8f,
-                                    gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.y -
+                                    lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().transform.position.y -
                                     1.0f, 0);
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan = banTay;
-                                gameObject.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan.SetActive(
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan = banTay;
+                                lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>().banTayHuongDan.SetActive(
                                     false);
                             }
 
-                            listLesson.Add(gameObject.transform.GetChild(2).gameObject);
+                            listLesson.Add(lessonItem.transform.GetChild(2).gameObject);
 
                             LoadImageLesson(APIRequest.instance.dataUnit.data[i].lessons[b].imgLearned,
-                                gameObject.transform.GetChild(2).gameObject);
+                                lessonItem.transform.GetChild(2).gameObject);
                             indexLoaddingLessonTotal++;
                         }
 
@@ -1066,36 +1066,36 @@ public class HomeManager : MonoBehaviour
                             itemObjAct.GetComponent<Home_Unit>().typeOfCar = 2;
                             for (int z = 0; z < APIRequest.instance.dataUnit.data[i].activities.Count; z++)
                             {
-                                GameObject gameObject = Instantiate(LessonActivityPrefab, itemObjAct.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
+                                GameObject activityItem = Instantiate(LessonActivityPrefab, itemObjAct.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
 
-                                gameObject.transform.SetParent(itemObjAct.transform.GetChild(0).GetChild(2)
+                                activityItem.transform.SetParent(itemObjAct.transform.GetChild(0).GetChild(2)
                                     .transform);
-                                gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                                activityItem.transform.localScale = Vector3.one;
                                 if (LeanLocalization.CurrentLanguage != "Vietnamese")
                                 {
-                                    gameObject.GetComponent<Home_Lesson>().nameLesson.gameObject.SetActive(false);
+                                    activityItem.GetComponent<Home_Lesson>().nameLesson.gameObject.SetActive(false);
                                 }
                                 else
                                 {
-                                    gameObject.GetComponent<Home_Lesson>().nameLesson.text =
+                                    activityItem.GetComponent<Home_Lesson>().nameLesson.text =
                                         APIRequest.instance.dataUnit.data[i].activities[z].nameVi;
                                 }
 
-                                gameObject.GetComponent<Home_Lesson>().DesLesson.text =
+                                activityItem.GetComponent<Home_Lesson>().DesLesson.text =
                                     APIRequest.instance.dataUnit.data[i].activities[z].name;
-                                gameObject.GetComponent<Home_Lesson>().idLesson =
+                                activityItem.GetComponent<Home_Lesson>().idLesson =
                                     APIRequest.instance.dataUnit.data[i].activities[z].id;
-                                gameObject.GetComponent<Home_Lesson>().idUnit =
+                                activityItem.GetComponent<Home_Lesson>().idUnit =
                                     APIRequest.instance.dataUnit.data[i].activities[z].unitId;
-                                gameObject.GetComponent<Home_Lesson>().idLevel =
+                                activityItem.GetComponent<Home_Lesson>().idLevel =
                                     APIRequest.instance.dataUnit.data[i].info.levelId;
-                                gameObject.GetComponent<Home_Lesson>().mTypeLesson =
+                                activityItem.GetComponent<Home_Lesson>().mTypeLesson =
                                     APIRequest.instance.dataUnit.data[i].activities[z].type;
-                                gameObject.GetComponent<Home_Lesson>().nameActivity = "Activity";
-                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[z].imgLearned, gameObject.transform.gameObject);
+                                activityItem.GetComponent<Home_Lesson>().nameActivity = "Activity";
+                                LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[z].imgLearned, activityItem);
                                 indexLoaddingLessonTotal++;
                                 
-                                listActivity.Add(gameObject);
+                                listActivity.Add(activityItem);
                             }
                         }
                     }
@@ -1104,7 +1104,7 @@ public class HomeManager : MonoBehaviour
                     {
                         GameObject itemObj =
                             Instantiate(listCarUnitPrefab[2], ListUnitParent.transform); // xe 3 tem 3 tang
-                        itemObj.transform.localScale = new Vector3(1f, 1f, 1f);
+                        itemObj.transform.localScale = Vector3.one;
                         InfoUnit infoUnit = APIRequest.instance.dataUnit.data[i].info;
                         itemObj.GetComponent<Home_Unit>().InitData(3, infoUnit.name.ToUpper(), infoUnit.nameVi,
                             infoUnit.id.ToString(), APIRequest.instance.dataUnit.data[i].lessons.Count);
@@ -1114,10 +1114,10 @@ public class HomeManager : MonoBehaviour
                         for (int c = 0; c < APIRequest.instance.dataUnit.data[i].lessons.Count; c++)
                         {
                             indexNumber = indexNumber + 1;
-                            GameObject gameObject = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
-                            gameObject.transform.SetParent(parent);
-                            gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-                            var lessonChild = gameObject.transform.GetChild(2).GetComponent<Home_Lesson>();
+                            GameObject lessonItem = Instantiate(LessonPrefab, Vector3.zero, Quaternion.identity);
+                            lessonItem.transform.SetParent(parent);
+                            lessonItem.transform.localScale = Vector3.one;
+                            var lessonChild = lessonItem.transform.GetChild(2).GetComponent<Home_Lesson>();
                             if (LeanLocalization.CurrentLanguage != "Vietnamese")
                             {
                                 lessonChild.nameLesson.gameObject.SetActive(false);
@@ -1145,7 +1145,7 @@ public class HomeManager : MonoBehaviour
                             lessonChild.FillStar();
                             if (i == 0)
                             {
-                                GameObject banTay = Instantiate(bantayHuongDan, gameObject.transform.GetChild(2));
+                                GameObject banTay = Instantiate(bantayHuongDan, lessonItem.transform.GetChild(2));
                                 banTay.transform.position =
                                     new Vector3(lessonChild.transform.position.x + 0.8f,
                                         lessonChild.transform.position.y -
@@ -1154,9 +1154,9 @@ public class HomeManager : MonoBehaviour
                                 lessonChild.banTayHuongDan.SetActive(false);
                             }
 
-                            listLesson.Add(gameObject.transform.GetChild(2).gameObject);
+                            listLesson.Add(lessonItem.transform.GetChild(2).gameObject);
                             LoadImageLesson(APIRequest.instance.dataUnit.data[i].lessons[c].imgLearned,
-                                gameObject.transform.GetChild(2).gameObject);
+                                lessonItem.transform.GetChild(2).gameObject);
                             indexLoaddingLessonTotal++;
                         }
 
@@ -1166,12 +1166,12 @@ public class HomeManager : MonoBehaviour
                             itemObjAct.GetComponent<Home_Unit>().typeOfCar = 2;
                             for (int z = 0; z < APIRequest.instance.dataUnit.data[i].activities.Count; z++)
                             {
-                                GameObject gameObject = Instantiate(LessonActivityPrefab, itemObjAct.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
+                                GameObject activityItem = Instantiate(LessonActivityPrefab, itemObjAct.transform.GetChild(0).GetChild(2).position, Quaternion.identity);
 
-                                gameObject.transform.SetParent(itemObjAct.transform.GetChild(0).GetChild(2)
+                                activityItem.transform.SetParent(itemObjAct.transform.GetChild(0).GetChild(2)
                                     .transform);
-                                gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-                                var lessonActivity = gameObject.GetComponent<Home_Lesson>();
+                                activityItem.transform.localScale = Vector3.one;
+                                var lessonActivity = activityItem.GetComponent<Home_Lesson>();
                                 if (LeanLocalization.CurrentLanguage != "Vietnamese")
                                 {
                                     lessonActivity.nameLesson.gameObject.SetActive(false);
@@ -1193,10 +1193,10 @@ public class HomeManager : MonoBehaviour
                                     APIRequest.instance.dataUnit.data[i].activities[z].type;
                                 lessonActivity.nameActivity = "Activity";
                                 LoadImageLesson(APIRequest.instance.dataUnit.data[i].activities[z].imgLearned,
-                                    gameObject.transform.gameObject);
+                                    activityItem);
                                 indexLoaddingLessonTotal++;
                                 
-                                listActivity.Add(gameObject);
+                                listActivity.Add(activityItem);
                             }
                         }
                     }
@@ -1265,9 +1265,9 @@ public class HomeManager : MonoBehaviour
             PanelLevel.SetActive(true);
             PanelUnit.SetActive(false);
             PanelLevel.GetComponent<PanelLevel>().OnclickBack();
-            GameObject itemNotHet = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
-            itemNotHet.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-            itemNotHet.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
+            GameObject noticePopup = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
                 LeanLocalization.GetTranslationText("message/networkDisconnected");
         }
 
@@ -1478,19 +1478,19 @@ public class HomeManager : MonoBehaviour
         // The first lesson is opened when the user's starting level reaches this level, or when
         // the stored unlockLevel is at least the current level. Otherwise it stays locked.
         // GetLeveIndexByID returns -1 for an unknown id, which makes the first test true.
-        bool b = APIRequest.instance.userInfo.users[0].starting_level >=
+        bool reachedByStartingLevel = APIRequest.instance.userInfo.users[0].starting_level >=
                  levelReal;
         Debug.Log("UNLOCK_LEVEL " + PlayerPrefs.GetInt("unlockLevel", 1));
-        if (b || PlayerPrefs.GetInt("unlockLevel", 1) >= level)
+        if (reachedByStartingLevel || PlayerPrefs.GetInt("unlockLevel", 1) >= level)
         {
             if (!listLesson[0].GetComponent<Home_Lesson>().isLessonCompleted)
             {
-                var home_component = listLesson[0].GetComponent<Home_Lesson>();
-                home_component.banTayHuongDan.SetActive(true);
+                var firstLesson = listLesson[0].GetComponent<Home_Lesson>();
+                firstLesson.banTayHuongDan.SetActive(true);
                 listLesson[0].transform.parent.GetChild(1).gameObject.SetActive(true);
                 listLesson[0].GetComponent<Home_Lesson>().nameLesson.color = new Color32(0, 160, 212, 255);
                 listLesson[0].GetComponent<Home_Lesson>().DesLesson.color = new Color32(0, 160, 212, 255);
-                home_component.LockAndStar.transform.GetChild(1).gameObject
+                firstLesson.LockAndStar.transform.GetChild(1).gameObject
                     .SetActive(false);
                 if (LocalStickerProfile.Instance.mIsEnterLastLession && !checkParentGate)
                 {
@@ -1747,9 +1747,9 @@ public class HomeManager : MonoBehaviour
             deviceId, userId, callback));
     }
 
-    public void CallbackListPart(bool callack)
+    public void CallbackListPart(bool callback)
     {
-        if (callack)
+        if (callback)
         {
             BtnLiveClass.SetActive(false);
             BtnCategory.SetActive(false);
@@ -1766,19 +1766,19 @@ public class HomeManager : MonoBehaviour
                 {
                     if (mTypeLesson == 0 || mTypeLesson == 2 || mTypeLesson == 1)
                     {
-                        GameObject gameObject = Instantiate(PartPrefab, ListLessonParent.transform);
-                        gameObject.GetComponent<Home_Part>().Name.text = APIRequest.instance.dataPart.parts[i].name;
-                        gameObject.GetComponent<Home_Part>().textNumber.text = (i + 1).ToString();
+                        GameObject partItem = Instantiate(PartPrefab, ListLessonParent.transform);
+                        partItem.GetComponent<Home_Part>().Name.text = APIRequest.instance.dataPart.parts[i].name;
+                        partItem.GetComponent<Home_Part>().textNumber.text = (i + 1).ToString();
                         Debug.Log("[imgPart]" + APIRequest.instance.dataPart.parts[i].imgPart);
                         var imgURL = APIRequest.instance.dataPart.parts[i].imgPart;
                         if(imgURL!=null&&!"".Equals(imgURL))
-                            LoadImagePart(APIRequest.instance.dataPart.parts[i].imgPart, gameObject);
+                            LoadImagePart(APIRequest.instance.dataPart.parts[i].imgPart, partItem);
                         else
                             indexLoadingPart++; // a part without an image has nothing to wait for
                         // The colours repeat after the last one, for a lesson with more parts than colours.
-                        gameObject.GetComponent<Home_Part>().BgPart.color = bgColorPart[i % bgColorPart.Length];
-                        gameObject.GetComponent<Home_Part>().idPart = APIRequest.instance.dataPart.parts[i].id;
-                        gameObject.GetComponent<Home_Part>().partCode = APIRequest.instance.dataPart.parts[i].partCode;
+                        partItem.GetComponent<Home_Part>().BgPart.color = bgColorPart[i % bgColorPart.Length];
+                        partItem.GetComponent<Home_Part>().idPart = APIRequest.instance.dataPart.parts[i].id;
+                        partItem.GetComponent<Home_Part>().partCode = APIRequest.instance.dataPart.parts[i].partCode;
                         if (APIRequest.instance.profileUser.data != null)
                         {
                             if (APIRequest.instance.profileUser.data.levelInfos.ContainsKey(idLevel.ToString()))
@@ -1786,7 +1786,7 @@ public class HomeManager : MonoBehaviour
                                 if (APIRequest.instance.profileUser.data.levelInfos[idLevel.ToString()].partPoints
                                     .ContainsKey(APIRequest.instance.dataPart.parts[i].id.ToString()))
                                 {
-                                    gameObject.GetComponent<Home_Part>().scorePart = APIRequest.instance.profileUser
+                                    partItem.GetComponent<Home_Part>().scorePart = APIRequest.instance.profileUser
                                         .data
                                         .levelInfos[idLevel.ToString()]
                                         .partPoints[APIRequest.instance.dataPart.parts[i].id.ToString()];
@@ -1795,45 +1795,45 @@ public class HomeManager : MonoBehaviour
                         }
 
                         indexTotalLoaddingPart++;
-                        listPart.Add(gameObject);
+                        listPart.Add(partItem);
 
                         // The first part is always playable. Later parts open in UnlockPart from
                         // the scores of earlier parts.
                         if (i == 0) // mở khoá
                         {
-                            gameObject.GetComponent<Home_Part>().imgLevel.color =
+                            partItem.GetComponent<Home_Part>().imgLevel.color =
                                 new Color32(255, 131, 89, 255);
-                            gameObject.GetComponent<Home_Part>().PartVisible.SetActive(false);
-                            gameObject.GetComponent<Home_Part>().transform.GetChild(2)
+                            partItem.GetComponent<Home_Part>().PartVisible.SetActive(false);
+                            partItem.GetComponent<Home_Part>().transform.GetChild(2)
                                 .GetComponent<Button>().interactable = true;
                             isStartParUnlockNew = true;
                         }
                     }
                     else
                     {
-                        GameObject gameObject = Instantiate(PartPrefab, ListLessonParent.transform);
-                        gameObject.GetComponent<Home_Part>().Name.text = APIRequest.instance.dataPart.parts[i].name;
-                        gameObject.GetComponent<Home_Part>().textNumber.text = (i + 1).ToString();
-                        LoadImagePart(APIRequest.instance.dataPart.parts[i].imgPart, gameObject);
-                        gameObject.GetComponent<Home_Part>().BgPart.color = bgColorPart[i % bgColorPart.Length];
-                        gameObject.GetComponent<Home_Part>().idPart = APIRequest.instance.dataPart.parts[i].id;
-                        gameObject.GetComponent<Home_Part>().partCode = APIRequest.instance.dataPart.parts[i].partCode;
-                        gameObject.GetComponent<Home_Part>().Star.SetActive(false);
-                        gameObject.GetComponent<Home_Part>().BgStar.SetActive(false);
-                        gameObject.GetComponent<Home_Part>().btnPart.GetComponent<RectTransform>().sizeDelta = new Vector2(282f, 260f);
+                        GameObject partItem = Instantiate(PartPrefab, ListLessonParent.transform);
+                        partItem.GetComponent<Home_Part>().Name.text = APIRequest.instance.dataPart.parts[i].name;
+                        partItem.GetComponent<Home_Part>().textNumber.text = (i + 1).ToString();
+                        LoadImagePart(APIRequest.instance.dataPart.parts[i].imgPart, partItem);
+                        partItem.GetComponent<Home_Part>().BgPart.color = bgColorPart[i % bgColorPart.Length];
+                        partItem.GetComponent<Home_Part>().idPart = APIRequest.instance.dataPart.parts[i].id;
+                        partItem.GetComponent<Home_Part>().partCode = APIRequest.instance.dataPart.parts[i].partCode;
+                        partItem.GetComponent<Home_Part>().Star.SetActive(false);
+                        partItem.GetComponent<Home_Part>().BgStar.SetActive(false);
+                        partItem.GetComponent<Home_Part>().btnPart.GetComponent<RectTransform>().sizeDelta = new Vector2(282f, 260f);
                         // Parts of the other lesson types count as already scored (100), so each
                         // one unlocks the next.
-                        gameObject.GetComponent<Home_Part>().scorePart = 100;
+                        partItem.GetComponent<Home_Part>().scorePart = 100;
 
                         indexTotalLoaddingPart++;
-                        listPart.Add(gameObject);
+                        listPart.Add(partItem);
 
                         if (i == 0)
                         {
-                            gameObject.GetComponent<Home_Part>().imgLevel.color =
+                            partItem.GetComponent<Home_Part>().imgLevel.color =
                                 new Color32(255, 131, 89, 255);
-                            gameObject.GetComponent<Home_Part>().PartVisible.SetActive(false);
-                            gameObject.GetComponent<Home_Part>().transform.GetChild(2)
+                            partItem.GetComponent<Home_Part>().PartVisible.SetActive(false);
+                            partItem.GetComponent<Home_Part>().transform.GetChild(2)
                                 .GetComponent<Button>().interactable = true;
                             isStartParUnlockNew = true;
                             SoundManager.instance.PlayFxSound(SoundManager.instance.NHO_BM_QUAY_VIDEO);
@@ -1870,9 +1870,9 @@ public class HomeManager : MonoBehaviour
         {
             OnClickBackPart(isShowWarrningKQHT);
             Loadding1.SetActive(false);
-            GameObject itemPart = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
+            GameObject noticePopup = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
                 LeanLocalization.GetTranslationText("message/networkDisconnected");
         }
 
@@ -2034,9 +2034,9 @@ public class HomeManager : MonoBehaviour
         {
             PanelHome.SetActive(true);
             Loadding1.SetActive(false);
-            GameObject itemPart = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
+            GameObject noticePopup = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
                 LeanLocalization.GetTranslationText("message/networkDisconnected");
         }
     }
@@ -2095,15 +2095,13 @@ public class HomeManager : MonoBehaviour
         }
 
         string[] words = url.Split('/');
-        string name = words[words.Length - 1].Replace(".png", "");
-        return name;
+        return words[words.Length - 1].Replace(".png", "");
     }
 
     private int RandomNum(int min, int max)
     {
-        // The float overload returns a value in [1, 3), so the cast gives 1 or 2, never 3.
-        int n = (int) UnityEngine.Random.Range(min, max);
-        return n;
+        // The int overload excludes max, so RandomNum(1, 3) gives 1 or 2, never 3.
+        return UnityEngine.Random.Range(min, max);
     }
 
     public void LoadImage(string urlImg, GameObject pItemNotify)
@@ -2251,8 +2249,7 @@ public class HomeManager : MonoBehaviour
         if (isShowWarrning)
         {
             isBackPart = true;
-            GameObject itemPart =
-                Instantiate(PanelPopupWarrningKQHTPrefab, PanelPart.transform);
+            Instantiate(PanelPopupWarrningKQHTPrefab, PanelPart.transform);
 
             SoundManager.instance.PlayFxSound(SoundManager.instance.CON_HOAN_THANH_3_BH);
         }
@@ -2276,9 +2273,9 @@ public class HomeManager : MonoBehaviour
                 FileInfo[] fileInfos = dir.GetFiles();
                 if (fileInfos != null && fileInfos.Length > 0)
                 {
-                    foreach (var item in fileInfos)
+                    foreach (var file in fileInfos)
                     {
-                        item.Delete();
+                        file.Delete();
                     }
                 }
 
@@ -2286,15 +2283,15 @@ public class HomeManager : MonoBehaviour
                 DirectoryInfo[] subDir = dir.GetDirectories();
                 if (subDir != null && subDir.Length > 0)
                 {
-                    foreach (var item1 in subDir)
+                    foreach (var subFolder in subDir)
                     {
-                        Debug.Log("[download] dir.Name:" + item1.Name + ", idLession:" + idLession);
+                        Debug.Log("[download] dir.Name:" + subFolder.Name + ", idLession:" + idLession);
                         // folder is current load
-                        if (!item1.Name.Equals(idLession.ToString()))
+                        if (!subFolder.Name.Equals(idLession.ToString()))
                         {
-                            Debug.Log("[download] Delete:" + item1.Name);
-                            item1.Delete(true);
-                            Debug.Log("[download] Delete Done:" + item1.Name);
+                            Debug.Log("[download] Delete:" + subFolder.Name);
+                            subFolder.Delete(true);
+                            Debug.Log("[download] Delete Done:" + subFolder.Name);
                         }
 
                         Debug.Log("[download] keep folder:" + idLession);
@@ -2443,13 +2440,13 @@ public class HomeManager : MonoBehaviour
 
     private int GetStickerTopicByStickerId(int stickerId)
     {
-        foreach (var data in APIRequest.instance.dataListStickerTopic)
+        foreach (var topic in APIRequest.instance.dataListStickerTopic)
         {
-            foreach (var item in data.stickers)
+            foreach (var sticker in topic.stickers)
             {
-                if (item.id == stickerId)
+                if (sticker.id == stickerId)
                 {
-                    return data.id;
+                    return topic.id;
                 }
             }
         }
@@ -2487,7 +2484,7 @@ public class HomeManager : MonoBehaviour
         else
         {
             // click event
-            UsingFirebaseAnalytic.instance.EnterStickerList(); //Add event 1.8
+            UsingFirebaseAnalytic.instance.EnterStickerList();
             if (vipDay <= 0)
             {
                 SoundManager.instance.PauseIsPlayMusicBackGround(true);
@@ -2525,7 +2522,7 @@ public class HomeManager : MonoBehaviour
         SoundManager.instance.StopfxSource();
         if (panelBoMe != null)
         {
-            panelBoMe.transform.GetChild(0).DOScale(new Vector3(0, 0, 0), 0.5f).SetEase(Ease.OutQuad).OnComplete(() =>
+            panelBoMe.transform.GetChild(0).DOScale(Vector3.zero, 0.5f).SetEase(Ease.OutQuad).OnComplete(() =>
             {
                 panelBoMe.GetComponent<Image>().enabled = false;
             });
@@ -2570,7 +2567,7 @@ public class HomeManager : MonoBehaviour
         BGRepeat.SetActive(true);
         canvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceOverlay;
         PanelInfoParent.SetActive(true);
-        UsingFirebaseAnalytic.instance.ParentScreenView(); //Add event 1.7
+        UsingFirebaseAnalytic.instance.ParentScreenView();
         if (indexShowChild == 1)
         {
             PanelInfoParent.GetComponent<PanelAccountDetail>()
@@ -2682,8 +2679,8 @@ public class HomeManager : MonoBehaviour
         }
 
         unitIndex.Sort();
-        RectTransform unitPatentRectransform = ListUnitParent.GetComponent<RectTransform>();
-        int countChild = unitPatentRectransform.childCount;
+        RectTransform unitParentRect = ListUnitParent.GetComponent<RectTransform>();
+        int countChild = unitParentRect.childCount;
         // The index is clamped to the existing units. With no children the clamp yields -1, which
         // the check below skips.
         indexMove = Mathf.Clamp(indexMove, 0, countChild - 1);
@@ -2697,8 +2694,8 @@ public class HomeManager : MonoBehaviour
             // The scroll takes longer for units further along, 0.1 s per step, so index 3 takes
             // 0.4 s.
             float duration = 0.1f + indexMove * 0.1f;
-            float pos = -unitPatentRectransform.GetChild(indexMove).GetComponent<RectTransform>().anchoredPosition.x;
-            unitPatentRectransform.DOAnchorPosX(pos, duration);
+            float pos = -unitParentRect.GetChild(indexMove).GetComponent<RectTransform>().anchoredPosition.x;
+            unitParentRect.DOAnchorPosX(pos, duration);
         }
     }
 
@@ -2814,7 +2811,7 @@ public class HomeManager : MonoBehaviour
                     // The lesson score is the mean of all part scores, including the one just
                     // finished.
                     double pointEnd = soDiemCongLesson / listPart.Count;
-                    UsingFirebaseAnalytic.instance.CompletedLesson(APIRequest.instance.dataPart.info.lessonCode, pointEnd); // Add event 1.5
+                    UsingFirebaseAnalytic.instance.CompletedLesson(APIRequest.instance.dataPart.info.lessonCode, pointEnd);
                     if (!dicTotalLesson.ContainsKey(keyLesson))
                     {
                         dicTotalLesson.Add(keyLesson, pointEnd.ToString());
@@ -2847,7 +2844,7 @@ public class HomeManager : MonoBehaviour
                                                 listLesson[y].transform.parent.parent.parent.GetChild(1)
                                                     .GetComponent<Text>().text;
                                             Debug.Log(unit);
-                                            UsingFirebaseAnalytic.instance.CompletedUnit(unit, lesson_Code); // Add event 1.6
+                                            UsingFirebaseAnalytic.instance.CompletedUnit(unit, lesson_Code);
                                         }
                                     }
 
@@ -2889,8 +2886,7 @@ public class HomeManager : MonoBehaviour
                                                 PlayerPrefs.GetString(endName, "") == "" &&
                                                 PlayerPrefs.GetString(startName, "") != "")
                                             {
-                                                DateTime dateTime = DateTime.Now;
-                                                DateTime today = dateTime.Date;
+                                                DateTime today = DateTime.Now.Date;
                                                 Debug.Log("SET TIMEEND" + today);
                                                 PlayerPrefs.SetString(endName, today.ToString());
                                             }
@@ -2898,8 +2894,7 @@ public class HomeManager : MonoBehaviour
                                                      !listLesson[y].GetComponent<Home_Lesson>().isLessonCompleted &&
                                                      PlayerPrefs.GetString(startName, "") == "")
                                             {
-                                                DateTime dateTime = DateTime.Now;
-                                                DateTime today = dateTime.Date;
+                                                DateTime today = DateTime.Now.Date;
                                                 Debug.Log("SET TIMESTART" + today);
                                                 PlayerPrefs.SetString(startName, today.ToString());
                                             }
@@ -2913,8 +2908,7 @@ public class HomeManager : MonoBehaviour
                                                 PlayerPrefs.GetString(startName, "") !=
                                                 "") // FIX MỒM neu k o level 1
                                             {
-                                                DateTime dateTime = DateTime.Now;
-                                                DateTime today = dateTime.Date;
+                                                DateTime today = DateTime.Now.Date;
                                                 Debug.Log("SET TIMEEND" + today);
                                                 PlayerPrefs.SetString(endName, today.ToString());
                                             }
@@ -2923,8 +2917,7 @@ public class HomeManager : MonoBehaviour
                                                      !listLesson[y].GetComponent<Home_Lesson>().isLessonCompleted &&
                                                      PlayerPrefs.GetString(startName, "") == "")
                                             {
-                                                DateTime dateTime = DateTime.Now;
-                                                DateTime today = dateTime.Date;
+                                                DateTime today = DateTime.Now.Date;
                                                 Debug.Log("SET TIMESTART" + today);
                                                 PlayerPrefs.SetString(startName, today.ToString());
                                             }
@@ -2965,9 +2958,7 @@ public class HomeManager : MonoBehaviour
 
                                 PlayerPrefs.SetInt(prefindexmax, indexmax);
 
-                                DateTime dateTime = DateTime.Now;
-
-                                DateTime today = dateTime.Date;
+                                DateTime today = DateTime.Now.Date;
 
                                 string prefkey = "TimeUnlockPart" + idLevel;
 
@@ -2991,7 +2982,7 @@ public class HomeManager : MonoBehaviour
                                             listLesson[y].transform.parent.parent.parent.GetChild(1)
                                                 .GetComponent<Text>().text;
                                         Debug.Log(unit);
-                                        UsingFirebaseAnalytic.instance.CompletedUnit(unit, lesson_Code); // Add event 1.6
+                                        UsingFirebaseAnalytic.instance.CompletedUnit(unit, lesson_Code);
                                     }
                                 }
 
@@ -3048,8 +3039,7 @@ public class HomeManager : MonoBehaviour
                                             PlayerPrefs.GetString(endName, "") == "" &&
                                             PlayerPrefs.GetString(startName, "") != "")
                                         {
-                                            DateTime dateTime = DateTime.Now;
-                                            DateTime today = dateTime.Date;
+                                            DateTime today = DateTime.Now.Date;
                                             Debug.Log("SET TIMEEND" + today);
                                             PlayerPrefs.SetString(endName, today.ToString());
                                         }
@@ -3057,8 +3047,7 @@ public class HomeManager : MonoBehaviour
                                                  !listLesson[y].GetComponent<Home_Lesson>().isLessonCompleted &&
                                                  PlayerPrefs.GetString(startName, "") == "")
                                         {
-                                            DateTime dateTime = DateTime.Now;
-                                            DateTime today = dateTime.Date;
+                                            DateTime today = DateTime.Now.Date;
                                             Debug.Log("SET TIMESTART" + today);
                                             PlayerPrefs.SetString(startName, today.ToString());
                                         }
@@ -3071,8 +3060,7 @@ public class HomeManager : MonoBehaviour
                                             PlayerPrefs.GetString(endName, "") == "" &&
                                             PlayerPrefs.GetString(startName, "") != "") // FIX MỒM neu k o level 1
                                         {
-                                            DateTime dateTime = DateTime.Now;
-                                            DateTime today = dateTime.Date;
+                                            DateTime today = DateTime.Now.Date;
                                             Debug.Log("SET TIMEEND" + today);
                                             PlayerPrefs.SetString(endName, today.ToString());
                                         }
@@ -3081,8 +3069,7 @@ public class HomeManager : MonoBehaviour
                                                  !listLesson[y].GetComponent<Home_Lesson>().isLessonCompleted &&
                                                  PlayerPrefs.GetString(startName, "") == "")
                                         {
-                                            DateTime dateTime = DateTime.Now;
-                                            DateTime today = dateTime.Date;
+                                            DateTime today = DateTime.Now.Date;
                                             Debug.Log("SET TIMESTART" + today);
                                             PlayerPrefs.SetString(startName, today.ToString());
                                         }
@@ -3157,8 +3144,7 @@ public class HomeManager : MonoBehaviour
                                 int indexmax = PlayerPrefs.GetInt(prefindexmax, 0);
                                 indexmax++;
                                 PlayerPrefs.SetInt(prefindexmax, indexmax);
-                                DateTime dateTime = DateTime.Now;
-                                DateTime today = dateTime.Date;
+                                DateTime today = DateTime.Now.Date;
                                 PlayerPrefs.SetString("TimeUnlockPart" + idLevel,
                                     today.ToString());
                             }
@@ -3189,17 +3175,17 @@ public class HomeManager : MonoBehaviour
         }
     }
 
-    void EndUpPoint(bool result, string res2)
+    void EndUpPoint(bool result, string response)
     {
         if (result)
         {
             Debug.Log("Up point done!!!");
-            Debug.Log(res2);
+            Debug.Log(response);
         }
         else
         {
             Debug.Log("Up point fail!!!");
-            Debug.Log(res2);
+            Debug.Log(response);
         }
     }
 
@@ -3277,9 +3263,9 @@ public class HomeManager : MonoBehaviour
             Destroy(GameObject.FindGameObjectWithTag("PanelGamePlay"));
             PanelHome.SetActive(true);
             Loadding1.SetActive(false);
-            GameObject itemPart = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
+            GameObject noticePopup = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
                 LeanLocalization.GetTranslationText("message/networkDisconnected");
         }
     }
@@ -3491,8 +3477,7 @@ public class HomeManager : MonoBehaviour
             string prefToTalDayUnLock = "TongSoNgayUnLock" + idLevel;
             PlayerPrefs.SetInt(prefToTalDayUnLock, totalDay);
             int day = -1;
-            DateTime dateTime = DateTime.Now;
-            DateTime test = dateTime.Date;
+            DateTime today = DateTime.Now.Date;
             if (PlayerPrefs.GetString("Monday") != "")
             {
                 DateTime monday =
@@ -3500,7 +3485,7 @@ public class HomeManager : MonoBehaviour
                         "Monday")); // ngày thứ 2 cho 1 tuần
                 // day stays -1 when no Monday is stored, so that branch alone never clears the
                 // window.
-                day = (test - monday).Days;
+                day = (today - monday).Days;
             }
 
             Debug.Log("TONG SO NGAY MONDAY" + day);
@@ -3624,8 +3609,8 @@ public class HomeManager : MonoBehaviour
         // window is closed.
         if (ProxySpeechDetectionPlugin.process != null)
         {
-            var ps2 = Process.GetProcessesByName("chrome");
-            foreach (var p in ps2) { p.Kill(); }
+            var chromeProcesses = Process.GetProcessesByName("chrome");
+            foreach (var p in chromeProcesses) { p.Kill(); }
             ProxySpeechDetectionPlugin.process.CloseMainWindow();
         }
     }
@@ -3654,8 +3639,7 @@ public class HomeManager : MonoBehaviour
         if ((PlayerPrefs.GetString(timeEndName, "") != ""))
         {
             DateTime timeEndConvert = Convert.ToDateTime(PlayerPrefs.GetString(timeEndName, ""));
-            DateTime dateTimeToday = DateTime.Now;
-            DateTime today = dateTimeToday.Date;
+            DateTime today = DateTime.Now.Date;
             TimeSpan distantCurrentToEnd = today - timeEndConvert;
             int totalDay = distantCurrentToEnd.Days;
             Debug.Log(totalDay);
@@ -3727,9 +3711,9 @@ public class HomeManager : MonoBehaviour
         }
         // Existing browser processes are killed before the speech page is opened, so only one
         // instance talks to the local proxy.
-        var ps2 = Process.GetProcessesByName("chrome");
-        Debug.Log("Found chrome: " + ps2.Length);
-        foreach (var p in ps2) { p.Kill(); }
+        var chromeProcesses = Process.GetProcessesByName("chrome");
+        Debug.Log("Found chrome: " + chromeProcesses.Length);
+        foreach (var p in chromeProcesses) { p.Kill(); }
         
         _mSpeechDetectionPlugin.ManagementLaunchProxy();
         
@@ -3758,9 +3742,9 @@ public class HomeManager : MonoBehaviour
         yield return new WaitForSeconds(1f);
         // Minimising then maximising the game window brings it back in front of the browser just
         // launched.
-        IntPtr chorme = FindWindow(null, "Babilala");
-        ShowWindow(chorme, SW_SHOWMINIMIZED);
-        ShowWindow(chorme, SW_SHOWMAXIMIZED);
+        IntPtr gameWindow = FindWindow(null, "Babilala");
+        ShowWindow(gameWindow, SW_SHOWMINIMIZED);
+        ShowWindow(gameWindow, SW_SHOWMAXIMIZED);
     }
 
     private void CheckAndChangeStageUserStudy()
@@ -3885,12 +3869,12 @@ public class HomeManager : MonoBehaviour
     }
     
     IEnumerator LoadMusicHome(string urlFile) {
-        WWW www1 = new WWW(urlFile);
-        while (!www1.isDone)
+        WWW www = new WWW(urlFile);
+        while (!www.isDone)
         {
             yield return 0;
         }
-        AudioClip audioClip = NAudioPlayer.FromMp3Data(www1.bytes);
+        AudioClip audioClip = NAudioPlayer.FromMp3Data(www.bytes);
         SoundManager.instance.PlayMusicBackGround(audioClip);
     }
 
@@ -4006,7 +3990,7 @@ public class HomeManager : MonoBehaviour
     {
         Loadding1.SetActive(true);
         PanelUnit.SetActive(false);
-        UsingFirebaseAnalytic.instance.BabilalaCategoryListDefault();// Add event 1.11
+        UsingFirebaseAnalytic.instance.BabilalaCategoryListDefault();
         StartCoroutine(APIRequest.instance.ApiGetListMainCategory(idLevel.ToString(), APIRequest.instance.userInfo.users[0].id.ToString(), CallbackGetListMainCategory));
     }
 
@@ -4020,9 +4004,9 @@ public class HomeManager : MonoBehaviour
         {
             Loadding1.SetActive(false);
             PanelUnit.SetActive(true);
-            GameObject itemPart = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-            itemPart.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
+            GameObject noticePopup = Instantiate(PanelPopUpPanelThongBao, canvas2.transform);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+            noticePopup.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text =
                 LeanLocalization.GetTranslationText("message/networkDisconnected");
         }
     }
